@@ -1,0 +1,12 @@
+namespace BribeRia.ModelClasses
+{
+    public class EtaInfo
+    {
+        /// <summary>
+        /// Has no members.
+        /// </summary>
+        public EtaInfo()
+        {
+        }       
+    }
+}

@@ -1,0 +1,965 @@
+using BribeRia.ModelClasses;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+using BribeRia.PopupClasses;
+using BribeRia.HelperClasses;
+using System.Threading.Tasks;
+using Xamarin.Forms.Maps;
+using BribeRia.ConfigurationClass;
+using Android.Locations;
+using System.Text;
+using BribeRia.Interfaces;
+using BribeRia.XamlFiles;
+using Rg.Plugins.Popup.Services;
+using System.Linq;
+
+namespace BribeRia
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class RideRequest : ContentPage, INotifyPropertyChanged
+    {
+        #region PropertyGlobals
+        //for the label distance minutes
+        public TripDetailsViewModel objtrips { get; set; }
+        public string TripNo { get; set; } = string.Empty;
+        public string pickdroppoints { get; set; } = string.Empty;
+        public string lblSource { get; set; } = string.Empty;
+        public string lblDestination { get; set; } = "";
+        public string reason = string.Empty;
+        public string lblstarttime { get; set; } = string.Empty;
+        public string lblendtime { get; set; } = string.Empty;
+        public string StartRideTime { get; set; } = "00:00";
+        public string SLAtext = string.Empty;
+        public string drivermobilenumber { get; set; } = string.Empty;
+        public string RideType { get; set; } = string.Empty;
+        public bool IsPickType = true;
+        public string RejectSLA { get; set; }
+        public int totalTolls = 0;
+        public double totalduration;
+        public double totaldistance;
+
+
+        //bind images
+        public string SourceImg { get; set; } = "arrivalicon.png";
+        public string DestinationImg { get; set; } = "departingicon.png";
+        public string ArrowImg { get; set; } = "arrow1.png";
+
+        public bool CheckedID = false;
+
+        ViewData data = new ViewData();
+
+        private Dictionary<int, string> myList;
+
+        public Dictionary<int, string> MyList
+        {
+            get
+            {
+                return myList;
+            }
+            set
+            {
+                myList = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        int selectedIndex;
+
+        public int SelectedIndex
+        {
+            get
+            {
+                return selectedIndex;
+            }
+            set
+            {
+                if (value != selectedIndex)
+                {
+                    selectedIndex = value;
+                    NotifyPropertyChanged();
+                }
+                else
+                {
+                    return;
+                }
+            }
+        }
+
+        int ReasonId = 0;
+
+        //bind the response data on appearing
+        public ViewData RideReqObj
+        {
+            get { return data; }
+            set
+            {
+                data = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        bool IsSubmitted = false;
+        public string err = string.Empty;
+        public string dataa = string.Empty;
+        public List<double> Latitude = new List<double>();
+        public List<double> Longitude = new List<double>();
+
+        public int totalpickdrop;
+
+        CustomMap map;
+        HttpHelper helper;
+        public int result;
+        TimeSpan diff;
+        public double facilitylat;
+        public double facilitylng;
+
+        #endregion
+
+        #region RideRequest constructor
+        /// <summary>
+        /// constructor of RideRequest
+        /// sets the title, the visibilty of the network msg and subscribes to the common receiver
+        /// </summary>
+        /// <param name="TripNumber"></param>
+        /// <param name="mobilenumber"></param>
+        public RideRequest(string TripNumber, string mobilenumber)
+        {
+            try
+            {
+                InitializeComponent();
+
+                drivermobilenumber = mobilenumber;
+                TripNo = TripNumber;
+
+                this.Title = "You have a new ride request";
+
+                SlHeader.IsVisible = false;
+
+                // The banner starts from the current shared network state. After that, the
+                // CommonReceiver messages below keep it in sync.
+                this.slNetworkError.IsVisible = Network.Instance.IsNetworkError;
+                this.lblNetworkmsg.Text = " Internet is slow or disconnected. Try connecting again ";
+
+                // The subscription is keyed on this page instance. The int payload is compared
+                // against the Constants.TypeofReceiver values.
+                MessagingCenter.Subscribe<Interfaces.ICommonReceiver, int>(this, "CommonReceiver", (s, args) =>
+                {
+                    if (args == Convert.ToInt32(Constants.TypeofReceiver.Is_Network_Disabled))
+                    {
+                        this.slNetworkError.IsVisible = true;
+                        this.lblNetworkmsg.Text = " Internet is slow or disconnected. Try connecting again ";
+                    }
+                    else if (args == Convert.ToInt32(Constants.TypeofReceiver.Is_NetWork_Enabled))
+                    {
+                        this.slNetworkError.IsVisible = false;
+                    }
+                    else if (args == Convert.ToInt32(Constants.TypeofReceiver.Is_Fused_Disabled))
+                    {
+                        this.slNetworkError.IsVisible = true;
+                        this.lblNetworkmsg.Text = "Location Services is turned off. Please turn on";
+                    }
+                    else if (args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Enabled) || args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Disabled))
+                    {
+                        this.slNetworkError.IsVisible = false;
+                    }
+                });
+            }
+            catch (Exception ex)
+            {
+                // If InitializeComponent or the subscription throws, helper is still unassigned
+                // here, because it is only created in BindDetailsToPageOnAppearing.
+                Task.Run(() =>
+                {
+                    helper.ExceptionLogService(ex);
+                });
+                pushResponsePopupDataNotFoundOnServerError();
+            }
+        }
+        #endregion
+
+        #region on Appearing
+        /// <summary>
+        /// This method is an async method triggering from onappearing.
+        /// </summary>
+        /// <returns></returns>
+        protected async override void OnAppearing()
+        {
+            try
+            {
+                await ExecuteTaskOnAppearing();
+            }
+            catch (Exception ex)
+            {
+                Task.Run(() =>
+                {
+                    HttpHelper helper = new HttpHelper();
+                    helper.ExceptionLogService(ex);
+                });
+                pushResponsePopupDataNotFoundOnServerError();
+            }
+        }
+        #endregion
+
+        #region OnAppearing async
+        /// <summary>
+        /// This method waits briefly and binds the details to the page
+        /// </summary>
+        /// <returns></returns>
+        async Task ExecuteTaskOnAppearing()
+        {
+            // This brief delay lets the page finish appearing before the synchronous service call
+            // and binding begin.
+            await Task.Delay(10);
+            this.BindDetailsToPageOnAppearing();
+        }
+        #endregion
+
+        #region on Appearing
+        /// <summary>
+        /// This method is a UI Thread with bind the same details to the image and labels.
+        /// </summary>
+        public void BindDetailsToPageOnAppearing()
+        {
+            try
+            {
+                helper = new HttpHelper();
+                string resp = string.Empty;
+                err = GetMobileDetails.BasicValidations("RIDEREQUEST", drivermobilenumber);
+                if (string.IsNullOrEmpty(err))
+                {
+                    // resp comes back through an out parameter. On failure, resp may be the error
+                    // code, which ShowPopup converts to int. When it is empty, code 100 is used.
+                    if (helper.GetJsonFromService("/988-SP1/restservices/rest/GetRideDetails/" + TripNo, out resp))
+                    {
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            // Both the Eta and the Waypoints must be present for the full route
+                            // map. Otherwise a plain map is built that shows only the facility
+                            // pin.
+                            if (resp == string.Empty || resp == null)
+                            {
+                                PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32("100"), 0, "RIDEREQUEST"), false));
+                                return;
+                            }
+
+                            ViewData JsonObj = helper.GetTripDataFromService(resp);
+
+                        //For No Data
+                        if (JsonObj == null)
+                            {
+                                pushResponsePopupDataNotFoundOnServerError();
+                                return;
+                            }
+
+                            RideReqObj = JsonObj;
+                            RideType = RideReqObj.Summary.PickDropType;
+                            totalTolls = RideReqObj.TotalTolls;
+
+                            int code = RideReqObj.Summary.CurrentStatus;
+
+                            // A non-zero CurrentStatus means the trip has already moved on.
+                            // MovetoStatusScreen is called, but binding continues below anyway, so
+                            // the page is still filled in.
+                            if (code != 0)
+                            {
+                                MovetoStatusScreen(code);
+                            }
+
+                            if (RideReqObj.Eta != null && RideReqObj.Waypoints != null)
+                            {
+                                this.BindmapETA(RideReqObj);
+
+                                // Only the first child of slMapView is removed. The map is
+                                // therefore assumed to be its sole child, and re-appearing
+                                // replaces it instead of stacking a second map.
+                                if (slMapView.Children.Count > 0)
+                                    slMapView.Children.RemoveAt(0);
+
+                                this.AddMap();
+                            }
+                            else
+                            {
+                                lblDistanceAndTime.Text = string.Empty;
+
+                                if (slMapView.Children.Count > 0)
+                                    slMapView.Children.RemoveAt(0);
+
+                                var map = new CustomMap()
+                                {
+                                    IsShowingUser = true,
+                                    VerticalOptions = LayoutOptions.FillAndExpand,
+                                    HeightRequest = 330,
+                                    WidthRequest = Convert.ToInt32(App.ScreenSize.Width * 0.7),
+                                };
+
+                                //Destination
+                                if (RideReqObj.Associates != null && RideReqObj.Associates[0].Type.ToLower().Contains("pickup"))
+                                {
+                                    facilitylat = RideReqObj.Summary.DestinationLat;
+                                    facilitylng = RideReqObj.Summary.DestinationLng;
+                                    map.FacilityPin.Pin.Position = new Position(facilitylat, facilitylng);
+                                    map.FacilityPin.Pin.Label = RideReqObj.Summary.Destination;
+                                }
+                                else if (RideReqObj.Associates != null && RideReqObj.Associates[0].Type.ToLower().Contains("drop"))
+                                {
+                                    facilitylat = RideReqObj.Summary.SourceLat;
+                                    facilitylng = RideReqObj.Summary.SourceLng;
+                                    map.FacilityPin.Pin.Position = new Position(facilitylat, facilitylng);
+                                    map.FacilityPin.Pin.Label = RideReqObj.Summary.Source;
+                                }
+
+                                map.FacilityPin.pageName = "RIDEREQUEST";
+                                slMapView.Children.Add(map);
+                            }
+
+                            SlETA.IsVisible = true;
+
+                            StartRideTime = RideReqObj.Summary.StartTime;
+                            lblendtime = RideReqObj.Summary.EndTime;
+                            lblSource = RideReqObj.Summary.Source;
+                            lblDestination = RideReqObj.Summary.Destination;
+                            // Pluralisation reads RideReqObj.Associates without a null check. The
+                            // map branch above does check it, so a null list from the service ends
+                            // up in the outer catch and shows the server-error popup.
+                            pickdroppoints = (RideType.ToLower() == "drop") ? RideReqObj.Associates.Count.ToString() + " Drop point" + CommonUtility.Append_S(RideReqObj.Associates.Count) : RideReqObj.Associates.Count.ToString() + " Pick-up point" + CommonUtility.Append_S(RideReqObj.Associates.Count);
+                            DateTime keyPointTime = Convert.ToDateTime(RideReqObj.Associates[0].AssociateTime);
+                            DateTime keyPointTime2 = Convert.ToDateTime(RideReqObj.Associates[0].ShiftTime);
+                            RejectSLA = GetMobileDetails.ReadTempField("Reject_SLA_PickUp");
+
+                            // Any RideType other than "pickup" (case-insensitive) is treated as a
+                            // drop. That swaps the arrival/departure icons and takes the reject
+                            // window from "Reject_SLA_Drop" in place of "Reject_SLA_PickUp".
+                            if (RideType.ToLower() != "pickup")
+                            {
+                                IsPickType = false;
+                                SourceImg = "departingicon.png";
+                                DestinationImg = "arrivalicon.png";
+                                keyPointTime2 = Convert.ToDateTime(RideReqObj.Associates[0].AssociateTime);
+                                // totalduration is only ever read on this page, never assigned, so
+                                // it stays at its default of 0. The drop end time therefore equals
+                                // the first associate's AssociateTime. For a drop ride the start
+                                // and end labels both come from AssociateTime.
+                                keyPointTime2 = keyPointTime2.AddSeconds(totalduration);
+                                RejectSLA = GetMobileDetails.ReadTempField("Reject_SLA_Drop");
+                            }
+                            else
+                            {
+                                IsPickType = true;
+                            }
+
+                            StringBuilder builder = new StringBuilder();
+
+                            lblstarttime = keyPointTime.ToString("hh:mm tt");
+                            lblendtime = keyPointTime2.ToString("hh:mm tt");
+
+                            if (!string.IsNullOrEmpty(RejectSLA))
+                            {
+                                // RejectSLA is read as minutes. Under 60 it is shown unchanged, so
+                                // "45" gives "45 Mins". A non-numeric value throws FormatException
+                                // from double.Parse and ends in the server-error popup.
+                                if (double.Parse(RejectSLA) < 60)
+                                {
+                                    SLAtext = RejectSLA + " Mins";
+                                }
+                                else
+                                {
+                                    int hours = 0;
+                                    int mints = 0;
+                                    // Exact multiples of 60 are shown as whole hours, so "120"
+                                    // gives "2 Hrs". Otherwise the value is split into hours and
+                                    // minutes, so "90" gives "1 Hrs 30 Mins " with a trailing
+                                    // space.
+                                    if (double.Parse(RejectSLA) % 60 == 0)
+                                    {
+                                        builder.Append((double.Parse(RejectSLA) / 60).ToString() + " Hrs");
+                                        SLAtext = builder.ToString();
+                                    }
+                                    else
+                                    {
+                                        // The cast applies to the parsed double before the
+                                        // division, so fractional minutes are dropped. "90.5"
+                                        // gives 1 hour and 30 minutes.
+                                        hours = (int)double.Parse(RejectSLA) / 60;
+                                        mints = (int)double.Parse(RejectSLA) % 60;
+                                        builder.Append((hours > 0 ? hours + " Hrs " : "") + (mints > 0 ? mints + " Mins " : ""));
+                                        SLAtext = builder.ToString();
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                // With no configured window the text stays empty and RejectSLA
+                                // becomes "0", so later reads never see null.
+                                RejectSLA = "0";
+                            }
+
+                            DateTime DriverActualDateTime = DateTime.Now;
+                            // Start is the date chosen on RideSchedule plus the hour and minute of
+                            // StartRideTime. Seconds and any date part of StartRideTime are
+                            // ignored. For 2:30 PM on the selected day, diff is that moment minus
+                            // DateTime.Now, and it is negative once the start has passed.
+                            DateTime RidestartingDateTime = Convert.ToDateTime(RideSchedule.selectedDate);
+                            RidestartingDateTime = RidestartingDateTime.AddHours(Convert.ToDateTime(StartRideTime).Hour);
+                            RidestartingDateTime = RidestartingDateTime.AddMinutes(Convert.ToDateTime(StartRideTime).Minute);
+                            diff = RidestartingDateTime - DriverActualDateTime; //time span.
+
+                            this.slNetworkError.IsVisible = Network.Instance.IsNetworkError;
+                            this.lblNetworkmsg.Text = " Internet is slow or disconnected. Try connecting again ";
+
+                            // The page is its own binding context, so the labels bind to the
+                            // properties set above. This must come last so the values are in place
+                            // when bindings are read.
+                            this.BindingContext = this;
+                        });
+                    }
+                    else
+                    {
+                        ShowPopup(Convert.ToInt32(string.IsNullOrEmpty(resp) ? ("100") : resp));
+                        return;
+                    }
+                }
+                else if (err == "108")
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        Navigation.PushAsync(new HomePage("108", null));
+                    });
+                }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(err), 0, "RIDEREQUEST"), false));
+                    });
+                }
+
+                // The battery check runs after the service call returns, whichever branch was
+                // taken. The alert appears only below ConfigurationHelper.LowBatterySLA, and only
+                // when the IBattery status is non-zero.
+                int batterystatus = Convert.ToInt32(GetMobileDetails.GetBatteryStatus());
+
+                if (batterystatus < ConfigurationHelper.LowBatterySLA && (int)DependencyService.Get<IBattery>().Status != 0)
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+
+                        DisplayAlert("Low on Battery !", string.Format("Your phone is low on battery with {0}% . kindly connect with the charger.", GetMobileDetails.GetBatteryStatus()), "Ok");
+
+                    });
+                }
+            }
+            catch (Exception ex)
+            {
+                Task.Run(() =>
+                {
+                    helper.ExceptionLogService(ex);
+                });
+
+                pushResponsePopupDataNotFoundOnServerError();
+            }
+        }
+        #endregion
+
+
+        #region Accept Btn CLick
+        /// <summary>
+        /// This methjod will execute event when trip accepted is btnding click
+        /// Checks for validations and If it exception it will do some event
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public void btnAccept(object sender, System.EventArgs e)
+        {
+            try
+            {
+                err = GetMobileDetails.BasicValidations("RIDEREQUEST", drivermobilenumber, true);
+                if (string.IsNullOrEmpty(err))
+                {
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await ExecuteAcceptTrip();
+                    });
+
+                    // IsSubmitted allows only the first tap to show the confirmation overlay.
+                    // ExecuteAcceptTrip is queued on every valid tap regardless.
+                    if (!IsSubmitted)
+                    {
+                        IsSubmitted = true;
+                        Confirmation.IsVisible = true;
+                        showAcceptoverlay.IsVisible = true;
+                        showrejectoverlay.IsVisible = false;
+                    }
+                }
+                else if (err == "109")
+                {
+                    DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
+                }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(err), 0, "RIDEREQUEST"), false));
+                    });
+                }
+            }
+            catch (Exception ex)
+            {
+                Task.Run(() =>
+                {
+                    helper.ExceptionLogService(ex);
+                });
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    PopupNavigation.PushAsync(new NormalOkAlert("Some error occurred, Please try again.", false));
+                });
+            }
+        }
+        #endregion
+
+        #region Reject Btn Click
+        /// <summary>
+        /// This methjod will execute event when trip Rejected is btnding click
+        /// Checks for validations and If it exception it will do some event
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public async Task btnReject(object sender, System.EventArgs e)
+        {
+            try
+            {
+                // IsSubmitted stops a second tap from rebuilding the reject overlay. Accept and
+                // reject share this same flag.
+                if (!IsSubmitted)
+                {
+                    IsSubmitted = true;
+                    overlay.IsVisible = true;
+                    showrejectoverlay.IsVisible = true;
+                    showAcceptoverlay.IsVisible = false;
+                    await ExecuteAsyncBind();
+                }
+            }
+            catch (Exception ex)
+            {
+                Task.Run(() =>
+                {
+                    helper.ExceptionLogService(ex);
+                });
+                pushResponsePopupDataNotFoundOnServerError();
+            }
+        }
+        #endregion
+
+        #region Reject Async Method
+        /// <summary>
+        /// Async method for checking the bindable radio group view , if it returns null then get item source 
+        /// </summary>
+        /// <returns></returns>
+        async Task ExecuteAsyncBind()
+        {
+            // The reason list is loaded only once. Later opens of the overlay keep the existing
+            // ItemsSource and any selection already made.
+            if (MyRadiouGroup.ItemsSource == null)
+            {
+                await Task.Delay(10);
+                MyRadiouGroup.BindingContext = this;
+                MyRadiouGroup.ItemsSource = GetMobileDetails.GetReasonList();
+            }
+        }
+        #endregion
+
+        #region Accept Yes Mehod Click
+        /// <summary>
+        /// Clicks yess button which wii execute on task method enable network if not enabled
+        /// Executes a Async method by navigating the next screen
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public async void Acceptyes_Clicked(object sender, System.EventArgs e)
+        {
+            this.NetworkStatusHelper();
+
+            // When "IsNetworkCheck" is absent from the app properties, the accept goes ahead. When
+            // present, accept runs only if it is true.
+            if (Application.Current.Properties.ContainsKey("IsNetworkCheck"))
+            {
+                var mNetworkStatus = (bool)Application.Current.Properties["IsNetworkCheck"];
+
+                if (mNetworkStatus)
+                    await ExecuteAcceptTrip();
+            }
+            else
+            {
+                await ExecuteAcceptTrip();
+            }
+        }
+        #endregion
+
+
+        #region for accepting the trip
+        /// <summary>
+        /// Async method by acceptiing the trip by calling the respective log services.
+        /// </summary>
+        /// <returns></returns>
+        async Task ExecuteAcceptTrip()
+        {
+            (DateTime timeout, int count) CallBack()
+            {
+                var timeOut = DateTime.UtcNow.AddSeconds(30);
+                var count = Application.Current.Properties.ContainsKey("GetGPSBroadSetTime") ? System.Convert.ToInt32(Application.Current.Properties["GetGPSBroadSetTime"]) : 0;
+
+                try
+                {
+                    bool res = DependencyServicesHelper.StartLocationUpdates(drivermobilenumber);
+
+                    if (res)
+                    {
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            string err = string.Empty;
+                            string onTask = "Reject_LogService" + " Mobile: " + drivermobilenumber + " TripNo: " + TripNo;
+                            var command = string.Empty;
+                            // command is always empty at this point, so the accept log is always
+                            // sent with latitude and longitude 0.
+                            if (command == String.Empty)
+                                command = string.Format("&Latitude={0}&Longitude={1}", 0, 0);
+
+                            // The service is called only when GetMobileDetails.logDetailComb has a
+                            // value. Otherwise result is forced to 1, which returns to HomePage.
+                            result = !string.IsNullOrEmpty(GetMobileDetails.logDetailComb)
+                                ? (int)helper.AcceptRejectRideLogService(1, 0, 0, drivermobilenumber, TripNo, out err, command)
+                                : 1;
+
+                            // The log is saved before acting on the result, so it is recorded even
+                            // when navigation follows.
+                            this.SaveMobileDetailsAccept(err, onTask, 1, 0, 0);
+
+                            // Result codes: 0 means accepted and opens TripDetails; 1 returns
+                            // home; 2, 3, 4, 7 and 8 show the server's description; 5 and 109 are
+                            // network failures; anything else falls back to code 100.
+                            if (result == 1)
+                            {
+                                await Navigation.PushAsync(new HomePage("108", null));
+                            }
+                            else if (result == 2)
+                            {
+                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false)
+                                {
+                                    Topic = "Re-Schedded!",
+                                    resID = result
+                                });
+                            }
+                            else if (result == 3)
+                            {
+                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false)
+                                {
+                                    Topic = "Cancelled",
+                                    resID = result
+                                });
+                            }
+                            else if (result == 4)
+                            {
+                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                            }
+                            else if (result == 5)
+                            {
+                                DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
+                            }
+                            else if (result == 7)
+                            {
+                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                            }
+                            else if (result == 8)
+                            {
+                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                            }
+                            else if (result == 0)
+                            {
+                                await NavigateToNextScreen(result);
+                            }
+                            else if (result == 109)
+                            {
+                                DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
+                            }
+                            else
+                            {
+                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(100), false));
+                            }
+                        });
+
+                        // The UI work above is only queued, so GPS availability is checked here,
+                        // before that work runs.
+                        bool res1 = DependencyServicesHelper.IsGpsLatAndLongAvaliable();
+                        if (res1)
+                        {
+                            return (timeOut, count);
+                        }
+                        else
+                        {
+                            return (DateTime.MinValue, 0);
+                        }
+                    }
+                    else
+                    {
+                        return (DateTime.MinValue, 0);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    helper.ExceptionLogService(ex);
+                    return (DateTime.MinValue, 0);
+                }
+
+            }
+
+            await this.CheckSignalStrength(CallBack, drivermobilenumber);
+        }
+        #endregion
+
+        #region Reject Navigation
+        /// <summary>
+        /// Navigates to the next screen
+        /// </summary>
+        /// <param name="responseCode"></param>
+        /// <returns></returns>
+        async Task NavigateToNextScreen(int responseCode)
+        {
+            // The short delay yields first, so the success toast and the push to TripDetails run
+            // as a fresh main-thread item.
+            await Task.Delay(10);
+            MovetoNextScreen(responseCode);
+        }
+        void MovetoNextScreen(int responseCode)
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                DependencyServicesHelper.ShowMessage(string.Format("Trip No: {0} has been accepted successfully", TripNo));
+                // TripDetails receives the labels exactly as bound here, including the computed
+                // start and end times and the distance text.
+                Navigation.PushAsync(new TripDetails(drivermobilenumber, RideType, lblDistanceAndTime.Text, RideReqObj, TripNo, lblstarttime, lblendtime, false));
+            });
+        }
+        #endregion
+
+        #region Accept No Click
+        /// <summary>
+        /// Confirms the accepting the trip. By clicking no button it will do the particualr event
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public void Acceptnoclick(object sender, System.EventArgs e)
+        {
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                if (Network.Instance.IsNetworkError)
+                {
+                    // While offline, declining the accept tries to turn data back on. The
+                    // no-network popup appears only if that attempt fails.
+                    bool res = DependencyServicesHelper.ChangeWifiMobileDataSettingStatuses(false);
+
+                    if (res == false)
+                        await PopupNavigation.PushAsync(new NoNetAlert(false));
+                }
+            });
+
+            // Because IsSubmitted is set here as well, a later Accept tap no longer shows the
+            // confirmation overlay.
+            if (!IsSubmitted)
+            {
+                IsSubmitted = true;
+                Confirmation.IsVisible = false;
+                showAcceptoverlay.IsVisible = false;
+            }
+        }
+        #endregion
+
+        #region Reject No Click
+        /// <summary>
+        /// This methid eill execute by clicking reject no click.
+        /// On click no button on this method it will do particular event.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public void rejectno_Clicked(object sender, System.EventArgs e)
+        {
+            Confirmation.IsVisible = false;
+            showrejectoverlay.IsVisible = false;
+        }
+        #endregion
+
+        #region Reject Yes Click
+        /// <summary>
+        /// This methid eill execute by clicking reject yes click.
+        /// On click yes button on this method it will do particular event.
+        /// on some events this will try to do connivty and shoud perform the async method trigggethrough it.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public async void rejectyes_Clicked(object sender, System.EventArgs e)
+        {
+            // First up to 16 one-second polls of the network flag, while the settings change
+            // succeeds. If that fails, up to 4 Wi-Fi checks two seconds apart. The reject runs
+            // afterwards whatever the outcome.
+            if (Network.Instance.IsNetworkError)
+            {
+                bool res = DependencyServicesHelper.ChangeWifiMobileDataSettingStatuses(false);
+
+                int i = 0;
+
+                while (i <= 15)
+                {
+                    if (res)
+                    {
+                        await Task.Delay(1000);
+                        if (!Network.Instance.IsNetworkError)
+                        {
+                            res = true;
+                            break;
+                        }
+                    }
+                    else
+                    {
+                        res = false;
+                        break;
+                    }
+                    i++;
+                }
+
+                if (!res)
+                {
+                    State state = State.Connecting;
+
+                    int count = 0;
+
+                    while (count <= 3)
+                    {
+                        await Task.Delay(2000);
+
+                        state = DependencyService.Get<IWifiManager>().WifiNetConnectivity();
+                        if (state != State.Disconnected)
+                        {
+                            res = true;
+                            break;
+                        }
+                        count++;
+                    }
+
+                }
+            }
+
+            // Rejection is not blocked on connectivity. ExecuteRejectRide then gates on GPS alone.
+            ExecuteRejectRide();
+        }
+        private void ExecuteRejectRide()
+        {
+            bool res = DependencyServicesHelper.StartLocationUpdates(drivermobilenumber, string.Empty, false, true);
+
+            if (res)
+            {
+                // This Task.Delay is not awaited, so the location is read straight away with no
+                // wait.
+                Task.Delay(2000);
+                Android.Locations.Location ListClass = DependencyServicesHelper.GetCurrentLocation();
+
+                // A missing fix, or one at exactly 0,0, counts as GPS not ready yet. The driver is
+                // asked to retry and nothing is sent.
+                if (ListClass is null || (ListClass.Latitude == 0 && ListClass.Longitude == 0))
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        PopupNavigation.PushAsync(new NormalOkAlert("Enabling and Reading GPS location details, Kindly try after for few seconds.", false));
+                    });
+                }
+                else
+                {
+                    // 2 marks a reject. ReasonId and reason go with it, and their values are
+                    // whatever this page holds when the call runs.
+                    result = AcceptRejectRideLogService(2, ReasonId.ToString(), reason);
+
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        if (result == 1)
+                        {
+                            await Navigation.PushAsync(new HomePage("108", null));
+                        }
+                        else if (result == 2)
+                        {
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false)
+                            {
+                                Topic = "Re-Scheduled!",
+                                resID = result
+                            });
+                        }
+                        else if (result == 3)
+                        {
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false)
+                            {
+                                Topic = "Cancelled",
+                                resID = result
+                            });
+                        }
+                        else if (result == 4)
+                        {
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                        }
+                        else if (result == 5)
+                        {
+                            DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
+                        }
+                        else if (result == 7)
+                        {
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                        }
+                        else if (result == 8)
+                        {
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                        }
+                        else if (result == 0)
+                        {
+                            // On success the main page is replaced with HomePage instead of
+                            // pushed, which clears the back stack so the request cannot be
+                            // reopened.
+                            await PopupNavigation.PushAsync(new NormalOkAlert("Trip rejected successfully.", false)
+                            {
+                                OKButtonCLicked = async () =>
+                                {
+                                    App.Current.MainPage = new HomePage("108", null);
+                                    await Task.Delay(0500);
+                                }
+                            });
+                        }
+                        else if (result == 109)
+                        {
+                            DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
+                        }
+                        else
+                        {
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(100), false));
+                        }
+                    });
+                }
+            }
+            else
+            {
+                // When location updates cannot be started, OK opens the device GPS settings.
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+
+                    await PopupNavigation.PushAsync(new NormalOkAlert("Please enable the GPS Service, Kindly follow the below points", false)
+                    {
+                        OKButtonCLicked = () =>
+                        {
+                            DependencyServicesHelper.OpenGPSSettingPage();
+                        }
+                    });
+
+                });
+            }
+        }
+        #endregion
+    }
+
+}

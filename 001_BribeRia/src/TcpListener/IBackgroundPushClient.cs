@@ -1,0 +1,10 @@
+namespace BribeRia.TcpListener
+{
+    public interface IBackgroundPushClient
+    {
+        /// <summary>
+        /// Sets up tracking data for push delivery in the background.
+        /// </summary>
+        void InitPushTrackingData();
+    }
+}

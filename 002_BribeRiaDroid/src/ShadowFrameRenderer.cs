@@ -1,0 +1,30 @@
+using System;
+using Android.Content;
+using BribeRia.Droid;
+using BribeRia.Forms;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+
+namespace BribeRia.Droid
+{
+    public class ShadowFrameRenderer: FrameRenderer
+    {      
+        protected override void OnElementChanged(ElementChangedEventArgs<Frame> e)
+        {
+            try
+            {
+                base.OnElementChanged(e);
+                // NewElement is null when the renderer is detached from its frame, so the
+                // background is only set while one is attached.
+                if (e.NewElement != null)
+                {
+                    ViewGroup.SetBackgroundResource(2130837924);
+                }
+            }
+            catch(Exception ex)
+            {                
+            }
+        }
+    }
+}
