@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using BribeRia.Constants;
-using BribeRia.DataBase;
 using BribeRia.HelperClasses;
 using BribeRia.Interfaces;
 using BribeRia.ModelClasses;

@@ -1,10 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using BribeRia.Core;
-using BribeRia.Core.API;
-using BribeRia.Core.Models;
 using BribeRia.PopupClasses;
-using BribeRia.Services;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

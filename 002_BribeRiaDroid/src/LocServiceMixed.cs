@@ -7,7 +7,6 @@ using Android.App;
 using Android.Runtime;
 using Xamarin.Forms;
 using BribeRia.Interfaces;
-using BribeRia.Utilities;
 using Android.Content.PM;
 using Android.OS;
 using System.Timers;

@@ -8,7 +8,6 @@ using Firebase.Iid;
 using Android.Util;
 using BribeRia.Interfaces;
 using System;
-using BribeRia.Droid.HelperClasses;
 using BribeRia.Droid.Permissions;
 using Java.IO;
 using BribeRia.HelperClasses;

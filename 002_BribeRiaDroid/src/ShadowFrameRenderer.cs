@@ -1,7 +1,6 @@
 using System;
 using Android.Content;
 using BribeRia.Droid;
-using BribeRia.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 

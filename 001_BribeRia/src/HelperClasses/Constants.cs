@@ -1,6 +1,5 @@
 using System;
 using static BribeRia.HelperClasses.Constants;
-using BribeRia.CommonMethods;
 
 namespace BribeRia.HelperClasses
 {

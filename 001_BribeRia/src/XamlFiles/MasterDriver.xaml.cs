@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using BribeRia.ConfigurationClass;
 using BribeRia.HelperClasses;
-using BribeRia.Mob_ApiClasses;
 using BribeRia.ModelClasses;
 using System;
 using System.Collections.Generic;

@@ -4,10 +4,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using BribeRia.DataContainers;
 using BribeRia.ConfigurationClass;
-using BribeRia.RESTComm;
-using BribeRia.DAO;
 using BribeRia.Interfaces;
 using BribeRia.HelperClasses;
 

@@ -4,7 +4,6 @@ using BribeRia.HelperClasses;
 using BribeRia.Interfaces;
 using BribeRia.ModelClasses;
 using BribeRia.PopupClasses;
-using BribeRia.SQLiteFiles;
 using Newtonsoft.Json;
 using SQLite;
 using System;

@@ -2,11 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using BribeRia.DependencyInterfaces;
-using BribeRia.Helpers;
 using BribeRia.Interfaces;
 using BribeRia.ModelClasses;
-using BribeRia.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,10 +1,6 @@
-using BribeRia.Data;
-using BribeRia.Data.Objects;
-using BribeRia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
-using BribeRia.Controllers;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using BribeRia.Interfaces;

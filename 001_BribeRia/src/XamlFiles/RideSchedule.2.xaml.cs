@@ -1,15 +1,10 @@
 using Android.Content;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using BribeRia.AuthenticationClasses;
-using BribeRia.DataBaseModel;
 using BribeRia.HelperClasses;
 using BribeRia.Interfaces;
 using BribeRia.ModelClasses;
-using BribeRia.NetworkHandler;
-using BribeRia.NotificationSupport;
 using BribeRia.XamlFiles;
-using PCLStorage;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;

@@ -3,10 +3,8 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 
-using BribeRia.SQLiteTablesClasses;
 using BribeRia.ModelClasses;
 using BribeRia.HelperClasses;
-using BribeRia.ControlClasses;
 using Rg.Plugins.Popup.Services;
 using System.Globalization;
 using BribeRia.Interfaces;

@@ -1,4 +1,3 @@
-using IntuitiveEmbedded;
 using BribeRia.ConfigurationClass;
 using BribeRia.HelperClasses;
 using BribeRia.Interfaces;

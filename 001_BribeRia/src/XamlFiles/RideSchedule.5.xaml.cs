@@ -5,7 +5,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 
 using System.Runtime.CompilerServices;
-using BribeRia.PCL_interfaces;
 using BribeRia.Interfaces;
 
 using Xamarin.Forms.Xaml;
