@@ -96,6 +96,23 @@ namespace BribeRia
             DependencyService.Get<IOTLocationService>().SetLocationEnabled();
         }
 
+        /// <summary>
+        /// Opens the device's location settings.
+        /// </summary>
+        public static void OpenGPSSettingPage()
+        {
+            DependencyService.Get<IOTLocationService>().SetLocationEnabled();
+        }
+
+        /// <summary>
+        /// An app can't switch Wi-Fi or mobile data itself, so this only reports whether a data
+        /// connection is up (true) or still has to be turned on by the driver (false).
+        /// </summary>
+        public static bool ChangeWifiMobileDataSettingStatuses(bool isEnable)
+        {
+            return DependencyService.Get<IReadPhoneDetailsService>().CheckDataStatus();
+        }
+
         public static void LaunchNavigation(string lat,string lng)
         {
             DependencyService.Get<IOTLocationService>().LaunchNavigation(lat,lng);

@@ -36,4 +36,17 @@ namespace BribeRia
             return false;
         }
     }
+
+    /// <summary>
+    /// An event argument that carries one value.
+    /// </summary>
+    public class EventArgs<T> : System.EventArgs
+    {
+        public EventArgs(T value)
+        {
+            Value = value;
+        }
+
+        public T Value { get; private set; }
+    }
 }

@@ -46,7 +46,7 @@ namespace BribeRia.HelperClasses
                     return noGPSSignal;
                 }
 
-                Android.Locations.Location orgln = new Location("");
+                Android.Locations.Location orgln = new Android.Locations.Location("");
                 orgln.Latitude = pickdroplat;
                 orgln.Longitude = pickdroplng;
                 // The current coordinates are exposed only after a usable fix is confirmed, so the
@@ -122,7 +122,7 @@ namespace BribeRia.HelperClasses
                     return noGPSSignal;
                 }
 
-                Android.Locations.Location orgln = new Location("");
+                Android.Locations.Location orgln = new Android.Locations.Location("");
                 orgln.Latitude = pickdroplat;
                 orgln.Longitude = pickdroplng;
                 var flDistance = DependencyServicesHelper.CalculateDistance(orgln, lcObjGPS) / 1000;
@@ -185,7 +185,7 @@ namespace BribeRia.HelperClasses
                     return noGPSSignal;
                 }
 
-                Android.Locations.Location orgln = new Location("");
+                Android.Locations.Location orgln = new Android.Locations.Location("");
                 orgln.Latitude = pickdroplat;
                 orgln.Longitude = pickdroplng;
                 Latitude = lcObjGPS.Latitude.ToString();
@@ -912,6 +912,15 @@ namespace BribeRia.HelperClasses
                     if (!string.IsNullOrEmpty(GetMobileDetails.ReadTempField("DeviationTriggerInMinutes")))
                     {
                         ConfigurationHelper.DeviationTriggerInMinutes = Convert.ToInt32(GetMobileDetails.ReadTempField("DeviationTriggerInMinutes"));
+                    }
+                    if (!string.IsNullOrEmpty(GetMobileDetails.ReadTempField("GPS_Interval_Sec")))
+                    {
+                        // Seconds in the temp file; the location requests take milliseconds.
+                        ConfigurationHelper.GPS_Interval_Sec = Convert.ToInt64(GetMobileDetails.ReadTempField("GPS_Interval_Sec")) * 1000;
+                    }
+                    if (!string.IsNullOrEmpty(GetMobileDetails.ReadTempField("GPS_CurrLoc_Accuracy")))
+                    {
+                        ConfigurationHelper.GPS_CurrLoc_Accuracy = Convert.ToDouble(GetMobileDetails.ReadTempField("GPS_CurrLoc_Accuracy"));
                     }
 
                     //to proceed convation

@@ -301,6 +301,18 @@ namespace BribeRia.HelperClasses
         public const string driver_Inactive = "151";
 
         /// <summary>
+        /// The same codes under the names the profile page reads: session expired, no data
+        /// connection.
+        /// </summary>
+        public const string LoginAuthenticationFailedCode = server_sessionExpiredCode;
+        public const string NetWorkErrorCode = No_GPRS_errorCode;
+
+        public static class ServiceEndPoints
+        {
+            public const string GetDriverProfile = "/988-SP1/restservices/rest/GetDriverProfile/";
+        }
+
+        /// <summary>
         /// Server response codes 0 to 8 are business outcomes of a trip request. From 95 upward
         /// they are transport or app-level conditions, and 100 to 115, 150 and 151 mirror the
         /// string codes above.
@@ -526,6 +538,20 @@ namespace BribeRia.HelperClasses
             Is_Fused_Enabled = 3,
             Is_Screen_Enabled = 4,
             Is_Screen_Disabled = 5,
+            /// <summary>
+            /// The names the Android receivers send, each the same value as its Is_* state.
+            /// Without Play Services the GPS dialog can't open, which pages show as location off.
+            /// </summary>
+            NoDataConnection = Is_Network_Disabled,
+            NETWORK_ERROR_BROADCAST_RECEIVER = Is_Network_Disabled,
+            DataConnectionAvailable = Is_NetWork_Enabled,
+            NETWORK_RESTORED_BROADCAST_RECEIVER = Is_NetWork_Enabled,
+            ENABLE_LOCATION_ERROR_BROADCAST_RECEIVER = Is_Fused_Disabled,
+            Unable_to_Change_GPS_status_in_Vital_Page = Is_Fused_Disabled,
+            Unable_to_Change_GPS_status_in_sequence = Is_Fused_Disabled,
+            PROVIDERS_CHANGED_BROADCAST_RECEIVER = Is_Fused_Enabled,
+            SCREEN_ON_BROADCAST_RECEIVER = Is_Screen_Enabled,
+            SCREEN_OFF_BROADCAST_RECEIVER = Is_Screen_Disabled,
         };
 
         /// <summary>
@@ -537,6 +563,31 @@ namespace BribeRia.HelperClasses
         public const string flag_OTP_Not_Matched = "OTP_NOT_MATCHED";
 
         public const string flag_OTP = "OTP";
+
+        #region Diagnostics
+        public static DateTime GMTCurrentDateTime
+        {
+            get { return DateTime.UtcNow; }
+        }
+
+        public static void Print(string message)
+        {
+            System.Diagnostics.Debug.WriteLine(message);
+        }
+
+        /// <summary>
+        /// No analytics service is linked; screen names go to the debug output.
+        /// </summary>
+        public static readonly ScreenTracker _mGoogleAnalyticsHelper = new ScreenTracker();
+
+        public class ScreenTracker
+        {
+            public void ScreenTrack(string screenName)
+            {
+                Print(screenName);
+            }
+        }
+        #endregion
 
         /// <summary>
         /// Maps a trip status id to the toast text shown when the trip cannot be acted on as

@@ -72,6 +72,32 @@ namespace BribeRia.HelperClasses
         }
 
         /// <summary>
+        /// The driver's trips of today (GET GetRideSchedule) as the array of rows that
+        /// GetAllTripsMappedToDriver reads; "FAIL" and the error code when the call fails. The
+        /// flag does not change the call.
+        /// </summary>
+        public async Task<string> GetSchedules(string mobileNo, bool isRefresh)
+        {
+            try
+            {
+                await AsyncGetCall("988-SP1/restservices/rest/GetRideSchedule/" + mobileNo + "/" + DateTime.Now.ToString(Constants.date_Format));
+                if (ServiceOutput.ServiceInstance.SuccessStatus)
+                {
+                    return JsonConvert.SerializeObject(JsonConvert.DeserializeObject<FullTrips>(ServiceOutput.ServiceInstance.Content).TripCollection);
+                }
+                return "FAIL " + ServiceOutput.ServiceInstance.Content;
+            }
+            catch (Exception ex)
+            {
+                if (ConfigurationHelper.IsHttpLogExcepEnabled)
+                {
+                    ExceptionLogService(ex);
+                }
+                return "FAIL " + Constants.server_exceptionCode;
+            }
+        }
+
+        /// <summary>
         /// Always returns true; success or failure is reported only through
         /// ServiceOutput.ServiceInstance, so callers must read SuccessStatus rather than the
         /// returned value.
@@ -130,7 +156,7 @@ namespace BribeRia.HelperClasses
                                             tag = GetResponseHeaderAuthToken(response);
                                             if (tag != token)
                                             {
-                                                GetalvoZoDetails.UpdateToken(tag);
+                                                GetMobileDetails.UpdateToken(tag);
                                             }
                                             result = value.ResultValue;
                                             ServiceOutput.ServiceInstance.Content = result;
@@ -376,7 +402,7 @@ namespace BribeRia.HelperClasses
                                                 {
                                                     ValidationObject Details = JsonConvert.DeserializeObject<ValidationObject>(result);
                                                     Collection<ConfigDetails> configValidate = JsonConvert.DeserializeObject<Collection<ConfigDetails>>(Details.ConfigDetails);
-                                                    GetalvoZoDetails.SetTempFile(tag, phone, configValidate);
+                                                    GetMobileDetails.SetTempFile(tag, phone, configValidate);
                                                     // Static configuration values are reloaded right
                                                     // after the temp file is rewritten so later calls
                                                     // use the new settings.
@@ -384,7 +410,7 @@ namespace BribeRia.HelperClasses
                                                 }
                                                 else
                                                 {
-                                                    GetalvoZoDetails.UpdateToken(tag);
+                                                    GetMobileDetails.UpdateToken(tag);
                                                 }
                                             }
                                             else if (flag == "AUTHENTICATE")
@@ -395,11 +421,11 @@ namespace BribeRia.HelperClasses
                                                 {
                                                     if (CommonUtility.IsTempFileExist())
                                                     {
-                                                        var tok = GetalvoZoDetails.ReadTempField("Token");
-                                                        var mob = GetalvoZoDetails.ReadTempField("MobileNo");
+                                                        var tok = GetMobileDetails.ReadTempField("Token");
+                                                        var mob = GetMobileDetails.ReadTempField("MobileNo");
                                                         if (!string.IsNullOrEmpty(tok) && !string.IsNullOrEmpty(mob))
                                                         {
-                                                            GetalvoZoDetails.SetTempFile(tok, mob, configValidate);
+                                                            GetMobileDetails.SetTempFile(tok, mob, configValidate);
                                                             CommonUtility.SetConfigValInStaticVars();
                                                         }
                                                     }
@@ -944,7 +970,7 @@ namespace BribeRia.HelperClasses
 
                     // Only trips whose ScheduleType is exactly "Scheduled" count; for example
                     // three scheduled and one other trip give "3 Rides".
-                    var totalRides = (from rides in tripJson where rides.ScheduleType == "Scheduled" select rides.TripID).Count();
+                    var totalRides = (from rides in tripJson where rides.ScheduleType == "Scheduled" select rides.TripNumber).Count();
 
                     allTrips = new FullTrips
                     {

@@ -30,16 +30,19 @@ namespace BribeRia.HelperClasses
             new ResultReturn(){ResultCode=104,ResutlDescription="Network connection error. Please try again."},
             new ResultReturn(){ResultCode=103,ResutlDescription="Network Timeout error. Please try again."},
             new ResultReturn(){ResultCode=-1,ResutlDescription="Success"},
+            new ResultReturn(){ResultCode=105,ResutlDescription="Please Wait..."},
             new ResultReturn(){ResultCode=106,ResutlDescription="Kindly insert the registered SIM in #Slot1"},
             new ResultReturn(){ResultCode=107,ResutlDescription="To Continue, let your device turn on location, which uses Google's location service"},
             new ResultReturn(){ResultCode=110,ResutlDescription="No GPS connectivity. Please enable and try after sometime"},
             new ResultReturn(){ResultCode=111,ResutlDescription="Drop Trip should start inside the Facility"},
             new ResultReturn(){ResultCode=112,ResutlDescription="Kindly refresh the page"},
             new ResultReturn(){ResultCode=108,ResutlDescription="Please close the app and Login again"},
+            new ResultReturn(){ResultCode=109,ResutlDescription="Your Network connection failed to connect"},
             new ResultReturn(){ResultCode=113,ResutlDescription="Successfully logged out."},
             new ResultReturn(){ResultCode=114,ResutlDescription="Distance is currently not available\r\n\r\n 1.Distance computation might be in progress, Please check later.\r\n \r\n (or)\r\n \r\n 2.Due to in-accurate GPS signals distance not available. "},
             new ResultReturn(){ResultCode=115,ResutlDescription="Distance is currently not available\r\n\r\n 1.Due to trip is not executed distance is not available. \r\n \r\n (or)\r\n \r\n 2.Due to in-accurate GPS signals distance not available. "},
-            new ResultReturn(){ResultCode=150,ResutlDescription="Server Connection Failed. Please try again."}
+            new ResultReturn(){ResultCode=150,ResutlDescription="Server Connection Failed. Please try again."},
+            new ResultReturn(){ResultCode=151,ResutlDescription="Your mobile number is not registered with us.Try with a registered number."}
         };
 
         public  string  getEnumKey(int value, int actionType, string frompage)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json;
 
 namespace BribeRia.ModelClasses
@@ -91,6 +92,21 @@ namespace BribeRia.ModelClasses
 
         [JsonProperty(PropertyName = "IsGPSBasedCalculationDone")]
         public bool IsGPSBasedCalculationDone { get; set; }
+
+        /// <summary>
+        /// Set by the app when the trip is opened; the server does not send it.
+        /// </summary>
+        [JsonIgnore]
+        public string SessionID { get; set; }
+
+        /// <summary>
+        /// The row's fields as label and value, for finding a tapped row by its trip number.
+        /// </summary>
+        [JsonIgnore]
+        public List<FieldClass> Lstfieldclass
+        {
+            get { return new List<FieldClass> { new FieldClass { Label = "Trip Number", Field = TripNumber } }; }
+        }
 
 
 

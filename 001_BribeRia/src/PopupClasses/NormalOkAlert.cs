@@ -10,8 +10,36 @@ namespace BribeRia.PopupClasses
     {
         public static string Desc = string.Empty;
         public static bool isPopupshowing = false; 
+        StackLayout popupLayout;
+        string topic;
 
-        public NormalOkAlert(string desc,bool isClose)
+        /// <summary>
+        /// Title shown above the message.
+        /// </summary>
+        public string Topic
+        {
+            get { return topic; }
+            set
+            {
+                topic = value;
+                if (popupLayout != null && !string.IsNullOrEmpty(value))
+                {
+                    popupLayout.Children.Insert(0, new Label { Text = value, FontSize = 20, FontAttributes = FontAttributes.Bold, TextColor = Color.Black, HorizontalTextAlignment = TextAlignment.Start });
+                }
+            }
+        }
+
+        /// <summary>
+        /// The result code the message was built from.
+        /// </summary>
+        public int resID { get; set; }
+
+        /// <summary>
+        /// Runs after OK has closed the pop-up.
+        /// </summary>
+        public Action OKButtonCLicked { get; set; }
+
+        public NormalOkAlert(string desc,bool isClose = false)
         {
             try
             {
@@ -40,7 +68,7 @@ namespace BribeRia.PopupClasses
                     HorizontalOptions = LayoutOptions.Center,
                     BackgroundColor = Color.Transparent
                 };
-                StackLayout popupLayout = new StackLayout()
+                popupLayout = new StackLayout()
                 {
                     Children = { new Label { Text = desc, FontSize = 18, TextColor = Color.Black, HorizontalTextAlignment = TextAlignment.Start }, stcKCarType },
                     VerticalOptions = LayoutOptions.Center,
@@ -68,6 +96,7 @@ namespace BribeRia.PopupClasses
             try
             {
                await PopupNavigation.PopAsync();
+               OKButtonCLicked?.Invoke();
                
             }
             catch(Exception ex)

@@ -1,0 +1,10 @@
+namespace BribeRia.Interfaces
+{
+    public interface IServiceHelper
+    {
+        /// <summary>
+        /// Opens the dialler on the number, as DependencyServicesHelper.DialNumber does.
+        /// </summary>
+        void GetCallDial(string number);
+    }
+}
