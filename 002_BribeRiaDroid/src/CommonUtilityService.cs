@@ -8,6 +8,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Threading;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BribeRia.Droid.CommonUtilityService))]
+
 namespace BribeRia.Droid
 {
    public class CommonUtilityService :Interfaces.ICommonUtilityService

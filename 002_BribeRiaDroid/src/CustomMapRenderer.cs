@@ -11,6 +11,7 @@ using Java.Util;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Maps.Android;
+using Xamarin.Forms.Platform.Android;
 using BribeRia.Droid;
 using ConfigurationHelper = BribeRia.ConfigurationClass.ConfigurationHelper;
 using BribeRia.ModelClasses;

@@ -13,6 +13,8 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using Android.Locations;
 
+[assembly: Dependency(typeof(BribeRia.Droid.GPSReceiver))]
+
 namespace BribeRia.Droid
 {
     /// <summary>

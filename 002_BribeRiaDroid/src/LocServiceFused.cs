@@ -1,5 +1,6 @@
 using System;
 using Android.App;
+using Android.Gms.Common;
 using Android.Gms.Common.Apis;
 using Android.Gms.Location;
 using Android.Locations;

@@ -24,6 +24,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Com.Google.Android.Gms.Auth.Api.Phone;
 
+[assembly: ExportRenderer(typeof(CustomRadioButton), typeof(BribeRia.Droid.RadioButtonRenderer))]
+
 namespace BribeRia.Droid
 {
     [Activity(Icon = "@drawable/caricon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation, ScreenOrientation = ScreenOrientation.Portrait)]
@@ -69,6 +71,8 @@ namespace BribeRia.Droid
             ToolbarResource = Resource.Layout.Toolbar;
 
             Forms.Init(this, bundle);
+            // The shared code reaches Firebase through IFirebaseNotificationManager: this running activity.
+            DependencyService.RegisterSingleton<IFirebaseNotificationManager>(this);
 
             Xamarin.FormsMaps.Init(this, bundle);
 
@@ -102,6 +106,7 @@ namespace BribeRia.Droid
         private void loadApplicationAfterUserPermissions()
         {
             App.Database.SetdatafromSQLLite();
+            ((OTLocationService)DependencyService.Get<IOTLocationService>()).InitializeLocationManager();
             RegisterReceivers(true);
             SubscribeCommonReceivers();
             // Keeps the screen on for as long as this window is visible.

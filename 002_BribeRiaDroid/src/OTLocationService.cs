@@ -14,6 +14,8 @@ using Android.Support.V4.App;
 using Android.Content.PM;
 using Android.Gms.Common.Apis;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BribeRia.Droid.OTLocationService))]
+
 namespace BribeRia.Droid
 {
 	/// <summary>

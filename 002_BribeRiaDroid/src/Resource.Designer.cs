@@ -2,10 +2,485 @@
 
 namespace BribeRia.Droid
 {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
     public partial class Resource
     {
+        
+        static Resource()
+        {
+            global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+        }
+        
+        public partial class Array
+        {
+            
+            // aapt resource value: 0x7F0A0000
+            public const int refresh_colors = 2131361792;
+            
+            static Array()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Array()
+            {
+            }
+        }
+        
+        public partial class Color
+        {
+            
+            // aapt resource value: 0x7F0B0000
+            public const int colorAccent = 2131427328;
+            
+            // aapt resource value: 0x7F0B0001
+            public const int colorPrimary = 2131427329;
+            
+            // aapt resource value: 0x7F0B0002
+            public const int colorPrimaryDark = 2131427330;
+            
+            // aapt resource value: 0x7F0B0003
+            public const int colorSecondaryDark = 2131427331;
+            
+            static Color()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Color()
+            {
+            }
+        }
+        
+        public partial class Drawable
+        {
+            
+            // aapt resource value: 0x7F020000
+            public const int allerex = 2130837504;
+            
+            // aapt resource value: 0x7F020001
+            public const int arrivalicon = 2130837505;
+            
+            // aapt resource value: 0x7F020002
+            public const int arrow1 = 2130837506;
+            
+            // aapt resource value: 0x7F020003
+            public const int backbtn = 2130837507;
+            
+            // aapt resource value: 0x7F020004
+            public const int call = 2130837508;
+            
+            // aapt resource value: 0x7F020005
+            public const int cancel = 2130837509;
+            
+            // aapt resource value: 0x7F020006
+            public const int caricon = 2130837510;
+            
+            // aapt resource value: 0x7F020007
+            public const int departingicon = 2130837511;
+            
+            // aapt resource value: 0x7F020008
+            public const int dottedline = 2130837512;
+            
+            // aapt resource value: 0x7F020009
+            public const int drivericon = 2130837513;
+            
+            // aapt resource value: 0x7F02000A
+            public const int eight = 2130837514;
+            
+            // aapt resource value: 0x7F02000B
+            public const int eighteen = 2130837515;
+            
+            // aapt resource value: 0x7F02000C
+            public const int eleven = 2130837516;
+            
+            // aapt resource value: 0x7F02000D
+            public const int escorts = 2130837517;
+            
+            // aapt resource value: 0x7F02000E
+            public const int facility = 2130837518;
+            
+            // aapt resource value: 0x7F02000F
+            public const int fifteen = 2130837519;
+            
+            // aapt resource value: 0x7F020010
+            public const int fifty = 2130837520;
+            
+            // aapt resource value: 0x7F020011
+            public const int five = 2130837521;
+            
+            // aapt resource value: 0x7F020012
+            public const int four = 2130837522;
+            
+            // aapt resource value: 0x7F020013
+            public const int fourteen = 2130837523;
+            
+            // aapt resource value: 0x7F020014
+            public const int fourty = 2130837524;
+            
+            // aapt resource value: 0x7F020015
+            public const int fourtyeight = 2130837525;
+            
+            // aapt resource value: 0x7F020016
+            public const int fourtyfive = 2130837526;
+            
+            // aapt resource value: 0x7F020017
+            public const int fourtyfour = 2130837527;
+            
+            // aapt resource value: 0x7F020018
+            public const int fourtynine = 2130837528;
+            
+            // aapt resource value: 0x7F020019
+            public const int fourtyone = 2130837529;
+            
+            // aapt resource value: 0x7F02001A
+            public const int fourtyseven = 2130837530;
+            
+            // aapt resource value: 0x7F02001B
+            public const int fourtysix = 2130837531;
+            
+            // aapt resource value: 0x7F02001C
+            public const int fourtythree = 2130837532;
+            
+            // aapt resource value: 0x7F02001D
+            public const int fourtytwo = 2130837533;
+            
+            // aapt resource value: 0x7F02001E
+            public const int greencircle = 2130837534;
+            
+            // aapt resource value: 0x7F02001F
+            public const int info = 2130837535;
+            
+            // aapt resource value: 0x7F020020
+            public const int infoicon = 2130837536;
+            
+            // aapt resource value: 0x7F020021
+            public const int locationfinal = 2130837537;
+            
+            // aapt resource value: 0x7F020022
+            public const int navigation = 2130837538;
+            
+            // aapt resource value: 0x7F020023
+            public const int nine = 2130837539;
+            
+            // aapt resource value: 0x7F020024
+            public const int nineteen = 2130837540;
+            
+            // aapt resource value: 0x7F020025
+            public const int oatOne = 2130837541;
+            
+            // aapt resource value: 0x7F020026
+            public const int one = 2130837542;
+            
+            // aapt resource value: 0x7F020027
+            public const int profile = 2130837543;
+            
+            // aapt resource value: 0x7F020028
+            public const int redcircle = 2130837544;
+            
+            // aapt resource value: 0x7F020029
+            public const int scheduled = 2130837545;
+            
+            // aapt resource value: 0x7F02002A
+            public const int seven = 2130837546;
+            
+            // aapt resource value: 0x7F02002B
+            public const int seventeen = 2130837547;
+            
+            // aapt resource value: 0x7F02002C
+            public const int signout = 2130837548;
+            
+            // aapt resource value: 0x7F02002D
+            public const int six = 2130837549;
+            
+            // aapt resource value: 0x7F02002E
+            public const int sixteen = 2130837550;
+            
+            // aapt resource value: 0x7F02002F
+            public const int specifics = 2130837551;
+            
+            // aapt resource value: 0x7F020030
+            public const int ten = 2130837552;
+            
+            // aapt resource value: 0x7F020031
+            public const int thirteen = 2130837553;
+            
+            // aapt resource value: 0x7F020032
+            public const int thirty = 2130837554;
+            
+            // aapt resource value: 0x7F020033
+            public const int thirtyeight = 2130837555;
+            
+            // aapt resource value: 0x7F020034
+            public const int thirtyfive = 2130837556;
+            
+            // aapt resource value: 0x7F020035
+            public const int thirtyfour = 2130837557;
+            
+            // aapt resource value: 0x7F020036
+            public const int thirtynine = 2130837558;
+            
+            // aapt resource value: 0x7F020037
+            public const int thirtyone = 2130837559;
+            
+            // aapt resource value: 0x7F020038
+            public const int thirtyseven = 2130837560;
+            
+            // aapt resource value: 0x7F020039
+            public const int thirtysix = 2130837561;
+            
+            // aapt resource value: 0x7F02003A
+            public const int thirtythree = 2130837562;
+            
+            // aapt resource value: 0x7F02003B
+            public const int thirtytwo = 2130837563;
+            
+            // aapt resource value: 0x7F02003C
+            public const int three = 2130837564;
+            
+            // aapt resource value: 0x7F02003D
+            public const int twelve = 2130837565;
+            
+            // aapt resource value: 0x7F02003E
+            public const int twenty = 2130837566;
+            
+            // aapt resource value: 0x7F02003F
+            public const int twentyeight = 2130837567;
+            
+            // aapt resource value: 0x7F020040
+            public const int twentyfive = 2130837568;
+            
+            // aapt resource value: 0x7F020041
+            public const int twentyfour = 2130837569;
+            
+            // aapt resource value: 0x7F020042
+            public const int twentynine = 2130837570;
+            
+            // aapt resource value: 0x7F020043
+            public const int twentyone = 2130837571;
+            
+            // aapt resource value: 0x7F020044
+            public const int twentyseven = 2130837572;
+            
+            // aapt resource value: 0x7F020045
+            public const int twentysix = 2130837573;
+            
+            // aapt resource value: 0x7F020046
+            public const int twentythree = 2130837574;
+            
+            // aapt resource value: 0x7F020047
+            public const int twentytwo = 2130837575;
+            
+            // aapt resource value: 0x7F020048
+            public const int two = 2130837576;
+            
+            static Drawable()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Drawable()
+            {
+            }
+        }
+        
+        public partial class Layout
+        {
+            
+            // aapt resource value: 0x7F030000
+            public const int Tabbar = 2130903040;
+            
+            // aapt resource value: 0x7F030001
+            public const int Toolbar = 2130903041;
+            
+            static Layout()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Layout()
+            {
+            }
+        }
+        
+        public partial class String
+        {
+            
+            // aapt resource value: 0x7F0C0000
+            public const int app_name = 2131492864;
+            
+            // aapt resource value: 0x7F0C0001
+            public const int geofence_not_available = 2131492865;
+            
+            // aapt resource value: 0x7F0C0002
+            public const int geofence_status_unknown = 2131492866;
+            
+            // aapt resource value: 0x7F0C0003
+            public const int geofence_too_many_geofences = 2131492867;
+            
+            // aapt resource value: 0x7F0C0004
+            public const int geofence_too_many_pending_intents = 2131492868;
+            
+            // aapt resource value: 0x7F0C0005
+            public const int google_app_id = 2131492869;
+            
+            // aapt resource value: 0x7F0C0006
+            public const int google_gcm_senderid = 2131492870;
+            
+            static String()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private String()
+            {
+            }
+        }
+        
+        public partial class Style
+        {
+            
+            // aapt resource value: 0x7F0D0000
+            public const int MainTheme = 2131558400;
+            
+            // aapt resource value: 0x7F0D0001
+            public const int MainTheme_Base = 2131558401;
+            
+            // aapt resource value: 0x7F0D0002
+            public const int Theme_Splash = 2131558402;
+            
+            static Style()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Style()
+            {
+            }
+        }
+        
         public partial class Styleable
         {
+            
+            public static int[] ActionBar;
+            
+            public static int[] ActionBarLayout;
+            
+            public static int[] ActionMenuItemView;
+            
+            public static int[] ActionMode;
+            
+            public static int[] ActivityChooserView;
+            
+            public static int[] AlertDialog;
+            
+            public static int[] AppBarLayout;
+            
+            public static int[] AppBarLayoutStates;
+            
+            public static int[] AppBarLayout_Layout;
+            
+            public static int[] AppCompatImageView;
+            
+            public static int[] AppCompatSeekBar;
+            
+            public static int[] AppCompatTextHelper;
+            
+            public static int[] AppCompatTextView;
+            
+            public static int[] AppCompatTheme;
+            
+            public static int[] BottomNavigationView;
+            
+            public static int[] BottomSheetBehavior_Layout;
+            
+            public static int[] ButtonBarLayout;
+            
+            public static int[] CardView;
+            
+            public static int[] CollapsingToolbarLayout;
+            
+            public static int[] CollapsingToolbarLayout_Layout;
+            
+            public static int[] ColorStateListItem;
+            
+            public static int[] CompoundButton;
+            
+            public static int[] CoordinatorLayout;
+            
+            public static int[] CoordinatorLayout_Layout;
+            
+            public static int[] DesignTheme;
+            
+            public static int[] DrawerArrowToggle;
+            
+            public static int[] FloatingActionButton;
+            
+            public static int[] FloatingActionButton_Behavior_Layout;
+            
+            public static int[] FontFamily;
+            
+            public static int[] FontFamilyFont;
+            
+            public static int[] ForegroundLinearLayout;
+            
+            public static int[] LinearLayoutCompat;
+            
+            public static int[] LinearLayoutCompat_Layout;
+            
+            public static int[] ListPopupWindow;
+            
+            public static int[] LoadingImageView;
+            
+            public static int[] MapAttrs;
+            
+            public static int[] MediaRouteButton;
+            
+            public static int[] MenuGroup;
+            
+            public static int[] MenuItem;
+            
+            public static int[] MenuView;
+            
+            public static int[] NavigationView;
+            
+            public static int[] PopupWindow;
+            
+            public static int[] PopupWindowBackgroundState;
+            
+            public static int[] RecycleListView;
+            
+            public static int[] RecyclerView;
+            
+            public static int[] ScrimInsetsFrameLayout;
+            
+            public static int[] ScrollingViewBehavior_Layout;
+            
+            public static int[] SearchView;
+            
+            public static int[] SignInButton;
+            
+            public static int[] SnackbarLayout;
+            
+            public static int[] Spinner;
+            
+            public static int[] SwitchCompat;
+            
+            public static int[] TabItem;
+            
+            public static int[] TabLayout;
+            
+            public static int[] TextAppearance;
+            
+            public static int[] TextInputLayout;
+            
+            public static int[] Toolbar;
+            
+            public static int[] View;
+            
+            public static int[] ViewBackgroundHelper;
+            
+            public static int[] ViewStubCompat;
             
             static Styleable()
             {

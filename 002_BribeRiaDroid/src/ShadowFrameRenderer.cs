@@ -4,6 +4,8 @@ using BribeRia.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(BribeRia.ModelClasses.ShadowFrame), typeof(BribeRia.Droid.ShadowFrameRenderer))]
+
 
 namespace BribeRia.Droid
 {

@@ -26,6 +26,8 @@ using Com.Google.Android.Gms.Auth.Api.Phone;
 using Android.Gms.Tasks;
 using static Java.Util.Jar.Attributes;
 
+[assembly: Dependency(typeof(BribeRia.Droid.TelephonyManagerService))]
+
 namespace BribeRia.Droid
 {
     /// <summary>
@@ -34,7 +36,7 @@ namespace BribeRia.Droid
     /// one child per recognised config key. Every method builds the path the same way, so keep the
     /// folder and file name identical everywhere.
     /// </summary>
-    public class TelephonyManagerService : BribeRia.Interfaces.IReadPhoneDetailsService
+    public class TelephonyManagerService : BribeRia.Interfaces.IReadPhoneDetailsService, BribeRia.Interfaces.IWifiManager
     {
         protected Android.Gms.Common.Apis.GoogleApiClient mGoogleApiClient;
         protected Android.Gms.Location.LocationRequest mLocationRequest;
@@ -60,7 +62,7 @@ namespace BribeRia.Droid
             try
             {
                 var folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                if (File.Exists(folderPath + "OTTempfile.XML"))
+                if (File.Exists(Path.Combine(folderPath, "OTTempfile.XML")))
                     return true;
                 else
                     return false;
@@ -82,7 +84,7 @@ namespace BribeRia.Droid
                     AuthenticationDetails _authenticationDetails = new AuthenticationDetails();
                     var folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                     XmlDocument myxmldoc = new XmlDocument();
-                    myxmldoc.Load(folderPath + "OTTempfile.XML");
+                    myxmldoc.Load(Path.Combine(folderPath, "OTTempfile.XML"));
 
                     // SetTempFile writes AppDetails as the root, so this normally matches one
                     // node. If there were several, the last one would win.
@@ -118,7 +120,7 @@ namespace BribeRia.Droid
                 {
                     var folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                     XmlDocument myxmldoc = new XmlDocument();
-                    myxmldoc.Load(folderPath + "OTTempfile.XML");
+                    myxmldoc.Load(Path.Combine(folderPath, "OTTempfile.XML"));
 
                     XmlNodeList xnl = myxmldoc.SelectNodes("//AppDetails");
                     string resultPhoneSpecifications = string.Empty;
@@ -146,9 +148,9 @@ namespace BribeRia.Droid
             try
             {
                 var folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                if (File.Exists(folderPath + "OTTempfile.XML"))
+                if (File.Exists(Path.Combine(folderPath, "OTTempfile.XML")))
                 {
-                    File.Delete(folderPath + "OTTempfile.XML");
+                    File.Delete(Path.Combine(folderPath, "OTTempfile.XML"));
                     return true;
                 }
                 else
@@ -169,9 +171,9 @@ namespace BribeRia.Droid
                 var folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 // Deletes the old file first, so config elements from a previous login never
                 // survive into the new one.
-                if (File.Exists(folderPath + "OTTempfile.XML"))
+                if (File.Exists(Path.Combine(folderPath, "OTTempfile.XML")))
                 {
-                    File.Delete(folderPath + "OTTempfile.XML");
+                    File.Delete(Path.Combine(folderPath, "OTTempfile.XML"));
                 }
 
                 XmlDocument myxmldoc = new XmlDocument();
@@ -222,7 +224,7 @@ namespace BribeRia.Droid
                 {
 
                 }
-                myxmldoc.Save(folderPath + "OTTempfile.XML");
+                myxmldoc.Save(Path.Combine(folderPath, "OTTempfile.XML"));
                 // Any exception from RefreshTempFile is caught below as well, so a failed save or
                 // refresh returns null rather than throwing.
                 return RefreshTempFile(token, mobileNo, configdetails);
@@ -244,7 +246,7 @@ namespace BribeRia.Droid
                 AuthenticationDetails _authenticationDetails = new AuthenticationDetails();
                 var folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 XmlDocument myxmldoc = new XmlDocument();
-                myxmldoc.Load(folderPath + "OTTempfile.XML");
+                myxmldoc.Load(Path.Combine(folderPath, "OTTempfile.XML"));
 
                 XmlNodeList xnl = myxmldoc.SelectNodes("//AppDetails");
 
@@ -294,7 +296,7 @@ namespace BribeRia.Droid
 
 
                 }
-                myxmldoc.Save(folderPath + "OTTempfile.XML");
+                myxmldoc.Save(Path.Combine(folderPath, "OTTempfile.XML"));
                 return _authenticationDetails;
             }
             return null;
@@ -311,7 +313,7 @@ namespace BribeRia.Droid
             {
                 var folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 XmlDocument myxmldoc = new XmlDocument();
-                myxmldoc.Load(folderPath + "OTTempfile.XML");
+                myxmldoc.Load(Path.Combine(folderPath, "OTTempfile.XML"));
 
                 XmlNodeList xnl = myxmldoc.SelectNodes("//AppDetails");
 
@@ -323,7 +325,7 @@ namespace BribeRia.Droid
                     xn["Token"].InnerText = token;
 
                 }
-                myxmldoc.Save(folderPath + "OTTempfile.XML");
+                myxmldoc.Save(Path.Combine(folderPath, "OTTempfile.XML"));
             }
         }
 
@@ -369,6 +371,14 @@ namespace BribeRia.Droid
             return false;
         }
 
+
+        /// <summary>
+        /// IWifiManager: the active data connection as CheckDataStatus sees it.
+        /// </summary>
+        public BribeRia.Interfaces.State WifiNetConnectivity()
+        {
+            return CheckDataStatus() ? BribeRia.Interfaces.State.Connected : BribeRia.Interfaces.State.Disconnected;
+        }
 
         public bool IsNetworkHasNoOrPoorConnectivity(NetworkInfo info)
         {

@@ -131,6 +131,29 @@ namespace Android.OS
         }
     }
 
+    public enum BatteryStatus { Unknown = 1, Charging = 2, Discharging = 3, NotCharging = 4, Full = 5 }
+    public enum BatteryPlugged { Ac = 1, Usb = 2, Wireless = 4 }
+
+    public static class BatteryManager
+    {
+        public const string ExtraLevel = "level";
+        public const string ExtraScale = "scale";
+        public const string ExtraStatus = "status";
+        public const string ExtraPlugged = "plugged";
+
+        /// <summary>The battery's state from the device settings, as the sticky broadcast carries it.</summary>
+        internal static Content.Intent StickyIntent()
+        {
+            var battery = Phone.Settings.Battery;
+            var intent = new Content.Intent(Content.Intent.ActionBatteryChanged);
+            intent.PutExtra(ExtraLevel, battery.Percent);
+            intent.PutExtra(ExtraScale, 100);
+            intent.PutExtra(ExtraStatus, (int)(BatteryStatus)Enum.Parse(typeof(BatteryStatus), battery.Status, true));
+            intent.PutExtra(ExtraPlugged, battery.PowerSource == "Battery" ? 0 : (int)(BatteryPlugged)Enum.Parse(typeof(BatteryPlugged), battery.PowerSource, true));
+            return intent;
+        }
+    }
+
     public static class Process
     {
         public static int MyPid() => Phone.Pid;

@@ -54,10 +54,11 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
 
+        /// <summary>Registers the receiver; for the sticky ACTION_BATTERY_CHANGED it returns the battery's state (receiver may be null).</summary>
         public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {
-            lock (Phone.Sync) Phone.Receivers.Add((receiver, filter, false));
-            return null;
+            if (receiver != null) lock (Phone.Sync) Phone.Receivers.Add((receiver, filter, false));
+            return filter.Matches(new Intent(Intent.ActionBatteryChanged)) ? OS.BatteryManager.StickyIntent() : null;
         }
 
         public void UnregisterReceiver(BroadcastReceiver receiver)
@@ -105,6 +106,7 @@ namespace Android.Content
     {
         readonly OS.Bundle _extras = new OS.Bundle();
         public Intent() { }
+        public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
         public Intent(string action) { Action = action; }
         public Intent(string action, Net.Uri uri) { Action = action; Data = uri; }
         public Intent(Context packageContext, Type type) { ComponentType = type; }
@@ -127,6 +129,7 @@ namespace Android.Content
         public Intent PutExtra(string name, Java.Lang.Object value) { _extras.Put(name, value); return this; }
         public Intent PutExtra(string name, Java.Lang.Object[] value) { _extras.Put(name, value); return this; }
         public string GetStringExtra(string name) => _extras.GetString(name);
+        public int GetIntExtra(string name, int defaultValue) => _extras.GetInt(name, defaultValue);
         public bool HasExtra(string name) => _extras.ContainsKey(name);
         public override string ToString() => "Intent { " + (Action ?? ComponentType?.Name) + (Data != null ? " " + Data : "") + " }";
     }
@@ -152,15 +155,6 @@ namespace Android.Content
         public bool Enabled { get; set; }
         public bool Exported { get; set; }
         public string Name { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class IntentFilterAttribute : Attribute
-    {
-        public IntentFilterAttribute(string[] actions) { Actions = actions; }
-        public string[] Actions { get; }
-        public string[] Categories { get; set; }
-        public int Priority { get; set; }
     }
 
     public class DialogClickEventArgs : EventArgs

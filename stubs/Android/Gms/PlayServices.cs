@@ -250,6 +250,9 @@ namespace Com.Google.Android.Gms.Auth.Api.Phone
 {
     public static class SmsRetriever
     {
+        public const string SmsRetrievedAction = global::Android.Gms.Auth.Api.Phone.SmsRetriever.SmsRetrievedAction;
+        public const string ExtraStatus = global::Android.Gms.Auth.Api.Phone.SmsRetriever.ExtraStatus;
+        public const string ExtraSmsMessage = global::Android.Gms.Auth.Api.Phone.SmsRetriever.ExtraSmsMessage;
         public static SmsRetrieverClient GetClient(global::Android.Content.Context context) => new SmsRetrieverClient();
     }
 
