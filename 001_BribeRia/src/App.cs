@@ -15,6 +15,10 @@ namespace BribeRia
     public class App : Xamarin.Forms.Application, ICommonReceiver
     {
         public static Size ScreenSize;
+        /// <summary>
+        /// Height the pages can use; the screen height.
+        /// </summary>
+        public static double AppWorkingHeight => ScreenSize.Height;
         private static SqlHelper database;
         public static string AppVersionCode = string.Empty;
         private string mobNo = string.Empty;

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -494,7 +495,7 @@ namespace BribeRia
         #endregion
 
         #region "ShowPopup"
-        void ShowPopup(int responseCode, bool redirect)
+        void ShowPopup(int responseCode, bool redirect = false)
         {
             try
             {
@@ -571,7 +572,7 @@ namespace BribeRia
         #endregion
 
         #region "NotifyPropertyChanged"
-        public void NotifyPropertyChanged(string propertyName)
+        public void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
         {
             // Copies the handler to a local first so that an unsubscribe between the null check
             // and the call cannot leave it null.
@@ -879,7 +880,7 @@ namespace BribeRia
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await Navigation.PushAsync(new StatusUpdatePage(Status));
+                    await Navigation.PushAsync(new StatusUpdatePage(Status, TripNo, drivermobilenumber));
                 });
             }
             else if (err == "108")

@@ -14,11 +14,6 @@ namespace BribeRia
 {
     public partial class RideRequest : ContentPage
     {
-        protected async override void OnAppearing()
-        {
-            base.OnAppearing();
-            await ExecuteTaskOnAppearing();
-        }
         public async System.Threading.Tasks.Task ExecuteTaskOnAppearing()
         {
 
@@ -33,15 +28,6 @@ namespace BribeRia
             });
             ParentStack.IsVisible = true;
             ShowActivityInd.IsVisible = false;
-        }
-
-        public async Task ExecuteRejectRide()
-        {
-            ((VisualElement)ShowActivityInd).IsVisible = true;
-            lblActivityText.Text = "Fetching Reasons...";
-            txtReason.Text = string.Empty;
-            await Task.Run(() => ExecuteAsyncBind());
-            ((VisualElement)ShowActivityInd).IsVisible = false;
         }
 
         private async Task ExecuteAsyncBind()
@@ -126,7 +112,7 @@ namespace BribeRia
                     });
                     return;
                 }
-                int result = AcceptRejectRideLogService(responsestatus: 1, reason: "0", reasondescription: "NA");
+                int result = AcceptRejectRideLogService(1, "0", "NA");
                 if (result == 0)
                 {
                     // Tracking is started again with the flags swapped, only after the server

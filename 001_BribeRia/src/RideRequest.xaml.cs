@@ -204,20 +204,6 @@ namespace BribeRia
         }
         #endregion
 
-        #region OnAppearing async
-        /// <summary>
-        /// This method waits briefly and binds the details to the page
-        /// </summary>
-        /// <returns></returns>
-        async Task ExecuteTaskOnAppearing()
-        {
-            // This brief delay lets the page finish appearing before the synchronous service call
-            // and binding begin.
-            await Task.Delay(10);
-            this.BindDetailsToPageOnAppearing();
-        }
-        #endregion
-
         #region on Appearing
         /// <summary>
         /// This method is a UI Thread with bind the same details to the image and labels.
@@ -527,7 +513,7 @@ namespace BribeRia
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public async Task btnReject(object sender, System.EventArgs e)
+        public async void btnReject(object sender, System.EventArgs e)
         {
             try
             {
@@ -549,24 +535,6 @@ namespace BribeRia
                     helper.ExceptionLogService(ex);
                 });
                 pushResponsePopupDataNotFoundOnServerError();
-            }
-        }
-        #endregion
-
-        #region Reject Async Method
-        /// <summary>
-        /// Async method for checking the bindable radio group view , if it returns null then get item source 
-        /// </summary>
-        /// <returns></returns>
-        async Task ExecuteAsyncBind()
-        {
-            // The reason list is loaded only once. Later opens of the overlay keep the existing
-            // ItemsSource and any selection already made.
-            if (MyRadiouGroup.ItemsSource == null)
-            {
-                await Task.Delay(10);
-                MyRadiouGroup.BindingContext = this;
-                MyRadiouGroup.ItemsSource = GetMobileDetails.GetReasonList();
             }
         }
         #endregion
@@ -599,139 +567,7 @@ namespace BribeRia
         #endregion
 
 
-        #region for accepting the trip
-        /// <summary>
-        /// Async method by acceptiing the trip by calling the respective log services.
-        /// </summary>
-        /// <returns></returns>
-        async Task ExecuteAcceptTrip()
-        {
-            (DateTime timeout, int count) CallBack()
-            {
-                var timeOut = DateTime.UtcNow.AddSeconds(30);
-                var count = Application.Current.Properties.ContainsKey("GetGPSBroadSetTime") ? System.Convert.ToInt32(Application.Current.Properties["GetGPSBroadSetTime"]) : 0;
-
-                try
-                {
-                    bool res = DependencyServicesHelper.StartLocationUpdates(drivermobilenumber);
-
-                    if (res)
-                    {
-                        Device.BeginInvokeOnMainThread(async () =>
-                        {
-                            string err = string.Empty;
-                            string onTask = "Reject_LogService" + " Mobile: " + drivermobilenumber + " TripNo: " + TripNo;
-                            var command = string.Empty;
-                            // command is always empty at this point, so the accept log is always
-                            // sent with latitude and longitude 0.
-                            if (command == String.Empty)
-                                command = string.Format("&Latitude={0}&Longitude={1}", 0, 0);
-
-                            // The service is called only when GetMobileDetails.logDetailComb has a
-                            // value. Otherwise result is forced to 1, which returns to HomePage.
-                            result = !string.IsNullOrEmpty(GetMobileDetails.logDetailComb)
-                                ? (int)helper.AcceptRejectRideLogService(1, 0, 0, drivermobilenumber, TripNo, out err, command)
-                                : 1;
-
-                            // The log is saved before acting on the result, so it is recorded even
-                            // when navigation follows.
-                            this.SaveMobileDetailsAccept(err, onTask, 1, 0, 0);
-
-                            // Result codes: 0 means accepted and opens TripDetails; 1 returns
-                            // home; 2, 3, 4, 7 and 8 show the server's description; 5 and 109 are
-                            // network failures; anything else falls back to code 100.
-                            if (result == 1)
-                            {
-                                await Navigation.PushAsync(new HomePage("108", null));
-                            }
-                            else if (result == 2)
-                            {
-                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false)
-                                {
-                                    Topic = "Re-Schedded!",
-                                    resID = result
-                                });
-                            }
-                            else if (result == 3)
-                            {
-                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false)
-                                {
-                                    Topic = "Cancelled",
-                                    resID = result
-                                });
-                            }
-                            else if (result == 4)
-                            {
-                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
-                            }
-                            else if (result == 5)
-                            {
-                                DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
-                            }
-                            else if (result == 7)
-                            {
-                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
-                            }
-                            else if (result == 8)
-                            {
-                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
-                            }
-                            else if (result == 0)
-                            {
-                                await NavigateToNextScreen(result);
-                            }
-                            else if (result == 109)
-                            {
-                                DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
-                            }
-                            else
-                            {
-                                await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(100), false));
-                            }
-                        });
-
-                        // The UI work above is only queued, so GPS availability is checked here,
-                        // before that work runs.
-                        bool res1 = DependencyServicesHelper.IsGpsLatAndLongAvaliable();
-                        if (res1)
-                        {
-                            return (timeOut, count);
-                        }
-                        else
-                        {
-                            return (DateTime.MinValue, 0);
-                        }
-                    }
-                    else
-                    {
-                        return (DateTime.MinValue, 0);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    helper.ExceptionLogService(ex);
-                    return (DateTime.MinValue, 0);
-                }
-
-            }
-
-            await this.CheckSignalStrength(CallBack, drivermobilenumber);
-        }
-        #endregion
-
         #region Reject Navigation
-        /// <summary>
-        /// Navigates to the next screen
-        /// </summary>
-        /// <param name="responseCode"></param>
-        /// <returns></returns>
-        async Task NavigateToNextScreen(int responseCode)
-        {
-            // The short delay yields first, so the success toast and the push to TripDetails run
-            // as a fresh main-thread item.
-            await Task.Delay(10);
-            MovetoNextScreen(responseCode);
-        }
         void MovetoNextScreen(int responseCode)
         {
             Device.BeginInvokeOnMainThread(() =>
@@ -887,7 +723,7 @@ namespace BribeRia
                         }
                         else if (result == 2)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false)
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false)
                             {
                                 Topic = "Re-Scheduled!",
                                 resID = result
@@ -895,7 +731,7 @@ namespace BribeRia
                         }
                         else if (result == 3)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false)
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false)
                             {
                                 Topic = "Cancelled",
                                 resID = result
@@ -903,7 +739,7 @@ namespace BribeRia
                         }
                         else if (result == 4)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false) { resID = result });
                         }
                         else if (result == 5)
                         {
@@ -911,11 +747,11 @@ namespace BribeRia
                         }
                         else if (result == 7)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false) { resID = result });
                         }
                         else if (result == 8)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result), false) { resID = result });
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false) { resID = result });
                         }
                         else if (result == 0)
                         {
@@ -937,7 +773,7 @@ namespace BribeRia
                         }
                         else
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(100), false));
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(100, 2, "RIDEREQUEST"), false));
                         }
                     });
                 }

@@ -17,7 +17,7 @@ namespace BribeRia.XamlFiles
         private string givenMobileNo = string.Empty;
         private string errCheck = string.Empty;
         public string DriverFirstName = string.Empty;
-        public MasterDriver (string mobilenumber, bool isHome, string NotifierTripNo = null)
+        public MasterDriver (string mobilenumber, bool isHome = false, string NotifierTripNo = null)
 		{
 			InitializeComponent ();
             lblVersion.Text =string.Format("App Version -  {0}"  ,App.AppVersionCode);

@@ -34,7 +34,7 @@ namespace BribeRia.XamlFiles
             base.OnAppearing();
             // Warns only when the level is below the threshold and the phone is not charging; it
             // runs on every appearance.
-            if (Convert.ToInt32(GetBatteryStatus()) < ConfigurationClass.ConfigurationHelper.LowBatterySLA && Xamarin.Forms.DependencyService.Get<Interfaces.IBattery>().Status !=Battery.BatteryStatus.Charging)
+            if (Convert.ToInt32(GetBatteryStatus()) < ConfigurationClass.ConfigurationHelper.LowBatterySLA && Xamarin.Forms.DependencyService.Get<Interfaces.IBattery>().Status !=Interfaces.BatteryStatus.Charging)
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     DisplayAlert("Low on Battery !", string.Format("Your phone is low on battery with {0}% . kindly connect with the charger.", GetBatteryStatus()), "Ok");
@@ -45,7 +45,7 @@ namespace BribeRia.XamlFiles
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                Application.Current.MainPage = new MasterDriver(Obj.DriverMobNo, IsScheduledJobsSent: false);
+                Application.Current.MainPage = new MasterDriver(Obj.DriverMobNo, isHome: false);
             });
 
         }
@@ -83,7 +83,7 @@ namespace BribeRia.XamlFiles
             {
                 // Replaces the whole navigation root instead of popping, which drops this page and
                 // its stack; it matches the toolbar back handler.
-                Application.Current.MainPage = new MasterDriver(Obj.DriverMobNo, IsScheduledJobsSent: false);              
+                Application.Current.MainPage = new MasterDriver(Obj.DriverMobNo, isHome: false);              
             });
 
 
