@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BribeRia
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TripDetails : ContentPage, INotifyPropertyChanged
     {
         /// <summary>
@@ -19,6 +18,24 @@ namespace BribeRia
             // Must run before any named XAML element is touched, since it creates them.
             InitializeComponent();
         }
-    
+
+        /// <summary>
+        /// Opened on an accepted trip: from the ride request with its loaded data, or from the
+        /// schedule (rideData null, fromSchedule true), where the trip is loaded on appearing.
+        /// </summary>
+        public TripDetails(string mobileNo, string rideType, string distanceText, ModelClasses.ViewData rideData, string tripNo, string startTime, string endTime, bool fromSchedule) : this()
+        {
+            drivermobilenumber = mobileNo;
+            RideType = rideType;
+            DistanceText = distanceText;
+            PageData = rideData;
+            TripNo = tripNo;
+            StartTime = startTime;
+            EndTime = endTime;
+            IsFromSchedule = fromSchedule;
+            Title = HelperClasses.Constants.PAGE_TRIP + tripNo;
+            BindingContext = this;
+        }
+
     }
 }
