@@ -7,22 +7,14 @@ namespace BribeRia.XamlFiles
     public partial class Profile : ContentPage
     {
         #region MEMBERS
-        public static DataAccess objDataAccess = new DataAccess();
-        List<Utility.ProfileData> lstgroupdata;
-        #endregion
-
-        #region Methods
-        public void BackPressed(object sender, EventArgs e)
-        {
-            DestroyPage();
-        }
+        List<ModelClasses.ProfileDetails> lstgroupdata;
         #endregion
 
         #region Xaml.cs-methods
         // Back button pressed
         private void DestroyPage()
         {
-             App.Current.MainPage = new MainPage();
+             App.Current.MainPage = new MasterDriver(DriverMobNo, false);
         }
 
         public void BackPressed()
@@ -65,7 +57,8 @@ namespace BribeRia.XamlFiles
             {
                 HorizontalOptions = LayoutOptions.Fill,
                 IsPullToRefreshEnabled = true,
-                HasUnevenRows = true
+                HasUnevenRows = true,
+                ItemTemplate = new DataTemplate(new dv().LoadDataTemplate)
             };
 
             var listHolder = new StackLayout
@@ -89,7 +82,9 @@ namespace BribeRia.XamlFiles
                 Orientation = StackOrientation.Vertical
             };
             contentStack.Children.Add(listScroll);
-            MasterRelativeLayout.Children.Add(contentStack);
+            MasterRelativeLayout.Children.Add(contentStack,
+                widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
+                heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
 
             // Network error banner
             lblNetworkmsg = new Label
@@ -278,7 +273,6 @@ namespace BribeRia.XamlFiles
         public Profile()
         {
             InitializeComponent();
-            DBHelper.LoadFont(this);
         }
 
     }

@@ -52,9 +52,5 @@ namespace BribeRia.XamlFiles
 
 
         }
-        private async void BindDetailsToPageOnAppearing()
-        {
-            await ExecuteCommandTaskBindDetailsToPage();
-        }
     }
 }

@@ -57,6 +57,11 @@ namespace BribeRia.XamlFiles
             //Initialize the Refresh Command
             _PagerefreshCommand = new Command(async () =>
             {
+                IsPageRefreshing = true;
+                lstProfile.IsRefreshing = true;
+                await Task.Run(() => ExecuteCommandTaskBindDetailsToPage());
+                lstProfile.IsRefreshing = false;
+                IsPageRefreshing = false;
             });
 
             lstProfile.IsPullToRefreshEnabled = true;
@@ -243,10 +248,6 @@ namespace BribeRia.XamlFiles
             {
                 Application.Current.MainPage = new MasterDriver(DriverMobNo, false);
             });
-        }
-        protected override void OnAppearing()
-        {
-            LoadPage(Convert.ToInt32(LoadPageDataCode.LoadDataFromServer), true);
         }
         /// <summary>
         /// Same load as ExecuteCommandTaskBindDetailsToPage, but it uses literal result codes and a

@@ -17,9 +17,17 @@ using Xamarin.Forms.Xaml;
 
 namespace BribeRia.XamlFiles
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class RideSchedule : ContentPage, ICommonReceiver
 	{
+		#region XAML ELEMENTS
+		RelativeLayout MasterRelativeLayout;
+		StackLayout slheader, slRides, slNoRides, slNetworkError, overlay, Loader, WelcomePopup, ShowActivityInd;
+		DatePicker RideDate;
+		ListView lstSheduled;
+		Label lblTotalRides, slNoRidesLine1, slNoRidesLine2, lblNetworkmsg, lblLoadingText, lblWelcomeMsg, lblActivityText;
+		IList<TripDetailsViewModel> scheduledTripDataObjects;
+		#endregion
+
 		public RideSchedule()
 		{
 			InitializeComponent();
@@ -108,7 +116,7 @@ namespace BribeRia.XamlFiles
 				VerticalOptions = LayoutOptions.FillAndExpand,
 				IsPullToRefreshEnabled = true,
 				HasUnevenRows = true,
-				ItemTemplate = new DataTemplate(new TripCellTemplate { root = this }.LoadDataTemplate)
+				ItemTemplate = new DataTemplate(LoadScheduleItemTemplate)
 			};
 
 			var listHolder = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
@@ -140,7 +148,11 @@ namespace BribeRia.XamlFiles
 			mainStack.Children.Add(headerStack);
 			mainStack.Children.Add(slRides);
 
-			MasterRelativeLayout.Children.Add(mainStack);
+			MasterRelativeLayout.Children.Add(mainStack,
+				null,
+				null,
+				Constraint.RelativeToParent(parent => parent.Width),
+				Constraint.RelativeToParent(parent => parent.Height));
 
 			// No rides content
 			var infoImage = new Image
@@ -477,53 +489,6 @@ namespace BribeRia.XamlFiles
 			Content = MasterRelativeLayout;
 		}
 
-        protected override bool OnBackButtonPressed()
-		{
-			// While an Rg popup is open, the back press is consumed here and the page stays put.
-			if (PopupNavigation.PopupStack.Count > 0)
-			{
-				return true;
-			}
-			else
-			{
-				// The alert is awaited off the handler because OnBackButtonPressed must return at
-				// once; returning true keeps the page until the user confirms.
-				Task.Run(async () =>
-				{
-					var action = await this.DisplayAlert("Driver App Exit", "Are you sure you want to exit?", "Yes", "No");
-					if (action)
-					{
-						ConstantAccessor.Instance.ApplicationExitRequest();
-					}
-				});
-				return true;
-			}
-
-		}
-
-		protected override void OnAppearing()
-		{
-			base.OnAppearing();
-
-			// Trip Date
-			RideDate.MinimumDate = Convert.ToDateTime(System.DateTime.Now.ToString("yyyy-MM-dd"));
-
-			// Overlay
-			overlay.IsVisible = false;
-			WelcomePopup.IsVisible = false;
-
-			DisplayNetworkError(false);
-
-			// The page binds to itself, so XAML bindings resolve against its own members.
-			BindingContext = this;
-
-			//Screen Tracking for Google Analytics
-			Constants._mGoogleAnalyticsHelper.ScreenTrack($"RideScheduleAppeared - {Constants.GMTCurrentDateTime} {TimeZoneInfo.Local} ");
-
-			// Get Scheduled Trips
-			GetScheduledTrips();
-		}
-
 		private void DisplayNetworkError(bool status)
 		{
 			slNetworkError.IsVisible = status;
@@ -537,9 +502,15 @@ namespace BribeRia.XamlFiles
 			// Show Activity Indicator
 			PopulateActivityIndicator("Loading Rides...", true);
 
-			// The result arrives through RideScheduledDelegate, which marshals to the main thread
-			// before touching the UI.
-			TripData.Instance.GetScheduledTripsFromServer(selectedDate, RideScheduledDelegate);
+			// The trips of the picked date are loaded off the UI thread, which then clears the
+			// loader and its overlay.
+			RideSchedule.selectedDate = selectedDate.ToString("yyyy-MM-dd");
+			Task.Run(() =>
+			{
+				BindDetailsToPage();
+				Device.BeginInvokeOnMainThread(() => overlay.IsVisible = false);
+				ShowActivityIndicator(false);
+			});
 		}
 
 		public void TripDate_Selected(object sender, DateChangedEventArgs e)
@@ -554,9 +525,9 @@ namespace BribeRia.XamlFiles
 			Device.BeginInvokeOnMainThread(async () =>
 			{
 				
-				// Any param that is not an IList<TripDataObject>, including null, leads to the
+				// Any param that is not an IList<TripDetailsViewModel>, including null, leads to the
 				// no-trips branch.
-				scheduledTripDataObjects = param as IList<TripDataObject>; 
+				scheduledTripDataObjects = param as IList<TripDetailsViewModel>; 
 				
 				if (scheduledTripDataObjects != null && scheduledTripDataObjects.Count > 0)
 				{
@@ -611,11 +582,12 @@ namespace BribeRia.XamlFiles
 				}
 
 				// Get scheduled trip and refresh the list view
-				var status = await TripData.Instance.GetScheduledTripsFromServerAsync(selectedDate);
+				RideSchedule.selectedDate = selectedDate.ToString("yyyy-MM-dd");
+				await Task.Run(() => BindDetailsToPage());
 
-				// Only timeout and connection failure end here; any other status falls through to
-				// stop the spinner.
-				if (status == ResponseCode.TIME_OUT || status == ResponseCode.CONNECTION_FAIL)
+				// Only a network failure ends here; anything else falls through to stop the
+				// spinner.
+				if (Network.Instance.IsNetworkError)
 				{
 					NetworkFailedToRefresh();
 
@@ -717,13 +689,13 @@ namespace BribeRia.XamlFiles
 
 		public void CommonDataNotification(string notificationType, Object param)
 		{
-			var _notificationHandlerType = ConstantNotification.Instance.GetNotificationType(notificationType);
+			var _notificationHandlerType = Convert.ToInt32(param);
 
 			switch (_notificationHandlerType)
 			{
 				// A failed network check shows the error bar and then clears the loaders and the
 				// refresh spinner.
-				case NotifyType.TO_NOTIFY_NETWORK_CHECK_FAILED:
+				case (int)Constants.TypeofReceiver.Is_Network_Disabled:
 					{
 						DisplayNetworkError(true);
 

@@ -118,7 +118,7 @@ namespace BribeRia.XamlFiles
 
         #region Content Page Method
 
-        private async Task lstSheduled_Refreshing(object sender, EventArgs e)
+        private async void lstSheduled_Refreshing(object sender, EventArgs e)
         {
            
             lstSheduled.IsRefreshing = true;
@@ -133,7 +133,7 @@ namespace BribeRia.XamlFiles
             lstSheduled.IsRefreshing = false;
         }
 
-        private async Task Date_Clicked(object sender, EventArgs e)
+        private async void Date_Clicked(object sender, EventArgs e)
         {
             ShowActivityInd.IsVisible = true;
             // The picked date is stored before loading, so BindDetailsToPage reads the new value.
@@ -143,7 +143,7 @@ namespace BribeRia.XamlFiles
             ShowActivityInd.IsVisible = false;
         }
 
-        private async Task OnScheduleTapped(object sender, EventArgs e)
+        private async void OnScheduleTapped(object sender, EventArgs e)
         {
             try
             {

@@ -15,7 +15,6 @@ using static BribeRia.HelperClasses.Constants;
 
 namespace BribeRia.XamlFiles
 {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class RideSchedule : ContentPage, ICommonReceiver
 	{
         #region Class Methods
@@ -78,7 +77,7 @@ namespace BribeRia.XamlFiles
         /// </summary>
         public async Task SyncTrips(INavigation navigation)
         {
-            if (await NetStat.IsReallyConnected())
+            if (!Network.Instance.IsNetworkError)
             {
                 var result = await helper.GetSchedules(givenMobileNo, false);
                 FullTrips fulllist = null;
@@ -264,9 +263,12 @@ namespace BribeRia.XamlFiles
             }
             else
             {
-                // With no connection the sync is skipped and the helper handles the offline case
-                // for this navigation.
-                FuncHelper.NetConnectionCheckingOnPageChanges(navigation);
+                // With no connection the sync is skipped and the network banner is shown.
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    slNetworkError.IsVisible = true;
+                    lblNetworkmsg.Text = Constants.msg_enable_GPRS;
+                });
             }
         }
         #endregion

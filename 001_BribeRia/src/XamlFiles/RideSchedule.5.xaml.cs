@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BribeRia.XamlFiles
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RideSchedule : ContentPage , ICommonReceiver
     {
         /// <summary>
@@ -33,9 +32,9 @@ namespace BribeRia.XamlFiles
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
             // The tap is attached to the frame rather than to a child, so a touch anywhere on the
-            // card, including on labels and images, reaches OnFrameClicked.
+            // card, including on labels and images, reaches OnScheduleTapped.
             var tap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            tap.Tapped += OnFrameClicked;
+            tap.Tapped += OnScheduleTapped;
             frSheduled.GestureRecognizers.Add(tap);
 
             var outerGrid = new Grid

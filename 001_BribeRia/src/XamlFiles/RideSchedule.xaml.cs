@@ -71,20 +71,9 @@ namespace BribeRia.XamlFiles
             frameclick = false;
         }
 
-        protected override async void OnAppearing()
-        {
-            // Because of ConfigureAwait(false), code after this await would not run on the UI
-            // thread.
-            await ExecuteTaskOnAppearing().ConfigureAwait(false);
-        }
         #endregion
 
         #region Task
-        private async Task ExecuteTaskOnAppearing()
-        {
-            await ExecuteCommandTaskBindDetailsToPage();
-        }
-
         private void BindDetailsToPageOnAppearing()
         {
             BindDetailsToPage();
@@ -170,11 +159,6 @@ namespace BribeRia.XamlFiles
         }
         #endregion
 
-        private void OnCancelClicked(object sender, EventArgs e)
-        {
-            WelcomePopup.IsVisible = false;
-        }
-
         #region Date Selected Event
         private async Task TripDate_Selected(object sender, EventArgs e)
         {
@@ -194,7 +178,7 @@ namespace BribeRia.XamlFiles
         #endregion
 
         #region Respective TripNumber on Click
-        private async Task OnFrameClicked(object sender, EventArgs e)
+        private async void OnFrameClicked(object sender, EventArgs e)
         {
             try
             {
@@ -210,7 +194,7 @@ namespace BribeRia.XamlFiles
                 // A trip matches only when one of its fields has the label "Trip Number" and that
                 // field's value equals the tapped text. With no match, frameclick is reset and
                 // nothing opens.
-                fieldList = ((FullTrips)lstSheduled.ItemsSource).Find(x => x.Lstfieldclass.Exists(y => y.Label == "Trip Number" && y.Field == TripNumberSelected));
+                fieldList = ((FullTrips)BindingContext).TripCollection.ToList().Find(x => x.Lstfieldclass.Exists(y => y.Label == "Trip Number" && y.Field == TripNumberSelected));
 
                 if (fieldList != null)
                     await NavigateToNextScreen(fieldList);
@@ -228,11 +212,6 @@ namespace BribeRia.XamlFiles
             }
         }
 
-        private async Task NavigateToNextScreen(TripDetailsViewModel fieldList)
-        {
-            MovetoNextScreen(fieldList);
-        }
-
         private void MovetoNextScreen(TripDetailsViewModel fieldList)
         {
             // Validation passes "true" here, while the list load passes "false".
@@ -243,10 +222,8 @@ namespace BribeRia.XamlFiles
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        // The session id is set inside the same main-thread call, just before the
-                        // detail page is created, so that page sees it.
-                        SessionID.ID = fieldList.SessionID;
-                        Application.Current.MainPage = new MasterDetailsPage(givenMobileNo, fieldList);
+                        // The trip opens on the page of its status.
+                        OnSelection(this, new ItemTappedEventArgs(null, fieldList));
                     });
                 }
                 else
@@ -265,7 +242,7 @@ namespace BribeRia.XamlFiles
                 frameclick = false;
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    Application.Current.MainPage = new MasterDriver(((int)ReasonCode.INVALID_SESSION).ToString());
+                    Application.Current.MainPage = new MasterDriver(Constants.server_sessionExpiredCode, true);
                 });
             }
             else if (err == "107")
@@ -282,7 +259,7 @@ namespace BribeRia.XamlFiles
                 frameclick = false;
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    DependencyServicesHelper.ShowMessage(GetResultdescription((int)ReasonCode.ProgressPage, 0, ResultBackButton.PROGRESSPAGE));
+                    DependencyServicesHelper.ShowMessage(GetResultdescription(Convert.ToInt32(err), 0, Constants.Page_Progress_page));
                 });
 
             }
@@ -328,21 +305,22 @@ namespace BribeRia.XamlFiles
                             {
                                 case 0:
                                 case 1: //Handling Trip Page --> BATL/Confirmed
-                                    Application.Current.MainPage = new MasterDetailsPage(givenMobileNo, new TripsHelper().GetTripDetails(notifiedTripNo));
+                                    OnSelection(this, new ItemTappedEventArgs(null, JsonConvert.DeserializeObject<FullTrips>(result).TripCollection.First(x => x.TripNumber == notifiedTripNo)));
                                     break;
                                 case 3:
                                 case 4://Handling TripEscort Page --> JourneyStarted/Boarded
-                                    Application.Current.MainPage = new MasterDetailsPage(givenMobileNo, new TripsHelper().GetTripDetails(notifiedTripNo));
+                                    OnSelection(this, new ItemTappedEventArgs(null, JsonConvert.DeserializeObject<FullTrips>(result).TripCollection.First(x => x.TripNumber == notifiedTripNo)));
                                     break;
                                 default:
                                     fulllist = JsonConvert.DeserializeObject<FullTrips>(result);
+                                    // Rows are shown through Update_Info (times, status text and colour).
+                                    fulllist.TripCollection = new Collection<TripDetailsViewModel>(fulllist.TripCollection.Select(Update_Info).ToList());
                                     BindingContext = fulllist;
-                                    lstSheduled.ItemsSource = fulllist;
+                                    lstSheduled.ItemsSource = fulllist.TripCollection;
                                     lblTotalRides.Text = Convert.ToString(fulllist.TripCollection.Count);
-                                    // ItemsSource is cast to ObservableCollection, so FullTrips
-                                    // must derive from it. An empty result shows the no-rides
-                                    // panel instead of the list.
-                                    if (((ObservableCollection<TripDetailsViewModel>)lstSheduled.ItemsSource).ToList().Count > 0)
+                                    // An empty result shows the no-rides panel instead of the
+                                    // list.
+                                    if (((Collection<TripDetailsViewModel>)lstSheduled.ItemsSource).ToList().Count > 0)
                                         slRides.IsVisible = true;
                                     else
                                         slNoRides.IsVisible = true;
@@ -379,7 +357,7 @@ namespace BribeRia.XamlFiles
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        lblNetworkmsg.Text = GetResultdescription((int)ReasonCode.INVALID_SESSION, 0, ResultBackButton.OTP);
+                        lblNetworkmsg.Text = GetResultdescription(Constants.response_session_expired_code, 0, Constants.Page_Home_Page);
                     });
                 }
                 else if (err == "109")
@@ -390,7 +368,7 @@ namespace BribeRia.XamlFiles
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        lblNetworkmsg.Text = GetResultdescription((int)ReasonCode.ProgressPage, 0, ResultBackButton.PROGRESSPAGE);
+                        lblNetworkmsg.Text = GetResultdescription(Convert.ToInt32(err), 0, Constants.Page_Progress_page);
                     });
                 }
             }
@@ -485,6 +463,10 @@ namespace BribeRia.XamlFiles
         #region Sending Notification
         private async Task ShowInProgressTrips(string tripNumber)
         {
+            // An in-progress trip is reopened once the redirect timer runs out, unless the driver
+            // opens a trip first.
+            DependencyServicesHelper.ShowMessage(Constants.GetNotifyToaster(Constants.action_Trip_Start));
+            await StartTimer(tripNumber);
         }
         #endregion
 
