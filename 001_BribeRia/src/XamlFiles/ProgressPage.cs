@@ -27,7 +27,7 @@ namespace BribeRia.XamlFiles
 				ShowActivityInd.IsVisible = false;
 				#endregion
 		}
-		public async Task OnRefreshRequested(object sender, EventArgs e)
+		public async void OnRefreshRequested(object sender, EventArgs e)
 		{
 			// The spinner is set before the reload and cleared after it, so a pull-to-refresh
 			// shows progress for the whole reload.
@@ -46,15 +46,15 @@ namespace BribeRia.XamlFiles
 			if (!IsEscortCallClicked)
 			{
 				IsEscortCallClicked = true;
-				string convertedstring = TripDataAccess.GetTripDetails("EscortNumber");
+				string convertedstring = GetTripDetails("EscortNumber");
 				// Task.Run only queues the work back to the main thread; the await returns once it
 				// is queued, not when the dial or alert ends.
 				await Task.Run(() => Device.BeginInvokeOnMainThread(async () =>
 				{
 					if (Device.RuntimePlatform == Device.Android)
-						DependencyService.Get<IServiceHelper>().GetCallDial(convertedstring);
+						DependencyServicesHelper.DialNumber(convertedstring);
 					else
-						await DisplayAlert(GetLanguageData("Alert"), GetLanguageData("CallingRes"), GetLanguageData("Ok"));
+						await DisplayAlert("Alert", "Calling is not supported on this device.", "Ok");
 				}));
 
 				// The reset is queued on the main thread after the dial or alert block, so the 500
@@ -72,13 +72,13 @@ namespace BribeRia.XamlFiles
 			if (!IsOnChkInClicked)
 			{
 				IsOnChkInClicked = true;
-				string convertedstring = TripDataAccess.GetTripDetails("PickUpNumber");
+				string convertedstring = GetTripDetails("PickUpNumber");
 				await Task.Run(() => Device.BeginInvokeOnMainThread(async () =>
 				{
 					if (Device.RuntimePlatform == Device.Android)
-						DependencyService.Get<IServiceHelper>().GetCallDial(convertedstring);
+						DependencyServicesHelper.DialNumber(convertedstring);
 					else
-						await DisplayAlert(GetLanguageData("Alert"), GetLanguageData("CallingRes"), GetLanguageData("Ok"));
+						await DisplayAlert("Alert", "Calling is not supported on this device.", "Ok");
 				}));
 				Device.BeginInvokeOnMainThread(async () =>
 				{
@@ -93,13 +93,13 @@ namespace BribeRia.XamlFiles
 			if (!IsOnChkOutClicked)
 			{
 				IsOnChkOutClicked = true;
-				string convertedstring = TripDataAccess.GetTripDetails("DropNumber");
+				string convertedstring = GetTripDetails("DropNumber");
 				await Task.Run(() => Device.BeginInvokeOnMainThread(async () =>
 				{
 					if (Device.RuntimePlatform == Device.Android)
-						DependencyService.Get<IServiceHelper>().GetCallDial(convertedstring);
+						DependencyServicesHelper.DialNumber(convertedstring);
 					else
-						await DisplayAlert(GetLanguageData("Alert"), GetLanguageData("CallingRes"), GetLanguageData("Ok"));
+						await DisplayAlert("Alert", "Calling is not supported on this device.", "Ok");
 				}));
 				Device.BeginInvokeOnMainThread(async () =>
 				{
