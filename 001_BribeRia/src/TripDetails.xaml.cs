@@ -323,6 +323,9 @@ namespace BribeRia
         #region Start
         private void ExecuteStartTrip()
         {
+            // Nothing to start until the trip has loaded.
+            if (PageData == null)
+                return;
             StartRideProcess();
         }
 
@@ -557,7 +560,7 @@ namespace BribeRia
             var associate = ((BindableObject)sender).BindingContext as Associate;
             if (associate == null)
                 return;
-            await PopupNavigation.PushAsync(new AssociateDetails(associate.Type, associate.Gender, associate.SpecialCondition, "navigation.png", associate.IsNaviVisible,
+            await PopupNavigation.PushAsync(new AssociateDetails(associate.Type, associate.Gender, associate.SpecialCondition, "arrow1.png", associate.IsNaviVisible,
                 associate.AssociateID, associate.AssociateName, associate.FinalDestination, associate.AssociateTime, associate.Navigate_Lat, associate.Navigate_Long,
                 associate.AssociateAddress, associate.Facility, false));
         }
