@@ -118,7 +118,7 @@ namespace BribeRia.XamlFiles
 
         #region Content Page Method
 
-        private async void lstSheduled_Refreshing(object sender, EventArgs e)
+        private async Task lstSheduled_Refreshing(object sender, EventArgs e)
         {
            
             lstSheduled.IsRefreshing = true;
@@ -133,7 +133,7 @@ namespace BribeRia.XamlFiles
             lstSheduled.IsRefreshing = false;
         }
 
-        private async void Date_Clicked(object sender, EventArgs e)
+        private async Task Date_Clicked(object sender, EventArgs e)
         {
             ShowActivityInd.IsVisible = true;
             // The picked date is stored before loading, so BindDetailsToPage reads the new value.

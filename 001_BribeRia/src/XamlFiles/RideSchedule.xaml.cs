@@ -178,7 +178,7 @@ namespace BribeRia.XamlFiles
         #endregion
 
         #region Respective TripNumber on Click
-        private async void OnFrameClicked(object sender, EventArgs e)
+        private async Task OnFrameClicked(object sender, EventArgs e)
         {
             try
             {
