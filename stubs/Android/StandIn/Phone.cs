@@ -241,7 +241,6 @@ namespace Android.StandIn
     public class DialogRecord
     {
         readonly Dictionary<string, Action> _buttons = new Dictionary<string, Action>();
-        internal Action OnDismiss;
         public string Title { get; internal set; }
         public string Message { get; internal set; }
         public bool IsShowing { get; internal set; } = true;
@@ -256,7 +255,7 @@ namespace Android.StandIn
             Phone.RunOnMain(() => { IsShowing = false; action?.Invoke(); });
         }
 
-        internal void Dismiss() { IsShowing = false; OnDismiss?.Invoke(); }
+        internal void Dismiss() { IsShowing = false; }
         public override string ToString() => Title + ": " + Message + " [" + string.Join(" | ", Buttons) + "]";
     }
 
