@@ -143,7 +143,7 @@ namespace BribeRia.XamlFiles
             ShowActivityInd.IsVisible = false;
         }
 
-        private async Task OnScheduleTapped(object sender, EventArgs e)
+        private async void OnScheduleTapped(object sender, EventArgs e)
         {
             try
             {
