@@ -1,4 +1,3 @@
-#if CORE_WITH_APP
 // Compiles once App (App.Database, App.AppVersionCode) is in the shared project: remove the #if then.
 using System;
 using System.Collections.ObjectModel;
@@ -149,4 +148,3 @@ namespace BribeRia.Tests
         #endregion
     }
 }
-#endif
