@@ -64,6 +64,7 @@ namespace Android.StandIn
             Directory.CreateDirectory(DataDir);
             // On the phone the Personal folder is the app's own files folder.
             Environment.SetEnvironmentVariable("HOME", DataDir);
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataDir);
             RunOnMain(() =>
             {
                 foreach (var a in ActivityStack.ToList()) a.PerformDestroy();

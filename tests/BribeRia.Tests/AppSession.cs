@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Android.StandIn;
+using BribeRia.Droid;
+using BribeRia.Server;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+// The app and the phone are full of statics: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BribeRia.Tests
+{
+    /// <summary>
+    /// One run of the app on the stand-in phone against the stand-in server in-process: a fresh data
+    /// folder, the hosts map pointed at the server, the icon tapped. The user's steps (type, tap,
+    /// the OTP SMS) go through the pages' own handlers on the main thread.
+    /// </summary>
+    public sealed class AppSession : IDisposable
+    {
+        public const string ActiveDriver = "9000000001";
+        public const string InactiveDriver = "9000000003";
+        const int PageWait = 30000;
+
+        public ServerHandle Server { get; }
+        public string DataDir { get; }
+        /// <summary>The session file in the Personal folder (the app's files folder).</summary>
+        public string TempFile => Path.Combine(DataDir, "OTTempfile.XML");
+
+        AppSession(ServerHandle server, string dataDir)
+        {
+            Server = server;
+            DataDir = dataDir;
+        }
+
+        /// <summary>Starts the server (seed.json, or the seed file given), boots the phone with a fresh data folder and taps the icon.</summary>
+        public static AppSession Start(string seedPath = null, Action<DeviceSettings> device = null)
+        {
+            var server = ServerHost.StartAsync("http://127.0.0.1:0", seedPath).GetAwaiter().GetResult();
+            var session = new AppSession(server, Path.Combine(Path.GetTempPath(), "briberia-test-" + Guid.NewGuid().ToString("N"), "files"));
+            session.Launch(device);
+            return session;
+        }
+
+        /// <summary>Boots the phone again on the same data folder (the session file stays) and taps the icon: the next start.</summary>
+        public void Launch(Action<DeviceSettings> device = null)
+        {
+            var settings = DeviceSettings.Load();
+            settings.Hosts["services.example"] = Server.BaseAddress.ToString().TrimEnd('/');
+            device?.Invoke(settings);
+            Phone.Boot(settings, DataDir);
+            Phone.RunOnMain(() => { foreach (var p in PopupNavigation.PopupStack.Reverse()) PopupNavigation.RemovePageAsync(p); });
+            Phone.TapAppIcon(typeof(SplashActivity).Assembly);
+        }
+
+        #region The screen
+        public static T Shown<T>() where T : Page => Phone.RunOnMain(() => PhonePlatform.ShownPages.OfType<T>().LastOrDefault());
+
+        /// <summary>Waits for a page of this type to be shown and returns it.</summary>
+        public T WaitForPage<T>(int timeoutMillis = PageWait) where T : Page
+        {
+            Assert.True(Phone.WaitFor(() => PhonePlatform.ShownPages.OfType<T>().Any(), timeoutMillis),
+                typeof(T).Name + " never appeared; shown: " + string.Join(", ", PhonePlatform.ShownPages.Select(p => p.GetType().Name))
+                + "; pop-ups: " + string.Join(" | ", PopupNavigation.PopupStack.Select(Text)) + "; crashes: " + string.Join("\n", Phone.Crashes));
+            return Shown<T>();
+        }
+
+        /// <summary>A named element of a page (x:Name).</summary>
+        public static T Named<T>(Page page, string name) where T : Element => Phone.RunOnMain(() => page.FindByName<T>(name));
+
+        /// <summary>Every element under the root, the root first.</summary>
+        public static IEnumerable<Element> Descendants(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Descendants));
+
+        /// <summary>The texts of the labels under the element, joined.</summary>
+        public static string Text(Element root) =>
+            string.Join(" ", Descendants(root).OfType<Label>().Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t)));
+
+        public static bool IsShown(VisualElement view) => Phone.RunOnMain(() =>
+        {
+            for (Element e = view; e is VisualElement v; e = e.Parent) if (!v.IsVisible) return false;
+            return true;
+        });
+
+        public static PopupPage TopPopup => Phone.RunOnMain(() => PopupNavigation.PopupStack.LastOrDefault());
+
+        /// <summary>Waits for an open pop-up whose text contains the given text.</summary>
+        public static PopupPage WaitForPopup(string contains, int timeoutMillis = PageWait)
+        {
+            Assert.True(Phone.WaitFor(() => PopupNavigation.PopupStack.Any(p => Text(p).Contains(contains)), timeoutMillis),
+                "no pop-up \"" + contains + "\"; open: " + string.Join(" | ", PopupNavigation.PopupStack.Select(Text)) + "; crashes: " + string.Join("\n", Phone.Crashes));
+            return Phone.RunOnMain(() => PopupNavigation.PopupStack.Last(p => Text(p).Contains(contains)));
+        }
+        #endregion
+
+        #region The user
+        public static void Type(Entry entry, string text) => Phone.RunOnMain(() => { entry.Focus(); entry.Text = text; });
+
+        /// <summary>Taps the button with this text under the element.</summary>
+        public static void Tap(Element root, string buttonText)
+        {
+            var button = Phone.RunOnMain(() => Descendants(root).OfType<Button>().First(b => string.Equals(b.Text, buttonText, StringComparison.OrdinalIgnoreCase)));
+            Phone.RunOnMain(() => ((IButtonController)button).SendClicked());
+        }
+
+        /// <summary>The login form: types the number and taps Submit; returns the page.</summary>
+        public HomePage SubmitNumber(string mobile)
+        {
+            var home = WaitForPage<HomePage>();
+            Assert.True(Phone.WaitFor(() => IsShown(home.FindByName<StackLayout>("slMobNo")), PageWait), "the login form never showed");
+            Type(Named<Entry>(home, "txtMobNo"), mobile);
+            Tap(home, "SUBMIT");
+            return home;
+        }
+
+        /// <summary>After Submit: waits for the countdown and the server's OTP SMS, and returns its text.</summary>
+        public string WaitForOtpSms(HomePage home, string mobile, int count = 1)
+        {
+            Assert.True(Phone.WaitFor(() => Server.State.Outbox.Count(m => m.Kind == "SMS" && m.Mobile == mobile) >= count
+                && Named<Label>(home, "lblOTP").Text == "Waiting for OTP....." && IsShown(home.FindByName<StackLayout>("slGrids")), PageWait),
+                "no OTP countdown; pop-ups: " + string.Join(" | ", PopupNavigation.PopupStack.Select(Text)));
+            return Server.State.LastSms(mobile);
+        }
+
+        /// <summary>Signs the driver in as a user does: the number, Submit, the OTP SMS arriving; returns the schedule's drawer page.</summary>
+        public XamlFiles.MasterDriver SignIn(string mobile = ActiveDriver)
+        {
+            var home = SubmitNumber(mobile);
+            Phone.ReceiveSms(WaitForOtpSms(home, mobile));
+            Assert.True(Phone.WaitFor(() => PhonePlatform.ShownPages.OfType<XamlFiles.RideSchedule>().Any(), PageWait),
+                "no schedule after the OTP; pop-ups: " + string.Join(" | ", PopupNavigation.PopupStack.Select(Text)) + "; crashes: " + string.Join("\n", Phone.Crashes));
+            return Phone.RunOnMain(() => PhonePlatform.ShownPages.OfType<XamlFiles.MasterDriver>().Last());
+        }
+        #endregion
+
+        public void Dispose()
+        {
+            Server.StopAsync().GetAwaiter().GetResult();
+            try { Directory.Delete(Path.GetDirectoryName(DataDir), true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+    }
+}
