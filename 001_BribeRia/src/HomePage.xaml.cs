@@ -52,6 +52,8 @@ namespace BribeRia
             {
                 if (runtimer)
                 {
+                    // The retrieved SMS can arrive once per registered receiver: only the first is checked.
+                    runtimer = false;
                     lblOTP.Text = "Authenticating OTP.....";
                     ShowActivityInd.IsVisible = true;
                     lblActivityText.Text = "Authenticating OTP...";
@@ -371,7 +373,7 @@ namespace BribeRia
             if ((currentvers.CompareTo(dbvers)) < 0)
             {
                 Is_CurrVer_DBVer_Equal = currentvers.Equals(dbvers);
-                Is_App_Update_Mandatory = currentvers.CompareTo(minvers);
+                Is_App_Update_Mandatory = currentvers.CompareTo(minvers) < 0 ? 1 : 0;
             }
         }
         private bool Authenticate(ref string mobNo, ref string tripPending, ref string tripAccepted, ref string err)
