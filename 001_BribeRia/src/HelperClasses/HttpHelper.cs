@@ -32,6 +32,8 @@ namespace BribeRia.HelperClasses
         public bool GetJsonFromService(string url, out string content)
         {
             content = String.Empty;
+            // One call at a time: every call hands its outcome back through the one shared ServiceOutput.
+            lock (ServiceOutput.ServiceInstance)
             try
             {
                 DependencyServicesHelper.IsRunningOnMainThread();
@@ -316,6 +318,7 @@ namespace BribeRia.HelperClasses
         public bool PostJsonFromService(string url, PostDetails postObj, string flag, out string content)
         {
             content = String.Empty;
+            lock (ServiceOutput.ServiceInstance)
             try
             {
                 // As in GetJsonFromService, the shared output is cleared first and the outcome is
