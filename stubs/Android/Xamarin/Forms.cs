@@ -128,6 +128,7 @@ namespace Xamarin.Forms.Platform.Android
         static readonly HashSet<Element> Watched = new HashSet<Element>();
         static readonly ConditionalWeakTable<Element, IVisualElementRenderer> Renderers = new ConditionalWeakTable<Element, IVisualElementRenderer>();
         static bool _refreshQueued;
+        static readonly PropertyInfo PlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
         public static Application App => _app;
         /// <summary>The shown pages, outermost first (main page, detail, navigation top, modal).</summary>
@@ -212,6 +213,8 @@ namespace Xamarin.Forms.Platform.Android
             foreach (var p in now) Watch(p);
             foreach (var p in come)
             {
+                // A shown page has its platform: DisplayAlert and DisplayActionSheet reach the dialogs only then.
+                PlatformEnabled.SetValue(p, true);
                 p.SendAppearing();
                 MakeRenderers(p);
             }
