@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Android.StandIn;
 using BribeRia.Droid;
 using BribeRia.Server;
@@ -27,7 +29,7 @@ namespace BribeRia.Tests
         public const string InactiveDriver = "9000000003";
         const int PageWait = 30000;
 
-        public ServerHandle Server { get; }
+        public ServerHandle Server { get; private set; }
         public string DataDir { get; }
         /// <summary>The session file in the Personal folder (the app's files folder).</summary>
         public string TempFile => Path.Combine(DataDir, "OTTempfile.XML");
@@ -47,6 +49,18 @@ namespace BribeRia.Tests
             return session;
         }
 
+        /// <summary>A copy of the server's seed.json with the given changes, in a temp file; its path for Start.</summary>
+        public static string Seed(Action<JsonObject> edit)
+        {
+            JsonObject seed;
+            using (var stream = typeof(ServerHost).Assembly.GetManifestResourceStream("seed.json"))
+                seed = JsonNode.Parse(stream).AsObject();
+            edit(seed);
+            var path = Path.Combine(Path.GetTempPath(), "briberia-seed-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(path, seed.ToJsonString());
+            return path;
+        }
+
         /// <summary>Boots the phone again on the same data folder (the session file stays) and taps the icon: the next start.</summary>
         public void Launch(Action<DeviceSettings> device = null)
         {
@@ -54,8 +68,18 @@ namespace BribeRia.Tests
             settings.Hosts["services.example"] = Server.BaseAddress.ToString().TrimEnd('/');
             device?.Invoke(settings);
             Phone.Boot(settings, DataDir);
+            // A new process: no push token cached yet.
+            typeof(MainActivity).GetField("_currentFirebaseInstanceToken", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, string.Empty);
             Phone.RunOnMain(() => { foreach (var p in PopupNavigation.PopupStack.Reverse()) PopupNavigation.RemovePageAsync(p); });
             Phone.TapAppIcon(typeof(SplashActivity).Assembly);
+        }
+
+        /// <summary>The back end restarts (its sessions are gone) on a new port; the phone's hosts map follows it.</summary>
+        public void RestartServer(string seedPath = null)
+        {
+            Server.StopAsync().GetAwaiter().GetResult();
+            Server = ServerHost.StartAsync("http://127.0.0.1:0", seedPath).GetAwaiter().GetResult();
+            Phone.Hosts["services.example"] = Server.BaseAddress.ToString().TrimEnd('/');
         }
 
         #region The screen
@@ -126,6 +150,9 @@ namespace BribeRia.Tests
                 "no OTP countdown; pop-ups: " + string.Join(" | ", PopupNavigation.PopupStack.Select(Text)));
             return Server.State.LastSms(mobile);
         }
+
+        /// <summary>The OTP SMS with another code in place of the server's.</summary>
+        public static string WithWrongOtp(string sms) => new Regex("\\d+").Replace(sms, "0000", 1);
 
         /// <summary>Signs the driver in as a user does: the number, Submit, the OTP SMS arriving; returns the schedule's drawer page.</summary>
         public XamlFiles.MasterDriver SignIn(string mobile = ActiveDriver)
