@@ -74,7 +74,8 @@ namespace BribeRia.Launch
             var pages = PhonePlatform.ShownPages;
             if (Phone.AppKilled) screen.Add("(the app is closed)");
             else if (pages.Count == 0) screen.Add("(" + Phone.CurrentActivity?.GetType().Name + ")");
-            if (pages.OfType<FlyoutPage>().LastOrDefault() is FlyoutPage flyout)
+            // The flyout opens by a swipe, or by the menu button on the navigation bar when there is one.
+            if (pages.OfType<FlyoutPage>().LastOrDefault() is FlyoutPage flyout && (flyout.IsGestureEnabled || NavigationPage.GetHasNavigationBar(pages.Last())))
             {
                 screen.Add("[menu]");
                 screen.Targets.Add(new Target { Name = "menu", Tap = () => flyout.IsPresented = !flyout.IsPresented });
