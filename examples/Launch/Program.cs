@@ -83,7 +83,8 @@ namespace BribeRia.Launch
             var popups = PopupNavigation.PopupStack;
             var names = new Dictionary<Element, string>();
             foreach (var page in pages.Concat(popups)) AddNames(names, page);
-            foreach (var page in pages.OfType<ContentPage>()) AddPage(screen, page, "==", names);
+            // An open flyout lies over its detail: it comes last.
+            foreach (var page in pages.OfType<ContentPage>().OrderBy(p => pages.OfType<FlyoutPage>().Any(f => f.Flyout == p))) AddPage(screen, page, "==", names);
             foreach (var popup in popups) AddPage(screen, popup, "== popup", names);
             foreach (var dialog in Phone.OpenDialogs)
             {
@@ -111,8 +112,9 @@ namespace BribeRia.Launch
             screen.Add(mark + " " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : " " + Quote(page.Title)));
             foreach (var item in page.ToolbarItems)
             {
-                screen.Add("[" + item.Text + "]");
-                screen.Targets.Add(new Target { Text = item.Text, Tap = () => ((IMenuItemController)item).Activate() });
+                var text = string.IsNullOrEmpty(item.Text) ? (item.IconImageSource as FileImageSource)?.File : item.Text;
+                screen.Add("[" + text + "]");
+                screen.Targets.Add(new Target { Text = text, Tap = () => ((IMenuItemController)item).Activate() });
             }
             if (page is ContentPage content && content.Content != null) Walk(screen, content.Content, names, null, "");
         }
