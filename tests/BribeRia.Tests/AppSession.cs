@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Android.StandIn;
@@ -68,8 +70,7 @@ namespace BribeRia.Tests
             settings.Hosts["services.example"] = Server.BaseAddress.ToString().TrimEnd('/');
             device?.Invoke(settings);
             Phone.Boot(settings, DataDir);
-            // A new process: no push token cached yet.
-            typeof(MainActivity).GetField("_currentFirebaseInstanceToken", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, string.Empty);
+            NewProcess();
             Phone.RunOnMain(() => { foreach (var p in PopupNavigation.PopupStack.Reverse()) PopupNavigation.RemovePageAsync(p); });
             Phone.TapAppIcon(typeof(SplashActivity).Assembly);
         }
@@ -80,6 +81,38 @@ namespace BribeRia.Tests
             Server.StopAsync().GetAwaiter().GetResult();
             Server = ServerHost.StartAsync("http://127.0.0.1:0", seedPath).GetAwaiter().GetResult();
             Phone.Hosts["services.example"] = Server.BaseAddress.ToString().TrimEnd('/');
+        }
+
+        const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+        /// <summary>The settings as the app's first start in this test run found them (their initial values).</summary>
+        static readonly Dictionary<FieldInfo, object> Settings = typeof(ConfigurationClass.ConfigurationHelper).GetFields(statics)
+            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+
+        /// <summary>
+        /// What a new app process would start with: the settings' initial values, no singletons (the head's and the session's
+        /// "instance" fields, DependencyService's shared implementations, the database), no cached fix or push token.
+        /// </summary>
+        static void NewProcess()
+        {
+            foreach (var setting in Settings) setting.Key.SetValue(null, setting.Value);
+            foreach (var type in typeof(MainActivity).Assembly.GetTypes().Append(typeof(ConfigurationClass.TempConfigDetails)))
+            {
+                var field = type.GetField("instance", statics);
+                if (field != null && field.FieldType == type) field.SetValue(null, null);
+            }
+            typeof(App).GetField("database", statics).SetValue(null, null);
+            typeof(MainActivity).GetField("_currentFirebaseInstanceToken", statics).SetValue(null, string.Empty);
+            LocService.currentLocation = null;
+            LocService.Is_In_Progress = false;
+            var implementations = (IDictionary)typeof(DependencyService).GetField("DependencyImplementations", statics).GetValue(null);
+            lock (typeof(DependencyService).GetField("s_dependencyLock", statics).GetValue(null))
+                foreach (var data in implementations.Values)
+                {
+                    if (data == null) continue;
+                    var implementor = (Type)data.GetType().GetProperty("ImplementorType", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(data);
+                    if (implementor != null && !implementor.IsInterface && !implementor.IsAbstract)
+                        data.GetType().GetProperty("GlobalInstance", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(data, null);
+                }
         }
 
         #region The screen
@@ -160,13 +193,32 @@ namespace BribeRia.Tests
             var home = SubmitNumber(mobile);
             Phone.ReceiveSms(WaitForOtpSms(home, mobile));
             Assert.True(Phone.WaitFor(() => PhonePlatform.ShownPages.OfType<XamlFiles.RideSchedule>().Any(), PageWait),
-                "no schedule after the OTP; pop-ups: " + string.Join(" | ", PopupNavigation.PopupStack.Select(Text)) + "; crashes: " + string.Join("\n", Phone.Crashes));
+                "no schedule after the OTP; pop-ups: " + string.Join(" | ", PopupNavigation.PopupStack.Select(Text)) + "; crashes: " + string.Join("\n", Phone.Crashes)
+                + "; session file: " + (File.Exists(TempFile) ? File.ReadAllText(TempFile).Substring(0, 300) : "none") + "; log: " + string.Join("\n", Server.State.Received.Select(r => r.Json.Substring(0, Math.Min(400, r.Json.Length)))));
+            Settle();
             return Phone.RunOnMain(() => PhonePlatform.ShownPages.OfType<XamlFiles.MasterDriver>().Last());
+        }
+
+        /// <summary>
+        /// Waits until the app's work in flight has ended: no server call (they all pass the one shared
+        /// ServiceOutput) after the main thread has run what was due, three times in a row.
+        /// </summary>
+        public static void Settle(int timeoutMillis = 15000)
+        {
+            var until = DateTime.UtcNow.AddMilliseconds(timeoutMillis);
+            for (int quiet = 0; quiet < 3 && DateTime.UtcNow < until; System.Threading.Thread.Sleep(150))
+            {
+                Phone.RunOnMain(() => { });
+                bool free = System.Threading.Monitor.TryEnter(ModelClasses.ServiceOutput.ServiceInstance, 0);
+                if (free) System.Threading.Monitor.Exit(ModelClasses.ServiceOutput.ServiceInstance);
+                quiet = free ? quiet + 1 : 0;
+            }
         }
         #endregion
 
         public void Dispose()
         {
+            Settle();
             Server.StopAsync().GetAwaiter().GetResult();
             try { Directory.Delete(Path.GetDirectoryName(DataDir), true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }

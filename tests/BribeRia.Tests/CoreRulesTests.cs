@@ -2,6 +2,8 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Text.Json.Nodes;
+using Android.StandIn;
 using BribeRia.ConfigurationClass;
 using BribeRia.EntityModel;
 using BribeRia.HelperClasses;
@@ -144,6 +146,86 @@ namespace BribeRia.Tests
             ConfigurationHelper.distance_endtime_Hours = end.Hour;
             ConfigurationHelper.distance_endtime_Minutes = end.Minute;
             Assert.Equal(1.5, CommonUtility.GetDistanceRadius());
+        }
+        #endregion
+
+        #region After a sign-in (the server's config in the temp file, the driver's facility)
+        static void SetConfig(JsonObject seed, string key, string value) =>
+            seed["Config"].AsArray().First(c => (string)c["Key"] == key)["Value"] = value;
+
+        [Fact]
+        public void ConfigIsReadFromTheTempFileIntoTheSettings()
+        {
+            var seed = AppSession.Seed(s =>
+            {
+                SetConfig(s, "1", "4.5"); SetConfig(s, "2", "4500"); SetConfig(s, "20", "7");
+                SetConfig(s, "25", "1800999001"); SetConfig(s, "45", "7,15"); SetConfig(s, "75", "false"); SetConfig(s, "117", "350");
+            });
+            using (var app = AppSession.Start(seed))
+            {
+                app.SignIn();
+                ConfigurationHelper.ECC_Num = null;
+                ConfigurationHelper.DistanceRange = 0;
+                ConfigurationHelper.AppDateTimeSLAinMinutes = 0;
+
+                CommonUtility.SetConfigValInStaticVars();
+
+                Assert.Equal("1800999001", ConfigurationHelper.ECC_Num);
+                Assert.Equal(4.5, ConfigurationHelper.DistanceRange);
+                Assert.Equal(4500, ConfigurationHelper.RedirectTimer);
+                Assert.Equal(7, ConfigurationHelper.AppDateTimeSLAinMinutes);
+                Assert.Equal(new[] { 7, 15 }, new[] { ConfigurationHelper.distance_starttime_Hours, ConfigurationHelper.distance_starttime_Minutes });
+                Assert.False(ConfigurationHelper.Is_Panic_Enabled);
+                Assert.Equal(350, ConfigurationHelper.EndRadiusRange);
+            }
+        }
+
+        [Fact]
+        public void DeviceClockCountsAsWrongOnlyBeyondTheAllowedMinutes()
+        {
+            ConfigurationHelper.AppDateTimeSLAinMinutes = 10;
+            Assert.False(CommonUtility.isDatetimeChanged("2026-01-05 10:10", "2026-01-05 10:00"));
+            Assert.True(CommonUtility.isDatetimeChanged("2026-01-05 09:49", "2026-01-05 10:00"));
+        }
+
+        /// <summary>Moves the phone's fix and waits until the location service holds it.</summary>
+        static void MoveTo(double lat, double lng)
+        {
+            Phone.SetLocation(lat, lng);
+            Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetCurrentLocation()?.Latitude == lat), "the fix never reached the location service");
+        }
+
+        [Fact]
+        public void StartEndAndCheckInOutRangesAreMeasuredFromTheCurrentFix()
+        {
+            // Facility 1 (the driver's): start within 500 m, end within 200 m.
+            var seed = AppSession.Seed(s => s["MasterLists"]["9"]["Rows"][0]["EndRadiusinMtrs"] = 200);
+            const double lat = 12.9352, lng = 77.6950, metre = 1 / 111195.0;
+            using (var app = AppSession.Start(seed))
+            {
+                app.SignIn();
+                Assert.True(Phone.WaitFor(() => App.Database.GetStrEndRangeFacilitiesCount() == 2, 10000), "list 9 never stored");
+                string distance, latitude, longitude;
+                bool noGps;
+
+                MoveTo(lat + 300 * metre, lng);
+                Assert.True(CommonUtility.ValidatepickupdropforStartEnd(lat, lng, true, out distance, out noGps, out latitude, out longitude));
+                Assert.Equal("300 meters", distance);
+                Assert.False(noGps);
+                Assert.False(CommonUtility.ValidatepickupdropforStartEnd(lat, lng, false, out distance, out noGps, out latitude, out longitude));
+
+                MoveTo(lat + 700 * metre, lng);
+                Assert.False(CommonUtility.ValidatepickupdropforStartEnd(lat, lng, true, out distance, out noGps, out latitude, out longitude));
+
+                // Check-in/out: the day or night radius in km (both 2 here).
+                ConfigurationHelper.DistanceRange = ConfigurationHelper.DistanceRangeNight = 2;
+                Assert.True(CommonUtility.ValidateCheckINOUTlatlng(lat, lng, out distance, out noGps, out latitude, out longitude));
+                Assert.Equal("700 meters", distance);
+                MoveTo(lat + 5000 * metre, lng);
+                Assert.False(CommonUtility.ValidateCheckINOUTlatlng(lat, lng, out distance, out noGps, out latitude, out longitude));
+                Assert.Equal("5 km", distance);
+                Assert.Equal(Phone.Settings.Location.Latitude.ToString(), latitude);
+            }
         }
         #endregion
     }

@@ -28,8 +28,7 @@ namespace BribeRia.Tests
                 Assert.Equal(AppSession.ActiveDriver, TempConfigDetails.Instance.MobileNumber);
                 Assert.True(Phone.WaitFor(() => Phone.Toasts.Any(t => t.Text == "OTP authenticated successfully.")));
                 // The retrieved SMS reaches every registered receiver: still only one check, no error after it.
-                Phone.WaitIdle();
-                Assert.Empty(PopupNavigation.PopupStack);
+                Assert.False(Phone.WaitFor(() => PopupNavigation.PopupStack.Any(), 1000), "a pop-up after the sign-in");
                 Assert.Empty(Phone.Crashes);
             }
         }
