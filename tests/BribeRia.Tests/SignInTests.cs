@@ -85,13 +85,15 @@ namespace BribeRia.Tests
             using (var app = AppSession.Start())
             {
                 app.SignIn();
-                ConfigurationHelper.driverName = string.Empty;
 
                 app.Launch();
 
                 app.WaitForPage<RideSchedule>();
                 Assert.Equal(1, SmsCount(app));
                 Assert.Equal(app.Server.State.Drivers.First(d => d.MobileNo == AppSession.ActiveDriver).Name, ConfigurationHelper.driverName);
+                // Location updates run: a new fix reaches the location service.
+                Phone.SetLocation(12.95, 77.60);
+                Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetCurrentLocation()?.Latitude == 12.95));
                 Assert.Empty(PopupNavigation.PopupStack);
                 Assert.Empty(Phone.Crashes);
             }
