@@ -162,7 +162,8 @@ namespace BribeRia.Tests
                 app.SignIn();
 
                 Assert.True(Phone.WaitFor(() => Phone.Toasts.Any(t => t.Text == "Registered for Notifications.")));
-                Assert.False(string.IsNullOrEmpty(app.Server.State.Drivers.First(d => d.MobileNo == AppSession.ActiveDriver).PushToken));
+                Assert.False(string.IsNullOrEmpty(BribeRia.Droid.MainActivity.CurrentInstanceToken));
+                Assert.Equal(BribeRia.Droid.MainActivity.CurrentInstanceToken, app.Server.State.Drivers.First(d => d.MobileNo == AppSession.ActiveDriver).PushToken);
             }
         }
 
