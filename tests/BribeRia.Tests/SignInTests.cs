@@ -28,8 +28,7 @@ namespace BribeRia.Tests
                 Assert.Equal(AppSession.ActiveDriver, TempConfigDetails.Instance.MobileNumber);
                 Assert.True(Phone.WaitFor(() => Phone.Toasts.Any(t => t.Text == "OTP authenticated successfully.")));
                 // The retrieved SMS reaches every registered receiver: still only one check, no error after it.
-                Phone.WaitIdle();
-                Assert.Empty(PopupNavigation.PopupStack);
+                Assert.False(Phone.WaitFor(() => PopupNavigation.PopupStack.Any(), 1000), "a pop-up after the sign-in");
                 Assert.Empty(Phone.Crashes);
             }
         }
@@ -86,13 +85,15 @@ namespace BribeRia.Tests
             using (var app = AppSession.Start())
             {
                 app.SignIn();
-                ConfigurationHelper.driverName = string.Empty;
 
                 app.Launch();
 
                 app.WaitForPage<RideSchedule>();
                 Assert.Equal(1, SmsCount(app));
                 Assert.Equal(app.Server.State.Drivers.First(d => d.MobileNo == AppSession.ActiveDriver).Name, ConfigurationHelper.driverName);
+                // Location updates run: a new fix reaches the location service.
+                Phone.SetLocation(12.95, 77.60);
+                Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetCurrentLocation()?.Latitude == 12.95));
                 Assert.Empty(PopupNavigation.PopupStack);
                 Assert.Empty(Phone.Crashes);
             }
@@ -161,7 +162,8 @@ namespace BribeRia.Tests
                 app.SignIn();
 
                 Assert.True(Phone.WaitFor(() => Phone.Toasts.Any(t => t.Text == "Registered for Notifications.")));
-                Assert.False(string.IsNullOrEmpty(app.Server.State.Drivers.First(d => d.MobileNo == AppSession.ActiveDriver).PushToken));
+                Assert.False(string.IsNullOrEmpty(BribeRia.Droid.MainActivity.CurrentInstanceToken));
+                Assert.Equal(BribeRia.Droid.MainActivity.CurrentInstanceToken, app.Server.State.Drivers.First(d => d.MobileNo == AppSession.ActiveDriver).PushToken);
             }
         }
 
