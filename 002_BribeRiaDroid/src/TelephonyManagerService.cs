@@ -446,7 +446,7 @@ namespace BribeRia.Droid
             }
             else
             {
-                _isbBackgroundData = "Enabled";
+                _isbBackgroundData = "Disabled";
             }
 
             return _isbBackgroundData;
