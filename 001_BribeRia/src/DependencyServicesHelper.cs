@@ -13,6 +13,11 @@ namespace BribeRia
     {
         public static void DialNumber(string mobnumber)
         {
+            if (string.IsNullOrEmpty(mobnumber))
+            {
+                ShowMessage(HelperClasses.Constants.toaster_Escort_NoContact);
+                return;
+            }
             DependencyService.Get<IOTLocationService>().DialNumber(mobnumber);
         }
         /// <summary>

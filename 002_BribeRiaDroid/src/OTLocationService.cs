@@ -299,6 +299,11 @@ namespace BribeRia.Droid
 
 		public void DialNumber(string mobnumber)
 		{
+			if (_activity == null)
+			{
+				_activity = Xamarin.Forms.Forms.Context as Activity;
+			}
+
 			var callIntent = new Android.Content.Intent();
 			callIntent.SetData(Android.Net.Uri.Parse("tel:" + mobnumber));
 			// ACTION_CALL places the call directly and needs CALL_PHONE permission, or
