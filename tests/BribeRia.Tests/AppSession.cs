@@ -170,5 +170,25 @@ namespace BribeRia.Tests
             Server.StopAsync().GetAwaiter().GetResult();
             try { Directory.Delete(Path.GetDirectoryName(DataDir), true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }
+
+        #region Profile, specifications, calls
+        /// <summary>Picks an entry of the drawer, as a tap on its row does.</summary>
+        public static void Pick(XamlFiles.MasterDriver master, string title) =>
+            Phone.RunOnMain(() => Named<ListView>(master, "navigationDrawerList").SelectedItem = master.menuList.First(i => i.Title == title));
+
+        /// <summary>The row of a list as its template built it.</summary>
+        public static View Row(ListView list, int index) => Phone.RunOnMain(() => ((ViewCell)list.TemplatedItems[index]).View);
+
+        /// <summary>The shown label texts under the element, joined with " | ".</summary>
+        public static string ShownText(Element root) => Phone.RunOnMain(() =>
+            string.Join(" | ", Descendants(root).OfType<Label>().Where(l => !string.IsNullOrEmpty(l.Text) && IsShown(l)).Select(l => l.Text)));
+
+        /// <summary>Taps the first view under the element (itself first) that takes a tap.</summary>
+        public static void TapFirst(Element root) => Phone.RunOnMain(() =>
+        {
+            var view = Descendants(root).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+        });
+        #endregion
     }
 }
