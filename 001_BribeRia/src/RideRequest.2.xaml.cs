@@ -42,6 +42,7 @@ namespace BribeRia
                     {
                         if (string.IsNullOrEmpty(txtReason.Text) || string.IsNullOrEmpty(CommonUtility.Trim_Text(txtReason.Text)))
                         {
+                            IsSubmitted = false;
                             lblerror.Text = "*Please provide reason";
                             lblerror.IsVisible = true;
                             txtReason.Text = string.Empty;
@@ -80,6 +81,7 @@ namespace BribeRia
                 }
                 else
                 {
+                    IsSubmitted = false;
                     lblerror.Text = "*Please provide reason";
                     lblerror.IsVisible = true;
                 }
@@ -113,6 +115,7 @@ namespace BribeRia
         private void btn_close(object sender, EventArgs args)
         {
 
+            IsSubmitted = false;
             overlay.IsVisible = false;
             txtReason.Text = string.Empty;
         }
@@ -459,7 +462,8 @@ namespace BribeRia
                             {
                                 MyList.Add(Convert.ToInt32(result.ActionId), result.RejectReason);
                             }
-                            MyRadiouGroup.ItemsSource = MyList.Values;
+                            // The pairs give each button its reason's ActionId.
+                            MyRadiouGroup.ItemsSource = MyList;
                             // Clears the previous selection so CheckedID must be set again by a
                             // fresh radio tap before a reason can be submitted.
                             MyRadiouGroup.SelectedIndex = -1;
@@ -469,7 +473,9 @@ namespace BribeRia
                             index.IsVisible = false;
                             lblerror.Text = string.Empty;
                             overlay.BackgroundColor = new Color(0, 0, 0, 0.4);
-                            // Each call adds another CheckedChanged subscription.
+                            // The reasons are up: Submit may now run once.
+                            IsSubmitted = false;
+                            MyRadiouGroup.CheckedChanged -= MyRadiouGroup_CheckedChanged;
                             MyRadiouGroup.CheckedChanged += MyRadiouGroup_CheckedChanged;
                         }
                     });
@@ -478,7 +484,9 @@ namespace BribeRia
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(err), 0, "RIDEREQUEST")));
+                        IsSubmitted = false;
+                        overlay.IsVisible = false;
+                        Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(string.IsNullOrEmpty(Output) ? "100" : Output), 0, "RIDEREQUEST")));
                     });
                 }
             }

@@ -91,6 +91,7 @@ namespace BribeRia
             lblActivityText.Text = "Accepting Trip...";
             await Task.Run(() => ExecuteAcceptTrip());
             ((VisualElement)ShowActivityInd).IsVisible = false;
+            IsSubmitted = false;
         }
 
         public async Task ExecuteAcceptTrip()

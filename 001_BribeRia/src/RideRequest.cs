@@ -72,6 +72,7 @@ namespace BribeRia
         async Task ExecuteRejectRideInvoke()
         {
             overlay.IsVisible = false;
+            IsSubmitted = false;
             err = Convert.ToString(Constants.response_sla_exceeded_code);
             await MessageAlert();
         }

@@ -465,13 +465,8 @@ namespace BribeRia
                 err = GetMobileDetails.BasicValidations("RIDEREQUEST", drivermobilenumber, true);
                 if (string.IsNullOrEmpty(err))
                 {
-                    Device.BeginInvokeOnMainThread(async () =>
-                    {
-                        await ExecuteAcceptTrip();
-                    });
-
-                    // IsSubmitted allows only the first tap to show the confirmation overlay.
-                    // ExecuteAcceptTrip is queued on every valid tap regardless.
+                    // IsSubmitted allows only the first tap to show the confirmation overlay; the
+                    // trip is accepted from its YES.
                     if (!IsSubmitted)
                     {
                         IsSubmitted = true;
@@ -557,11 +552,11 @@ namespace BribeRia
                 var mNetworkStatus = (bool)Application.Current.Properties["IsNetworkCheck"];
 
                 if (mNetworkStatus)
-                    await ExecuteAcceptTrip();
+                    AcceptTrip();
             }
             else
             {
-                await ExecuteAcceptTrip();
+                AcceptTrip();
             }
         }
         #endregion
@@ -601,11 +596,10 @@ namespace BribeRia
                 }
             });
 
-            // Because IsSubmitted is set here as well, a later Accept tap no longer shows the
-            // confirmation overlay.
-            if (!IsSubmitted)
+            // Declining closes the confirmation, so Accept or Reject can be tapped again.
+            if (IsSubmitted)
             {
-                IsSubmitted = true;
+                IsSubmitted = false;
                 Confirmation.IsVisible = false;
                 showAcceptoverlay.IsVisible = false;
             }
@@ -621,6 +615,7 @@ namespace BribeRia
         /// <param name="e"></param>
         public void rejectno_Clicked(object sender, System.EventArgs e)
         {
+            IsSubmitted = false;
             Confirmation.IsVisible = false;
             showrejectoverlay.IsVisible = false;
         }
@@ -687,7 +682,10 @@ namespace BribeRia
             }
 
             // Rejection is not blocked on connectivity. ExecuteRejectRide then gates on GPS alone.
+            Confirmation.IsVisible = false;
+            showrejectoverlay.IsVisible = false;
             ExecuteRejectRide();
+            IsSubmitted = false;
         }
         private void ExecuteRejectRide()
         {
