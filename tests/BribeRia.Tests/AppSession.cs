@@ -165,6 +165,43 @@ namespace BribeRia.Tests
         }
         #endregion
 
+        #region Lists and taps (trip flow)
+        /// <summary>A view a page builds in code (a field, not x:Name).</summary>
+        public static T Field<T>(Page page, string name) where T : Element =>
+            (T)page.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(page);
+
+        /// <summary>The views of a list's rows, as its template built them.</summary>
+        public static List<View> Rows(ListView list) => Phone.RunOnMain(() => list.TemplatedItems.OfType<ViewCell>().Select(c => c.View).ToList());
+
+        /// <summary>Taps a view's first tap gesture, as a finger on it.</summary>
+        public static void TapView(View view) => Phone.RunOnMain(() => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view));
+
+        /// <summary>Taps the image showing this file under the element (an icon with a tap gesture).</summary>
+        public static void TapImage(Element root, string file) =>
+            TapView(Phone.RunOnMain(() => Descendants(root).OfType<Image>().First(i => (i.Source as FileImageSource)?.File == file && i.GestureRecognizers.Count > 0)));
+
+        /// <summary>Signs in and taps the trip's card on the schedule; returns the page it opened.</summary>
+        public T OpenTrip<T>(string tripNumber, bool signIn = true) where T : Page
+        {
+            if (signIn) SignIn();
+            var list = Field<ListView>(WaitForPage<XamlFiles.RideSchedule>(), "lstSheduled");
+            Assert.True(Phone.WaitFor(() => list.TemplatedItems.Any(c => (c.BindingContext as ModelClasses.TripDetailsViewModel)?.TripNumber == tripNumber), PageWait), "no card for trip " + tripNumber);
+            TapView(Rows(list).First(r => Phone.RunOnMain(() => ((ModelClasses.TripDetailsViewModel)r.BindingContext).TripNumber) == tripNumber));
+            Assert.True(Phone.WaitFor(() => PhonePlatform.ShownPages.LastOrDefault() is T, PageWait), typeof(T).Name + " never appeared");
+            var page = Shown<T>();
+            Assert.True(Phone.WaitFor(() => IsShown(page.FindByName<StackLayout>("ParentStack")), PageWait), typeof(T).Name + " never loaded");
+            return page;
+        }
+
+        /// <summary>Waits for an open dialog (DisplayAlert, action sheet) whose title or message contains the text, and taps a button.</summary>
+        public static void Answer(string contains, string button)
+        {
+            Assert.True(Phone.WaitFor(() => Phone.OpenDialogs.Any(d => (d.Title + " " + d.Message).Contains(contains))),
+                "no dialog \"" + contains + "\"; open: " + string.Join(" | ", Phone.OpenDialogs) + "; pop-ups: " + string.Join(" | ", PopupNavigation.PopupStack.Select(Text)));
+            Phone.RunOnMain(() => Phone.OpenDialogs.Last(d => (d.Title + " " + d.Message).Contains(contains))).Tap(button);
+        }
+        #endregion
+
         public void Dispose()
         {
             Server.StopAsync().GetAwaiter().GetResult();

@@ -284,6 +284,10 @@ namespace BribeRia.XamlFiles
             // When IsInfoRequired is false the icon is hidden and takes no space, so the distance
             // text moves to the left edge of the stack.
             infoImage.SetBinding(VisualElement.IsVisibleProperty, "IsInfoRequired");
+            // The icon tells why the distance is missing.
+            var infoTap = new TapGestureRecognizer();
+            infoTap.Tapped += Info_Click;
+            infoImage.GestureRecognizers.Add(infoTap);
             distanceStack.Children.Add(infoImage);
 
             var lblDist = new Label

@@ -321,7 +321,10 @@ namespace BribeRia.XamlFiles
                                     // An empty result shows the no-rides panel instead of the
                                     // list.
                                     if (((Collection<TripDetailsViewModel>)lstSheduled.ItemsSource).ToList().Count > 0)
+                                    {
                                         slRides.IsVisible = true;
+                                        slNoRides.IsVisible = false;
+                                    }
                                     else
                                         slNoRides.IsVisible = true;
                                     break;
