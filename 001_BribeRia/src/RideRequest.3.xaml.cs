@@ -89,7 +89,8 @@ namespace BribeRia
             ((VisualElement)Confirmation).IsVisible = false;
             ((VisualElement)showAcceptoverlay).IsVisible = false;
             lblActivityText.Text = "Accepting Trip...";
-            await Task.Run(() => ExecuteAcceptTrip());
+            // On the main thread, as the location service is started from it.
+            await ExecuteAcceptTrip();
             ((VisualElement)ShowActivityInd).IsVisible = false;
             IsSubmitted = false;
         }
