@@ -162,7 +162,7 @@ namespace BribeRia
                         this.slNetworkError.IsVisible = true;
                         this.lblNetworkmsg.Text = "Location Services is turned off. Please turn on";
                     }
-                    else if (args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Enabled) || args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Disabled))
+                    else if (args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Enabled) && args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Disabled))
                     {
                         this.slNetworkError.IsVisible = false;
                     }

@@ -56,7 +56,7 @@ namespace BribeRia.XamlFiles
                     lblNetworkmsg.Text = "Location Services is turned off. Please turn on";
 
                 }
-                else if (args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Enabled) || args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Disabled))
+                else if (args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Enabled) && args != Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Disabled))
                 {
 
                     slNetworkError.IsVisible = false;
