@@ -299,8 +299,8 @@ namespace BribeRia.XamlFiles
                                     notificationTripStatus = Convert.ToInt32(item.CurrentStatus);
                             }
                             // -1 means no notified trip was found in today's list, so the schedule
-                            // list is bound. Statuses 0 and 1, and 3 and 4, replace the whole main
-                            // page and skip the list binding.
+                            // list is bound. A notified trip opens on the page of its status (as a tapped
+                            // card does) and skips the list binding.
                             switch (notificationTripStatus)
                             {
                                 case 0:
@@ -308,6 +308,9 @@ namespace BribeRia.XamlFiles
                                     OnSelection(this, new ItemTappedEventArgs(null, JsonConvert.DeserializeObject<FullTrips>(result).TripCollection.First(x => x.TripNumber == notifiedTripNo)));
                                     break;
                                 case 3:
+                                case 9:
+                                case 11:
+                                case 12:
                                 case 4://Handling TripEscort Page --> JourneyStarted/Boarded
                                     OnSelection(this, new ItemTappedEventArgs(null, JsonConvert.DeserializeObject<FullTrips>(result).TripCollection.First(x => x.TripNumber == notifiedTripNo)));
                                     break;
