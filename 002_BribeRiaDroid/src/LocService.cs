@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
@@ -34,9 +35,11 @@ namespace BribeRia.Droid
         private string tripID = string.Empty;
         private bool isTripAccepted;
         private bool isStarted;
-        private bool isTimersStarted;
+        private int deviatedSignals;
 
+        private readonly HashSet<string> timersStarted = new HashSet<string>();
         private readonly ConcurrentQueue<GPSEntries> gpsQueue = new ConcurrentQueue<GPSEntries>();
+        private readonly ConcurrentQueue<GPSEntries> missedQueue = new ConcurrentQueue<GPSEntries>();
         private readonly ConcurrentQueue<Location> geofenceQueue = new ConcurrentQueue<Location>();
         private readonly HashSet<string> zonesInside = new HashSet<string>();
         private static readonly HttpHelper helper = new HttpHelper();
@@ -49,7 +52,8 @@ namespace BribeRia.Droid
             {
                 if (instance == null)
                 {
-                    instance = new LocService();
+                    // The one the pages reach through DependencyService: its queues are the ones the timers send.
+                    instance = DependencyService.Get<ILocService>() as LocService ?? new LocService();
                 }
                 return instance;
             }
@@ -70,10 +74,26 @@ namespace BribeRia.Droid
         {
             try
             {
+                if (string.IsNullOrEmpty(tripID) && isCheckAndStart && Is_In_Progress
+                    && DependencyServicesHelper.GetFieldInMemory(Constants.is_In_Progress) != Constants.String_Value_False)
+                {
+                    // A check from a job that knows no trip (the master-list refresh): the trip in
+                    // progress stays tracked until it ends (IS_IN_PROGRESS false) or is stopped.
+                    tripID = this.tripID;
+                }
+                if (!string.IsNullOrEmpty(tripID) && tripID != this.tripID)
+                {
+                    // A new trip: its route and its deviation state start afresh.
+                    deviatedSignals = 0;
+                    DependencyServicesHelper.SetFieldInMemory(Constants.TripWayPoints, string.Empty);
+                    DependencyServicesHelper.SetFieldInMemory(Constants.LastDeviationTriggerTime, string.Empty);
+                }
                 this.mobNo = mobno;
                 this.tripID = tripID;
                 this.isTripAccepted = isTripAccepted;
                 Is_In_Progress = !string.IsNullOrEmpty(tripID);
+                // The settings are known once the driver is signed in: the timers they enable start now.
+                StartTimers();
 
                 if (isCheckAndStart && isStarted)
                 {
@@ -118,20 +138,17 @@ namespace BribeRia.Droid
         }
 
         /// <summary>
-        /// Starts, once, the timers that send what the queues hold: GPS fixes via the API, geofence
-        /// entries and exits, over-speed events.
+        /// Starts the timers (seconds from the settings) that send what the queues hold: GPS fixes
+        /// via the API, missed signals, geofence entries and exits, over-speed events. Each starts
+        /// once, when its setting is known (after sign-in); until then it stays off.
         /// </summary>
         public void StartTimers()
         {
-            if (isTimersStarted)
-            {
-                return;
-            }
-            isTimersStarted = true;
-            StartTimer(ConfigurationHelper.GPSPushTimerviaAPI, PushGPSQueue);
-            StartTimer(ConfigurationHelper.Geofence_Dequeue_Timer, DequeueGeofenceQueue);
-            StartTimer(ConfigurationHelper.Geofence_Pusher_Timer, () => GeofenceIntentReceiver.Instance.PushToServer(mobNo));
-            StartTimer(ConfigurationHelper.OverSpeed_Pusher_Timer, () => OverSpeedIntentReceiver.Instance.PushToServer());
+            StartTimer("GPS", ConfigurationHelper.GPSPushTimerviaAPI, PushGPSQueue);
+            StartTimer("Missed", ConfigurationHelper.Missed_Signals_Timer, PushMissedSignals);
+            StartTimer("Dequeue", ConfigurationHelper.Geofence_Dequeue_Timer, DequeueGeofenceQueue);
+            StartTimer("Geofence", ConfigurationHelper.Geofence_Pusher_Timer, () => GeofenceIntentReceiver.Instance.PushToServer("PushGeofenceData", ConfigurationHelper.geofencepushcount, CommonUtility.SetGeofencePostObject));
+            StartTimer("OverSpeed", ConfigurationHelper.OverSpeed_Pusher_Timer, () => OverSpeedIntentReceiver.Instance.PushToServer("PushOverSpeedData", ConfigurationHelper.OverSpeedPushCount, CommonUtility.SetOverSpeedPostObject));
         }
 
         /// <summary>
@@ -243,51 +260,84 @@ namespace BribeRia.Droid
             isStarted = false;
         }
 
-        private static void StartTimer(int milliseconds, Action action)
+        private void StartTimer(string name, int seconds, Action action)
         {
-            if (milliseconds <= 0)
+            lock (timersStarted)
             {
-                return;
+                if (seconds <= 0 || !timersStarted.Add(name))
+                {
+                    return;
+                }
             }
-            Device.StartTimer(TimeSpan.FromMilliseconds(milliseconds), () =>
+            Device.StartTimer(TimeSpan.FromSeconds(seconds), () =>
             {
-                Task.Run(action);
+                // The post objects are shared (PostDetails.PostInstance) and calls go one at a time:
+                // a sender builds and posts while no other call runs, else it waits for its next tick.
+                Task.Run(() =>
+                {
+                    if (System.Threading.Monitor.TryEnter(ModelClasses.ServiceOutput.ServiceInstance))
+                    {
+                        try { action(); }
+                        finally { System.Threading.Monitor.Exit(ModelClasses.ServiceOutput.ServiceInstance); }
+                    }
+                });
                 return true;
             });
         }
 
         /// <summary>
-        /// Sends up to GPSViaAPI_PushCount queued fixes in one PushGPSData post; on failure they go
-        /// back to the queue when AllowMissedSignalsViaAPI keeps missed signals.
+        /// Sends up to GPSViaAPI_PushCount queued fixes in one PushGPSData post; a batch that fails
+        /// becomes missed signals when AllowMissedSignalsViaAPI keeps them.
         /// </summary>
         private void PushGPSQueue()
         {
+            if (ConfigurationHelper.IsGPSPusherViaAPIEnabled)
+            {
+                PushBatch(gpsQueue, ConfigurationHelper.GPSPushCountViaAPI, ConfigurationHelper.AllowMissedSignalsViaAPI ? missedQueue : null);
+            }
+        }
+
+        /// <summary>
+        /// Re-sends the missed signals, GPSMissed_Push_Count at a time; what fails again stays missed.
+        /// </summary>
+        private void PushMissedSignals()
+        {
+            PushBatch(missedQueue, ConfigurationHelper.GPSMissed_Push_Count, missedQueue);
+        }
+
+        /// <summary>
+        /// One PushGPSData post of up to count entries of the queue; on failure they go to
+        /// keepFailed (when given). False when the post failed.
+        /// </summary>
+        private bool PushBatch(ConcurrentQueue<GPSEntries> queue, int count, ConcurrentQueue<GPSEntries> keepFailed)
+        {
             try
             {
-                if (!ConfigurationHelper.IsGPSPusherViaAPIEnabled || gpsQueue.IsEmpty)
-                {
-                    return;
-                }
                 var batch = new List<GPSEntries>();
-                int count = ConfigurationHelper.GPSPushCountViaAPI > 0 ? ConfigurationHelper.GPSPushCountViaAPI : int.MaxValue;
-                while (batch.Count < count && gpsQueue.TryDequeue(out GPSEntries entry))
+                count = count > 0 ? count : int.MaxValue;
+                while (batch.Count < count && queue.TryDequeue(out GPSEntries entry))
                 {
                     batch.Add(entry);
                 }
-                string content;
-                if (!helper.PostJsonFromService("/988-SP1/restservices/rest/PushGPSData", CommonUtility.SetGPSViaAPIPostObject(batch), string.Empty, out content)
-                    && ConfigurationHelper.AllowMissedSignalsViaAPI)
+                if (batch.Count == 0)
                 {
-                    foreach (var entry in batch)
-                    {
-                        gpsQueue.Enqueue(entry);
-                    }
+                    return true;
+                }
+                string content;
+                if (helper.PostJsonFromService("/988-SP1/restservices/rest/PushGPSData", CommonUtility.SetGPSViaAPIPostObject(batch), string.Empty, out content))
+                {
+                    return true;
+                }
+                foreach (var entry in keepFailed == null ? new List<GPSEntries>() : batch)
+                {
+                    keepFailed.Enqueue(entry);
                 }
             }
             catch (Exception ex)
             {
                 Task.Run(() => { helper.ExceptionLogService(ex); });
             }
+            return false;
         }
 
         /// <summary>
@@ -333,6 +383,8 @@ namespace BribeRia.Droid
                         }
                     }
 
+                    CheckDeviation(location);
+
                     if (ConfigurationHelper.IsOverSpeedEnabled && Is_In_Progress)
                     {
                         decimal kmph = (decimal)(location.Speed * 3.6);
@@ -369,6 +421,69 @@ namespace BribeRia.Droid
             {
                 Task.Run(() => { helper.ExceptionLogService(ex); });
             }
+        }
+
+        /// <summary>
+        /// Route deviation while a trip is in progress (IsDeviationPanicEnabled): a fix within
+        /// DeviationPanicAccuracy metres and no older than DeviationPanicTimer seconds counts when it
+        /// lies more than DeviationPanicKMS from every point of the trip's route; after
+        /// DeviationSignalsCount such fixes in a row a deviation panic is raised (PanicAlert), at
+        /// most once in DeviationTriggerInMinutes. A fix on the route starts the count again.
+        /// </summary>
+        private void CheckDeviation(Location location)
+        {
+            if (!ConfigurationHelper.Is_DeviationPanic_Enabled || !Is_In_Progress || location.Accuracy > ConfigurationHelper.DeviationPanic_Accuracy)
+            {
+                return;
+            }
+            string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            if (!CommonUtility.isDeviationSignalsProper(now, DateTimeOffset.FromUnixTimeMilliseconds(location.Time).LocalDateTime.ToString("yyyy-MM-dd HH:mm:ss"), ConfigurationHelper.DeviationPanic_Timer))
+            {
+                return;
+            }
+            var route = GetTripWayPoints();
+            if (route == null || route.Count == 0)
+            {
+                return;
+            }
+            double nearest = route.Min(p => location.DistanceTo(new Location(string.Empty) { Latitude = p.Lat, Longitude = p.Lng }));
+            if (nearest <= ConfigurationHelper.DeviationPanic_KMS * 1000d)
+            {
+                deviatedSignals = 0;
+                return;
+            }
+            if (++deviatedSignals < ConfigurationHelper.DeviationSignalsCount
+                || CommonUtility.CompareDeviationTime(DependencyServicesHelper.GetFieldInMemory(Constants.LastDeviationTriggerTime), now, ConfigurationHelper.DeviationTriggerInMinutes))
+            {
+                return;
+            }
+            string content;
+            var panic = CommonUtility.SetPanicPostObject(tripID, Convert.ToString(location.Latitude), Convert.ToString(location.Longitude), Convert.ToString(location.Speed),
+                Convert.ToString(Math.Round(DependencyServicesHelper.GetDistanceTraveledInMetres())), Constants.DeviationPanic, ConfigurationHelper.PanicReason);
+            if (helper.PostJsonFromService("/988-SP1/restservices/rest/PanicAlert", panic, string.Empty, out content))
+            {
+                deviatedSignals = 0;
+                DependencyServicesHelper.SetFieldInMemory(Constants.LastDeviationTriggerTime, now);
+            }
+        }
+
+        /// <summary>
+        /// The route of the trip in progress: kept in memory (TRIP_WAY_POINTS), else read from its
+        /// details (GetRideDetails) and kept.
+        /// </summary>
+        private Collection<ModelClasses.Location> GetTripWayPoints()
+        {
+            var route = DependencyServicesHelper.GetArrayInMemory(Constants.TripWayPoints);
+            string json;
+            if ((route == null || route.Count == 0) && helper.GetJsonFromService("/988-SP1/restservices/rest/GetRideDetails/" + tripID, out json))
+            {
+                route = helper.GetTripDataFromService(json)?.Waypoints;
+                if (route != null && route.Count > 0)
+                {
+                    DependencyServicesHelper.SetArrayInMemory(Constants.TripWayPoints, route);
+                }
+            }
+            return route;
         }
         #endregion
     }

@@ -145,6 +145,8 @@ namespace BribeRia.Droid
 		public void StartTripDistanceCalculation()
 		{
 			_totalDistance = 0d;
+			// The stored total is the running figure (OnLocationChanged adds to it): a new trip starts it at 0.
+			SharedMemoryStorage.Instance.SetFieldInMemory("LAST_DISTANCE", Convert.ToString(_totalDistance));
 
 			IsDistanceCalculationEnabled = true;
 		}
