@@ -18,8 +18,15 @@ namespace BribeRia.Tests
     /// trip distance, geofence, over-speed and deviation, master-list sync, network/GPS state, the
     /// floating icon and the exception log.
     /// </summary>
-    public class BackgroundTests
+    public class BackgroundTests : IDisposable
     {
+        /// <summary>The process lives on for the next tests: no trip stays tracked.</summary>
+        public void Dispose()
+        {
+            if (typeof(LocService).GetField("instance", Hidden).GetValue(null) is LocService tracking)
+                tracking.StopLocationUpdates(true, false, false);
+        }
+
         /// <summary>A seed whose config keys take the values given (timers in seconds).</summary>
         static string SeedWith(Action<JsonObject> edit, params (string key, string value)[] config) => AppSession.Seed(seed =>
         {
@@ -32,6 +39,36 @@ namespace BribeRia.Tests
         static T View<T>(Page page, string field) =>
             (T)page.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
 
+        const System.Reflection.BindingFlags Hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance;
+
+        /// <summary>
+        /// AppSession.Start as a new process: no master-list version or timer setting in memory, the
+        /// database opened afresh, no background timer started, no trip distance running.
+        /// </summary>
+        static AppSession Start(string seed = null, Action<DeviceSettings> device = null)
+        {
+            typeof(App).GetField("database", Hidden).SetValue(null, null);
+            ConfigurationHelper.geoZone_version = ConfigurationHelper.serverPort_version = ConfigurationHelper.serverSpeed_version = 0;
+            ConfigurationHelper.DeviationRadius_version = ConfigurationHelper.gpsFacilities_version = ConfigurationHelper.StartEndRadiusfacilitywise_version = 0;
+            ConfigurationHelper.GPSPushTimerviaAPI = ConfigurationHelper.Missed_Signals_Timer = ConfigurationHelper.Geofence_Dequeue_Timer = 0;
+            ConfigurationHelper.Geofence_Pusher_Timer = ConfigurationHelper.OverSpeed_Pusher_Timer = 0;
+            if (typeof(LocService).GetField("instance", Hidden).GetValue(null) != null)
+            {
+                // A new location service: no queue, no timer, no trip.
+                DependencyService.RegisterSingleton<Interfaces.ILocService>(new LocService());
+                typeof(LocService).GetField("instance", Hidden).SetValue(null, null);
+            }
+            RestartDistanceService();
+            return AppSession.Start(seed, device);
+        }
+
+        /// <summary>What a restart clears of the trip distance: its running state in memory (the stored values stay).</summary>
+        static void RestartDistanceService()
+        {
+            foreach (var (name, value) in new (string, object)[] { ("_totalDistance", 0d), ("IsDistanceCalculationEnabled", false), ("_currentLocation", null) })
+                typeof(OTLocationService).GetField(name, Hidden).SetValue(null, value);
+        }
+
         static bool Pushed(AppSession app, string operation, params string[] contains) =>
             app.Server.State.Received.Any(r => r.Operation == operation && contains.All(r.Json.Contains));
 
@@ -43,7 +80,7 @@ namespace BribeRia.Tests
             // background timer ticks each second; the provider's speed counts; one fix off the route raises the panic.
             var seed = SeedWith(s => s["Trips"][0]["Status"] = 3, ("39", "true"), ("90", "1"), ("28", "1"), ("54", "1"), ("52", "1"), ("65", "1"),
                 ("114", "true"), ("119", "true"), ("124", "1"));
-            using (var app = AppSession.Start(seed, device => { device.Location.Latitude = 12.9352; device.Location.Longitude = 77.695; }))
+            using (var app = Start(seed, device => { device.Location.Latitude = 12.9352; device.Location.Longitude = 77.695; }))
             {
                 app.SignIn();
 
@@ -95,6 +132,159 @@ namespace BribeRia.Tests
         }
 
         static string Received(AppSession app) => string.Join("\n", app.Server.State.Received.Select(r => r.Operation + " " + r.Json));
+        #endregion
+
+        #region Master lists
+        [Fact]
+        public void OnTheNextStartOnlyListsNewerThanTheStoredVersionAreDownloaded()
+        {
+            using (var app = Start())
+            {
+                app.SignIn();
+                Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetFieldInMemory(Constants.StartEndRadius_Ver) == "1", 20000));
+
+                // The device holds no zones at version 0, no start/end radius at version 0, and no speed rows at version 1.
+                App.Database.DeleteGeofenceRecords();
+                App.Database.DeleteServerSpeedData();
+                App.Database.DeleteStartEndRangeFacilitiesData();
+                DependencyServicesHelper.SetFieldInMemory(Constants.Geofence_Ver, "0");
+                DependencyServicesHelper.SetFieldInMemory(Constants.StartEndRadius_Ver, "0");
+
+                app.Launch();
+                app.WaitForPage<RideSchedule>();
+                Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetFieldInMemory(Constants.StartEndRadius_Ver) == "1", 20000));
+                Assert.Equal("1", DependencyServicesHelper.GetFieldInMemory(Constants.Geofence_Ver));
+                Assert.Equal(2, App.Database.GetGeofenceZonesCountfromObj());
+                Assert.Equal(2, App.Database.GetStrEndRangeFacilitiesCount());
+                Assert.Equal(0, App.Database.GetServerSpeedCount());
+            }
+        }
+        #endregion
+
+        #region Trip tracking and distance
+        static void Fix(double latitude, double longitude)
+        {
+            Phone.SetLocation(latitude, longitude);
+            Phone.WaitIdle();
+        }
+
+        [Fact]
+        public void TripDistanceAddsFixesAcrossARestartAndTheNextTripStartsFromZero()
+        {
+            using (var app = Start(device: d => { d.Location.Latitude = 12.9700; d.Location.Longitude = 77.5900; }))
+            {
+                Assert.True(Phone.WaitFor(() => OTLocationService.LocationStack?.Count > 0, 30000));
+                var distance = DependencyService.Get<Interfaces.IOTLocationService>();
+                DependencyServicesHelper.SetFieldInMemory(Constants.is_In_Progress, Constants.String_Value_True);
+                distance.StartTripDistanceCalculation();
+                Fix(12.9700, 77.5900);
+                Fix(12.9800, 77.5900);
+                Fix(12.9800, 77.5900);
+                double first = distance.GetDistanceTraveled();
+                Assert.InRange(first, 1100, 1125);
+
+                RestartDistanceService();
+                Assert.Equal(first, distance.GetDistanceTraveled());
+                Fix(12.9800, 77.6000);
+                Fix(12.9900, 77.6000);
+                double total = distance.StopTripDistanceCalculation();
+                Assert.InRange(total, first + 1100, first + 1125);
+
+                distance.StartTripDistanceCalculation();
+                Fix(12.9910, 77.6000);
+                Assert.InRange(distance.StopTripDistanceCalculation(), 100, 120);
+            }
+        }
+
+        [Fact]
+        public void ATripStaysTrackedThroughChecksUntilItEnds()
+        {
+            using (var app = Start())
+            {
+                Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity, 30000));
+                var tracking = DependencyService.Get<Interfaces.ILocService>();
+
+                tracking.StartLocationUpdates(AppSession.ActiveDriver, "100101", false, false);
+                Assert.True(LocService.Is_In_Progress);
+                // The master-list refresh checks the updates without a trip: the trip stays.
+                tracking.StartLocationUpdates(AppSession.ActiveDriver, string.Empty, false, true);
+                Assert.True(LocService.Is_In_Progress);
+                // The trip ended (ProgressPage): the same check is the normal mode again.
+                DependencyServicesHelper.SetFieldInMemory(Constants.is_In_Progress, Constants.String_Value_False);
+                tracking.StartLocationUpdates(AppSession.ActiveDriver, string.Empty, false, true);
+                Assert.False(LocService.Is_In_Progress);
+
+                tracking.StartLocationUpdates(AppSession.ActiveDriver, "100101", false, false);
+                tracking.StopLocationUpdates(false, false, true);
+                Assert.False(LocService.Is_In_Progress);
+            }
+        }
+        #endregion
+
+        #region Speed and over-speed
+        static Android.Locations.Location At(double latitude, long time, float accuracy = 5, float speed = 0) =>
+            new Android.Locations.Location("gps") { Latitude = latitude, Longitude = 77.59, Time = time, Accuracy = accuracy, Speed = speed };
+
+        [Fact]
+        public void FixSpeedComesFromDistanceAndTimeLessTheAccuracyBandAndAJumpHasNone()
+        {
+            var service = new LocService();
+            ConfigurationHelper.IsGoogleSpeedEnabled = false;
+            ConfigurationHelper.IsDeviceTimeEnabled = false;
+            ConfigurationHelper.IsSpeedSubtractEnabled = false;
+            ConfigurationHelper.max_speed_range = 120;
+            var start = At(12.9700, 1_000_000);
+
+            // 0.009 degrees of latitude (about 1000 m) in 60 s: 60 km/h.
+            Assert.InRange(service.GenerateSpeed(start, At(12.9790, 1_060_000)) * 3.6, 59, 61);
+            Assert.True(float.IsNaN(service.GenerateSpeed(null, At(12.9790, 1_060_000))));
+            Assert.True(float.IsNaN(service.GenerateSpeed(start, At(12.9790, 1_000_000))));
+            // 1000 m in 10 s is 360 km/h: a jump.
+            Assert.True(float.IsNaN(service.GenerateSpeed(start, At(12.9790, 1_010_000))));
+
+            ConfigurationHelper.IsSpeedSubtractEnabled = true;
+            (ConfigurationHelper.speed_accuracy1, ConfigurationHelper.speed_accuracy2, ConfigurationHelper.speed_accuracy3) = (20, 50, 100);
+            (ConfigurationHelper.speed_subtract1, ConfigurationHelper.speed_subtract2, ConfigurationHelper.speed_subtract3) = (1, 5, 10);
+            Assert.InRange(service.GenerateSpeed(start, At(12.9790, 1_060_000, accuracy: 60)) * 3.6, 54, 56);
+            Assert.InRange(service.GenerateSpeed(start, At(12.9790, 1_060_000, accuracy: 150)) * 3.6, 49, 51);
+            Assert.InRange(service.GenerateSpeed(start, At(12.9790, 1_060_000, accuracy: 10)) * 3.6, 59, 61);
+
+            ConfigurationHelper.IsGoogleSpeedEnabled = true;
+            Assert.Equal(7f, service.GenerateSpeed(null, At(12.9790, 1_060_000, speed: 7)));
+        }
+
+        [Fact]
+        public void OverSpeedCountShownToTheDriverStartsAgainOnANewDay()
+        {
+            using (var app = Start())
+            {
+                Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity, 30000));
+                DependencyServicesHelper.SetFieldInMemory(Constants.OverSpeedTime, DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"));
+                DependencyServicesHelper.SetFieldInMemory(Constants.OverSpeedCount, "7");
+
+                OverSpeedIntentReceiver.Send(new EntityModel.OverSpeedEntries { SpeedType = 3, Speed = 80 });
+                Assert.True(Phone.WaitFor(() => Phone.Toasts.Any(t => t.Text.StartsWith("Over speed alert 1 "))));
+                OverSpeedIntentReceiver.Send(new EntityModel.OverSpeedEntries { SpeedType = 2, Speed = 55 });
+                Assert.True(Phone.WaitFor(() => Phone.Toasts.Any(t => t.Text.StartsWith("Over speed alert 2 "))));
+            }
+        }
+        #endregion
+
+        #region Deviation
+        [Fact]
+        public void DeviationPanicWaitsOutItsTriggerWindowAndTakesOnlyFreshSignals()
+        {
+            var now = new DateTime(2026, 3, 1, 10, 0, 0);
+            string At(int minutes) => now.AddMinutes(minutes).ToString("yyyy-MM-dd HH:mm:ss");
+
+            // true holds the panic back: one was raised within the last 5 minutes.
+            Assert.False(CommonUtility.CompareDeviationTime(null, At(0), 5));
+            Assert.True(CommonUtility.CompareDeviationTime(At(-3), At(0), 5));
+            Assert.False(CommonUtility.CompareDeviationTime(At(-5), At(0), 5));
+
+            Assert.True(CommonUtility.isDeviationSignalsProper(At(0), now.AddSeconds(-60).ToString("yyyy-MM-dd HH:mm:ss"), 60));
+            Assert.False(CommonUtility.isDeviationSignalsProper(At(0), now.AddSeconds(-61).ToString("yyyy-MM-dd HH:mm:ss"), 60));
+        }
         #endregion
     }
 }

@@ -543,11 +543,12 @@ namespace BribeRia.HelperClasses
 
         /// <summary>
         /// The whole list is serialised as one JSON array. An empty sequence gives "[]" before
-        /// compression.
+        /// compression. The background pushes post their own object: the shared PostInstance may
+        /// be a page's request being built at the same time.
         /// </summary>
         public static PostDetails SetGeofencePostObject(IEnumerable<GeofenceEntries> Obj)
         {
-            PostDetails obj = PostDetails.PostInstance;
+            PostDetails obj = new PostDetails();
             obj.Flag = string.Empty;
             obj.ZippedObjInString =  DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(Obj));
             return obj;
@@ -555,7 +556,7 @@ namespace BribeRia.HelperClasses
 
         public static PostDetails SetOverSpeedPostObject(IEnumerable<OverSpeedEntries> Obj)
         {
-            PostDetails obj = PostDetails.PostInstance;
+            PostDetails obj = new PostDetails();
             obj.Flag = string.Empty;
             obj.ZippedObjInString =  DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(Obj));
             return obj;
@@ -563,7 +564,7 @@ namespace BribeRia.HelperClasses
 
         public static PostDetails SetGPSViaAPIPostObject(IEnumerable<GPSEntries> Obj)
         {
-            PostDetails postCredential = PostDetails.PostInstance;
+            PostDetails postCredential = new PostDetails();
             postCredential.Flag = string.Empty;
             postCredential.ZippedObjInString = DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(Obj));
             return postCredential;

@@ -136,17 +136,19 @@ namespace Xamarin.Forms.Platform.Android
 
         public static IVisualElementRenderer GetRenderer(Element element) => Renderers.TryGetValue(element, out var r) ? r : null;
 
-        internal static void Reset()
+        /// <summary>A new boot; with locationListeners false (a new app loaded in the running
+        /// process) the location listeners the app registered before loading it stay.</summary>
+        internal static void Reset(bool locationListeners = true)
         {
             if (_app != null) MessagingCenter.Unsubscribe<Page, AlertArguments>(_app, Page.AlertSignalName);
             if (_app != null) MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(_app, Page.ActionSheetSignalName);
             _app = null; _shown = new List<Page>(); Watched.Clear();
-            global::Android.Locations.LocationManager.Reset();
+            if (locationListeners) global::Android.Locations.LocationManager.Reset();
         }
 
         internal static void Load(Application app)
         {
-            Reset();
+            Reset(false);
             _app = app;
             MessagingCenter.Subscribe<Page, AlertArguments>(app, Page.AlertSignalName, (page, args) =>
             {
