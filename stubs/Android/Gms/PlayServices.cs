@@ -69,6 +69,9 @@ namespace Android.Gms.Common.Apis
         public bool IsConnected { get; private set; }
         public bool IsConnecting { get; private set; }
 
+        /// <summary>Binding to Play Services takes a moment, as on a phone.</summary>
+        const long ConnectMillis = 50;
+
         public void Connect()
         {
             IsConnecting = true;
@@ -82,7 +85,7 @@ namespace Android.Gms.Common.Apis
                     foreach (var c in _callbacks) c.OnConnected(null);
                 }
                 else foreach (var f in _failed) f.OnConnectionFailed(new Common.ConnectionResult(Common.ConnectionResult.ServiceMissing));
-            });
+            }, ConnectMillis);
         }
 
         public void Disconnect() { IsConnected = false; IsConnecting = false; }
