@@ -42,6 +42,9 @@ namespace Android.OS
             }
         }
 
+        /// <summary>Drops every queued message: a new process's main thread has none.</summary>
+        internal void Clear() { lock (_queue) _queue.Clear(); }
+
         /// <summary>True when nothing is due now (delayed messages may wait).</summary>
         internal bool IsIdle { get { lock (_queue) return !_queue.Any(m => m.due <= Now) && !_busy; } }
         volatile bool _busy;

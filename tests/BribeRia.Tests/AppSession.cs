@@ -84,34 +84,35 @@ namespace BribeRia.Tests
         }
 
         const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-        /// <summary>The settings as the app's first start in this test run found them (their initial values).</summary>
-        static readonly Dictionary<FieldInfo, object> Settings = typeof(ConfigurationClass.ConfigurationHelper).GetFields(statics)
-            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+        /// <summary>
+        /// The statics a new process starts with: the head's (its singletons, the cached fix, the trip distance, the push
+        /// token), the settings, the session's singleton and the database; read as the test assembly loads, before any test.
+        /// </summary>
+        static readonly Dictionary<FieldInfo, object> Statics = typeof(MainActivity).Assembly.GetTypes()
+            .Concat(new[] { typeof(ConfigurationClass.ConfigurationHelper), typeof(ConfigurationClass.TempConfigDetails), typeof(App) })
+            .SelectMany(t => t.GetFields(statics | BindingFlags.DeclaredOnly)).Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .ToDictionary(f => f, f => f.GetValue(null));
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void ReadStatics() => _ = Statics.Count;
 
         /// <summary>
-        /// What a new app process would start with: the settings' initial values, no singletons (the head's and the session's
-        /// "instance" fields, DependencyService's shared implementations, the database), no cached fix or push token.
+        /// What a new app process would start with: those statics at their initial values, and of DependencyService's
+        /// implementations only the [assembly: Dependency] ones, none created yet (a RegisterSingleton one is gone until the
+        /// app registers it again).
         /// </summary>
         static void NewProcess()
         {
-            foreach (var setting in Settings) setting.Key.SetValue(null, setting.Value);
-            foreach (var type in typeof(MainActivity).Assembly.GetTypes().Append(typeof(ConfigurationClass.TempConfigDetails)))
-            {
-                var field = type.GetField("instance", statics);
-                if (field != null && field.FieldType == type) field.SetValue(null, null);
-            }
-            typeof(App).GetField("database", statics).SetValue(null, null);
-            typeof(MainActivity).GetField("_currentFirebaseInstanceToken", statics).SetValue(null, string.Empty);
-            LocService.currentLocation = null;
-            LocService.Is_In_Progress = false;
+            foreach (var field in Statics) field.Key.SetValue(null, field.Value);
             var implementations = (IDictionary)typeof(DependencyService).GetField("DependencyImplementations", statics).GetValue(null);
             lock (typeof(DependencyService).GetField("s_dependencyLock", statics).GetValue(null))
-                foreach (var data in implementations.Values)
+                foreach (var key in implementations.Keys.Cast<object>().ToList())
                 {
+                    var data = implementations[key];
                     if (data == null) continue;
                     var implementor = (Type)data.GetType().GetProperty("ImplementorType", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(data);
-                    if (implementor != null && !implementor.IsInterface && !implementor.IsAbstract)
-                        data.GetType().GetProperty("GlobalInstance", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(data, null);
+                    if (implementor == null || implementor.IsInterface || implementor.IsAbstract) implementations.Remove(key);
+                    else data.GetType().GetProperty("GlobalInstance", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(data, null);
                 }
         }
 

@@ -18,15 +18,8 @@ namespace BribeRia.Tests
     /// trip distance, geofence, over-speed and deviation, master-list sync, network/GPS state, the
     /// floating icon and the exception log.
     /// </summary>
-    public class BackgroundTests : IDisposable
+    public class BackgroundTests
     {
-        /// <summary>The process lives on for the next tests: no trip stays tracked.</summary>
-        public void Dispose()
-        {
-            if (typeof(LocService).GetField("instance", Hidden).GetValue(null) is LocService tracking)
-                tracking.StopLocationUpdates(true, false, false);
-        }
-
         /// <summary>A seed whose config keys take the values given (timers in seconds).</summary>
         static string SeedWith(Action<JsonObject> edit, params (string key, string value)[] config) => AppSession.Seed(seed =>
         {
@@ -39,34 +32,11 @@ namespace BribeRia.Tests
         static T View<T>(Page page, string field) =>
             (T)page.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
 
-        const System.Reflection.BindingFlags Hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance;
-
-        /// <summary>
-        /// AppSession.Start as a new process: no master-list version or timer setting in memory, the
-        /// database opened afresh, no background timer started, no trip distance running.
-        /// </summary>
-        static AppSession Start(string seed = null, Action<DeviceSettings> device = null)
-        {
-            typeof(App).GetField("database", Hidden).SetValue(null, null);
-            ConfigurationHelper.geoZone_version = ConfigurationHelper.serverPort_version = ConfigurationHelper.serverSpeed_version = 0;
-            ConfigurationHelper.DeviationRadius_version = ConfigurationHelper.gpsFacilities_version = ConfigurationHelper.StartEndRadiusfacilitywise_version = 0;
-            ConfigurationHelper.GPSPushTimerviaAPI = ConfigurationHelper.Missed_Signals_Timer = ConfigurationHelper.Geofence_Dequeue_Timer = 0;
-            ConfigurationHelper.Geofence_Pusher_Timer = ConfigurationHelper.OverSpeed_Pusher_Timer = 0;
-            if (typeof(LocService).GetField("instance", Hidden).GetValue(null) != null)
-            {
-                // A new location service: no queue, no timer, no trip.
-                DependencyService.RegisterSingleton<Interfaces.ILocService>(new LocService());
-                typeof(LocService).GetField("instance", Hidden).SetValue(null, null);
-            }
-            RestartDistanceService();
-            return AppSession.Start(seed, device);
-        }
-
         /// <summary>What a restart clears of the trip distance: its running state in memory (the stored values stay).</summary>
         static void RestartDistanceService()
         {
             foreach (var (name, value) in new (string, object)[] { ("_totalDistance", 0d), ("IsDistanceCalculationEnabled", false), ("_currentLocation", null) })
-                typeof(OTLocationService).GetField(name, Hidden).SetValue(null, value);
+                typeof(OTLocationService).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, value);
         }
 
         static bool Pushed(AppSession app, string operation, params string[] contains) =>
@@ -80,7 +50,7 @@ namespace BribeRia.Tests
             // background timer ticks each second; the provider's speed counts; one fix off the route raises the panic.
             var seed = SeedWith(s => s["Trips"][0]["Status"] = 3, ("39", "true"), ("90", "1"), ("28", "1"), ("54", "1"), ("52", "1"), ("65", "1"),
                 ("114", "true"), ("119", "true"), ("124", "1"));
-            using (var app = Start(seed, device => { device.Location.Latitude = 12.9352; device.Location.Longitude = 77.695; }))
+            using (var app = AppSession.Start(seed, device => { device.Location.Latitude = 12.9352; device.Location.Longitude = 77.695; }))
             {
                 app.SignIn();
 
@@ -138,7 +108,7 @@ namespace BribeRia.Tests
         [Fact]
         public void OnTheNextStartOnlyListsNewerThanTheStoredVersionAreDownloaded()
         {
-            using (var app = Start())
+            using (var app = AppSession.Start())
             {
                 app.SignIn();
                 Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetFieldInMemory(Constants.StartEndRadius_Ver) == "1", 20000));
@@ -171,7 +141,7 @@ namespace BribeRia.Tests
         [Fact]
         public void TripDistanceAddsFixesAcrossARestartAndTheNextTripStartsFromZero()
         {
-            using (var app = Start(device: d => { d.Location.Latitude = 12.9700; d.Location.Longitude = 77.5900; }))
+            using (var app = AppSession.Start(device: d => { d.Location.Latitude = 12.9700; d.Location.Longitude = 77.5900; }))
             {
                 Assert.True(Phone.WaitFor(() => OTLocationService.LocationStack?.Count > 0, 30000));
                 var distance = DependencyService.Get<Interfaces.IOTLocationService>();
@@ -199,7 +169,7 @@ namespace BribeRia.Tests
         [Fact]
         public void ATripStaysTrackedThroughChecksUntilItEnds()
         {
-            using (var app = Start())
+            using (var app = AppSession.Start())
             {
                 Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity, 30000));
                 var tracking = DependencyService.Get<Interfaces.ILocService>();
@@ -256,7 +226,7 @@ namespace BribeRia.Tests
         [Fact]
         public void OverSpeedCountShownToTheDriverStartsAgainOnANewDay()
         {
-            using (var app = Start())
+            using (var app = AppSession.Start())
             {
                 Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity, 30000));
                 DependencyServicesHelper.SetFieldInMemory(Constants.OverSpeedTime, DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"));

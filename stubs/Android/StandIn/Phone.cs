@@ -56,7 +56,7 @@ namespace Android.StandIn
         public static IReadOnlyList<System.Exception> Crashes { get { lock (Sync) return _crashes.ToList(); } }
 
         #region Boot and launch
-        /// <summary>Boots the phone: settings (file, or given), a fresh app data folder as the app's home, no app running.</summary>
+        /// <summary>Boots the phone: settings (file, or given), a fresh app data folder as the app's home, no app running (nothing queued on its main thread).</summary>
         public static void Boot(DeviceSettings settings = null, string dataDir = null)
         {
             Settings = settings ?? DeviceSettings.Load();
@@ -77,6 +77,8 @@ namespace Android.StandIn
                 }
                 Gms.Auth.Api.Phone.SmsRetrieverClient.Active = false;
                 Xamarin.Forms.Platform.Android.PhonePlatform.Reset();
+                // The old process's timers and posts end with it.
+                MainLooper.Clear();
             });
         }
 
