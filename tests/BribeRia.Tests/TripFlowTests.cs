@@ -186,7 +186,7 @@ namespace BribeRia.Tests
                 Phone.RunOnMain(() => picker.Date = DateTime.Today);
                 Assert.True(app.Server.State.AllocateTrip("100301", Driver));
                 Phone.RunOnMain(() => ((IListViewController)list).SendRefreshing());
-                Assert.True(Phone.WaitFor(() => Card("100301") != null && AppSession.Rows(list).Count == 4));
+                Assert.True(Phone.WaitFor(() => Card("100301") != null && AppSession.Rows(list).Count == 4 && !list.IsRefreshing));
 
                 app.OpenTrip<TripDetails>("100102", signIn: false);
                 Phone.RunOnMain(() => schedule.Navigation.PopToRootAsync());

@@ -66,6 +66,7 @@ namespace BribeRia.XamlFiles
 
             lstSheduled.IsPullToRefreshEnabled = true;
             lstSheduled.RefreshCommand = RefreshCommand;
+            lstSheduled.SetBinding(ListView.IsRefreshingProperty, new Binding(nameof(IsRefreshing), source: this));
             givenMobileNo = mobilenumber;
             notifiedTripNo = tripnumber;
             frameclick = false;
