@@ -43,57 +43,68 @@ namespace BribeRia.Tests
             app.Server.State.Received.Any(r => r.Operation == operation && contains.All(r.Json.Contains));
 
         #region Through the app
+        /// <summary>Trip 100101 in progress: the sign-in starts its trip tracking.</summary>
+        static string TripInProgress(params (string key, string value)[] config) => SeedWith(s => s["Trips"][0]["Status"] = 3, config);
+
+        static string Received(AppSession app) => string.Join("\n", app.Server.State.Received.Select(r => r.Operation + " " + r.Json));
+
         [Fact]
-        public void InATripFixesGeofenceOverSpeedAndDeviationReachTheServerAndTheDeviceStateReachesThePages()
+        public void InATripFixesReachTheServerMissedOnesAreSentAgainAndTheServerGivesItsDistance()
         {
-            // Trip 100101 is in progress: the sign-in starts trip tracking at its facility; every
-            // background timer ticks each second; the provider's speed counts; one fix off the route raises the panic.
-            var seed = SeedWith(s => s["Trips"][0]["Status"] = 3, ("39", "true"), ("90", "1"), ("28", "1"), ("54", "1"), ("52", "1"), ("65", "1"),
-                ("114", "true"), ("119", "true"), ("124", "1"));
+            // GPS pushed via the API and missed signals re-sent each second.
+            using (var app = AppSession.Start(TripInProgress(("39", "true"), ("90", "1"), ("28", "1"))))
+            {
+                app.SignIn();
+                Phone.SetLocation(12.9360, 77.696, 5, 20);
+                Assert.True(Phone.WaitFor(() => Pushed(app, "PushGPSData", "100101", "12.936"), 20000), Received(app));
+
+                // Network off: a fix then is missed, and re-sent once it is back.
+                Phone.SetNetwork(false);
+                Phone.SetLocation(12.9400, 77.7001, 5, 0);
+                System.Threading.Thread.Sleep(2500);
+                Phone.SetNetwork(true);
+                Assert.True(Phone.WaitFor(() => Pushed(app, "PushGPSData", "77.7001"), 20000), Received(app));
+
+                // 2: the server's distance over the pushed fixes.
+                Assert.Matches(@"^\d+\.\d\d$", CommonUtility.CalculateDistTravelled("100101", AppSession.ActiveDriver));
+            }
+        }
+
+        [Fact]
+        public void InATripGeofenceOverSpeedAndDeviationReachTheServer()
+        {
+            // The background timers tick each second; the provider's speed counts; one fix off the route raises the panic.
+            var seed = TripInProgress(("54", "1"), ("52", "1"), ("65", "1"), ("114", "true"), ("119", "true"), ("124", "1"));
             using (var app = AppSession.Start(seed, device => { device.Location.Latitude = 12.9352; device.Location.Longitude = 77.695; }))
             {
                 app.SignIn();
-
-                // 4: the master lists newer than the device's are saved with their versions.
                 Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetFieldInMemory(Constants.Geofence_Ver) == "1"
-                    && DependencyServicesHelper.GetFieldInMemory(Constants.Speed_Ver) == "1" && DependencyServicesHelper.GetFieldInMemory(Constants.StartEndRadius_Ver) == "1", 20000));
-                Assert.Equal(2, App.Database.GetGeofenceZonesCountfromObj());
+                    && DependencyServicesHelper.GetFieldInMemory(Constants.Speed_Ver) == "1", 20000));
 
-                // 1, 3: in the facility's zone, then at 72 km/h; then far off the route.
+                // In the facility's zone at 72 km/h; then far off the route.
                 Phone.SetLocation(12.9360, 77.696, 5, 20);
-                Assert.True(Phone.WaitFor(() => Pushed(app, "PushGPSData", "100101", "12.936")
-                    && Pushed(app, "PushGeofenceData", "Tech Park East", "\"GeofenceType\":1")
+                Assert.True(Phone.WaitFor(() => Pushed(app, "PushGeofenceData", "Tech Park East", "\"GeofenceType\":1")
                     && Pushed(app, "PushOverSpeedData", "\"SpeedType\":3", "100101"), 20000), Received(app));
                 Assert.Contains(Phone.Toasts, t => t.Text.StartsWith("Over speed alert 1 "));
                 Assert.False(Pushed(app, "PanicAlert"));
                 Phone.SetLocation(13.3, 77.2, 5, 0);
                 Assert.True(Phone.WaitFor(() => Pushed(app, "PanicAlert", "\"PanicType\":8", "13.3") && Pushed(app, "PushGeofenceData", "\"GeofenceType\":2"), 20000), Received(app));
+            }
+        }
 
-                // 2: the server's distance over the pushed fixes.
-                Assert.Matches(@"^\d+\.\d\d$", CommonUtility.CalculateDistTravelled("100101", AppSession.ActiveDriver));
-
-                // 5 and 1: network off shows the banner; a fix then is missed and re-sent once back.
+        [Fact]
+        public void NetworkStateReachesTheBannerAndDecliningToTurnOnLocationClosesTheApp()
+        {
+            using (var app = AppSession.Start())
+            {
+                app.SignIn();
                 var schedule = app.WaitForPage<RideSchedule>();
                 var banner = View<StackLayout>(schedule, "slNetworkError");
                 Phone.SetNetwork(false);
                 Assert.True(Phone.WaitFor(() => banner.IsVisible && View<Label>(schedule, "lblNetworkmsg").Text.Contains("Internet")));
-                Phone.SetLocation(12.9400, 77.7001, 5, 0);
-                System.Threading.Thread.Sleep(2500);
                 Phone.SetNetwork(true);
                 Assert.True(Phone.WaitFor(() => !banner.IsVisible));
-                Assert.True(Phone.WaitFor(() => Pushed(app, "PushGPSData", "77.7001"), 20000), Received(app));
 
-                // 6: in the background the floating icon shows; back in front it goes.
-                Phone.RunOnMain(() => Application.Current.SendSleep());
-                Assert.True(FloatingWidgetService.IsIconShown);
-                Phone.RunOnMain(() => Application.Current.SendResume());
-                Assert.False(FloatingWidgetService.IsIconShown);
-
-                // 7: a job's exception reaches the server's log.
-                LocalBroadcastManager.GetInstance(Android.App.Application.Context).SendBroadcast(new Intent(GeofenceIntentReceiver.Action));
-                Assert.True(Phone.WaitFor(() => app.Server.State.Received.Any(r => r.Operation == "ExceptionLogMobile")));
-
-                // 5: location off asks to turn it on; declining closes the app.
                 Phone.SetLocationEnabled(false);
                 Assert.True(Phone.WaitFor(() => Phone.OpenDialogs.Any(d => d.Title == "Turn on device location")));
                 Phone.OpenDialogs.First(d => d.Title == "Turn on device location").Tap("No thanks");
@@ -101,7 +112,30 @@ namespace BribeRia.Tests
             }
         }
 
-        static string Received(AppSession app) => string.Join("\n", app.Server.State.Received.Select(r => r.Operation + " " + r.Json));
+        [Fact]
+        public void InTheBackgroundTheFloatingIconShowsAndBackInFrontItGoes()
+        {
+            using (var app = AppSession.Start())
+            {
+                Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity, 30000));
+                Phone.RunOnMain(() => Application.Current.SendSleep());
+                Assert.True(FloatingWidgetService.IsIconShown);
+                Phone.RunOnMain(() => Application.Current.SendResume());
+                Assert.False(FloatingWidgetService.IsIconShown);
+            }
+        }
+
+        [Fact]
+        public void AJobsExceptionReachesTheServersLog()
+        {
+            using (var app = AppSession.Start())
+            {
+                Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity, 30000));
+                // A geofence broadcast without its entry.
+                LocalBroadcastManager.GetInstance(Android.App.Application.Context).SendBroadcast(new Intent(GeofenceIntentReceiver.Action));
+                Assert.True(Phone.WaitFor(() => app.Server.State.Received.Any(r => r.Operation == "ExceptionLogMobile")));
+            }
+        }
         #endregion
 
         #region Master lists
@@ -111,7 +145,10 @@ namespace BribeRia.Tests
             using (var app = AppSession.Start())
             {
                 app.SignIn();
-                Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetFieldInMemory(Constants.StartEndRadius_Ver) == "1", 20000));
+                // The lists newer than the new device's are saved with their versions.
+                Assert.True(Phone.WaitFor(() => DependencyServicesHelper.GetFieldInMemory(Constants.Geofence_Ver) == "1"
+                    && DependencyServicesHelper.GetFieldInMemory(Constants.Speed_Ver) == "1" && DependencyServicesHelper.GetFieldInMemory(Constants.StartEndRadius_Ver) == "1", 20000));
+                Assert.Equal(2, App.Database.GetGeofenceZonesCountfromObj());
 
                 // The device holds no zones at version 0, no start/end radius at version 0, and no speed rows at version 1.
                 App.Database.DeleteGeofenceRecords();
