@@ -102,14 +102,6 @@ namespace BribeRia
         }
 
         /// <summary>
-        /// Opens the device's location settings.
-        /// </summary>
-        public static void OpenGPSSettingPage()
-        {
-            DependencyService.Get<IOTLocationService>().SetLocationEnabled();
-        }
-
-        /// <summary>
         /// An app can't switch Wi-Fi or mobile data itself, so this only reports whether a data
         /// connection is up (true) or still has to be turned on by the driver (false).
         /// </summary>

@@ -786,7 +786,7 @@ namespace BribeRia
                     {
                         OKButtonCLicked = () =>
                         {
-                            DependencyServicesHelper.OpenGPSSettingPage();
+                            DependencyServicesHelper.SetLocationEnabled();
                         }
                     });
 
