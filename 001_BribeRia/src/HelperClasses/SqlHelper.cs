@@ -60,16 +60,16 @@ namespace BribeRia.HelperClasses
         }
         #endregion
 
-        #region Start and end radius (list 9)
-        public void DeleteStartEndRangeFacilitiesData()
+        #region Whole lists
+        void DeleteAll<T>()
         {
             lock (locker)
             {
-                database.DeleteAll<StartEndRangeFacilitiesList>();
+                database.DeleteAll<T>();
             }
         }
 
-        public void SaveStartEndRangeFacilitiesItem(Collection<StartEndRangeFacilitiesList> items)
+        void SaveAll<T>(IEnumerable<T> items)
         {
             lock (locker)
             {
@@ -77,12 +77,29 @@ namespace BribeRia.HelperClasses
             }
         }
 
-        public int GetStrEndRangeFacilitiesCount()
+        int Count<T>() where T : new()
         {
             lock (locker)
             {
-                return database.Table<StartEndRangeFacilitiesList>().Count();
+                return database.Table<T>().Count();
             }
+        }
+        #endregion
+
+        #region Start and end radius (list 9)
+        public void DeleteStartEndRangeFacilitiesData()
+        {
+            DeleteAll<StartEndRangeFacilitiesList>();
+        }
+
+        public void SaveStartEndRangeFacilitiesItem(Collection<StartEndRangeFacilitiesList> items)
+        {
+            SaveAll(items);
+        }
+
+        public int GetStrEndRangeFacilitiesCount()
+        {
+            return Count<StartEndRangeFacilitiesList>();
         }
 
         /// <summary>
@@ -116,52 +133,34 @@ namespace BribeRia.HelperClasses
         #region GPS facilities (list 7)
         public void DeleteGPSFacilitiesData()
         {
-            lock (locker)
-            {
-                database.DeleteAll<GPSFacilitiesForBatch>();
-            }
+            DeleteAll<GPSFacilitiesForBatch>();
         }
 
         public void SaveGPSFacilitiesItem(Collection<GPSFacilitiesForBatch> items)
         {
-            lock (locker)
-            {
-                database.InsertAll(items);
-            }
+            SaveAll(items);
         }
 
         public int GetGPSFacilitiesCount()
         {
-            lock (locker)
-            {
-                return database.Table<GPSFacilitiesForBatch>().Count();
-            }
+            return Count<GPSFacilitiesForBatch>();
         }
         #endregion
 
         #region Deviation radius (list 8)
         public void DeleteDeviationRadiusData()
         {
-            lock (locker)
-            {
-                database.DeleteAll<DeviationRadiusFacilities>();
-            }
+            DeleteAll<DeviationRadiusFacilities>();
         }
 
         public void SaveDeviationRadiusItem(Collection<DeviationRadiusFacilities> items)
         {
-            lock (locker)
-            {
-                database.InsertAll(items);
-            }
+            SaveAll(items);
         }
 
         public int GetDeviationRadiusCount()
         {
-            lock (locker)
-            {
-                return database.Table<DeviationRadiusFacilities>().Count();
-            }
+            return Count<DeviationRadiusFacilities>();
         }
 
         /// <summary>
@@ -213,10 +212,7 @@ namespace BribeRia.HelperClasses
 
         public int GetGeofenceZonesCount()
         {
-            lock (locker)
-            {
-                return database.Table<GeoFenceZoneList>().Count();
-            }
+            return Count<GeoFenceZoneList>();
         }
 
         public int GetGeofenceZonesCountfromObj()
@@ -233,52 +229,34 @@ namespace BribeRia.HelperClasses
         #region Server ports (list 5)
         public void DeleteServerPortData()
         {
-            lock (locker)
-            {
-                database.DeleteAll<ServerPortList>();
-            }
+            DeleteAll<ServerPortList>();
         }
 
         public void SavePortListItem(Collection<ServerPortList> items)
         {
-            lock (locker)
-            {
-                database.InsertAll(items);
-            }
+            SaveAll(items);
         }
 
         public int GetServerPortsCount()
         {
-            lock (locker)
-            {
-                return database.Table<ServerPortList>().Count();
-            }
+            return Count<ServerPortList>();
         }
         #endregion
 
         #region Speed limits (list 6)
         public void DeleteServerSpeedData()
         {
-            lock (locker)
-            {
-                database.DeleteAll<SpeedList>();
-            }
+            DeleteAll<SpeedList>();
         }
 
         public void SaveSpeedListItem(Collection<SpeedList> items)
         {
-            lock (locker)
-            {
-                database.InsertAll(items);
-            }
+            SaveAll(items);
         }
 
         public int GetServerSpeedCount()
         {
-            lock (locker)
-            {
-                return database.Table<SpeedList>().Count();
-            }
+            return Count<SpeedList>();
         }
 
         /// <summary>
