@@ -10,8 +10,7 @@ namespace BribeRia.Droid
 {
     /// <summary>
     /// The floating app icon over other apps: shown while the app is in the background
-    /// ("ScreenReceiver" Is_Screen_Disabled), hidden when it comes back (Is_Screen_Enabled). A tap
-    /// on the icon brings the app to the front.
+    /// ("ScreenReceiver" Is_Screen_Disabled), hidden when it comes back (Is_Screen_Enabled).
     /// </summary>
     [Service]
     public class FloatingWidgetService : Service
@@ -37,14 +36,6 @@ namespace BribeRia.Droid
         public override IBinder OnBind(Intent intent)
         {
             return null;
-        }
-
-        public void OnIconClicked()
-        {
-            var intent = new Intent(this, typeof(MainActivity));
-            intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.SingleTop);
-            StartActivity(intent);
-            IsIconShown = false;
         }
 
         public override void OnDestroy()

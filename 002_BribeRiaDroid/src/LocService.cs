@@ -271,8 +271,8 @@ namespace BribeRia.Droid
             }
             Device.StartTimer(TimeSpan.FromSeconds(seconds), () =>
             {
-                // The post objects are shared (PostDetails.PostInstance) and calls go one at a time:
-                // a sender builds and posts while no other call runs, else it waits for its next tick.
+                // Calls go one at a time (HttpHelper holds ServiceOutput): a sender posts while no
+                // other call runs, else it waits for its next tick instead of blocking a thread.
                 Task.Run(() =>
                 {
                     if (System.Threading.Monitor.TryEnter(ModelClasses.ServiceOutput.ServiceInstance))
@@ -328,9 +328,12 @@ namespace BribeRia.Droid
                 {
                     return true;
                 }
-                foreach (var entry in keepFailed == null ? new List<GPSEntries>() : batch)
+                if (keepFailed != null)
                 {
-                    keepFailed.Enqueue(entry);
+                    foreach (var entry in batch)
+                    {
+                        keepFailed.Enqueue(entry);
+                    }
                 }
             }
             catch (Exception ex)
