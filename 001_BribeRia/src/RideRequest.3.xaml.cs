@@ -89,8 +89,7 @@ namespace BribeRia
             ((VisualElement)Confirmation).IsVisible = false;
             ((VisualElement)showAcceptoverlay).IsVisible = false;
             lblActivityText.Text = "Accepting Trip...";
-            // On the main thread, as the location service is started from it.
-            await ExecuteAcceptTrip();
+            await Task.Run(() => ExecuteAcceptTrip());
             ((VisualElement)ShowActivityInd).IsVisible = false;
             IsSubmitted = false;
         }
