@@ -280,6 +280,7 @@ namespace BribeRia.XamlFiles
             try
             {
                 int notificationTripStatus = -1;
+                TripDetailsViewModel notifiedTrip = null;
                 FullTrips fulllist = new FullTrips();
                 string url = string.Empty, result = string.Empty;
                 string err = GetMobileDetails.BasicValidations("RIDESCHEDULE", givenMobileNo, false);
@@ -297,7 +298,10 @@ namespace BribeRia.XamlFiles
                             foreach (var item in JsonConvert.DeserializeObject<FullTrips>(result).TripCollection)
                             {
                                 if (!string.IsNullOrEmpty(notifiedTripNo) && item.TripNumber == notifiedTripNo)
+                                {
                                     notificationTripStatus = Convert.ToInt32(item.CurrentStatus);
+                                    notifiedTrip = item;
+                                }
                             }
                             // -1 means no notified trip was found in today's list, so the schedule
                             // list is bound. A notified trip opens on the page of its status (as a tapped
@@ -306,14 +310,14 @@ namespace BribeRia.XamlFiles
                             {
                                 case 0:
                                 case 1: //Handling Trip Page --> BATL/Confirmed
-                                    OnSelection(this, new ItemTappedEventArgs(null, JsonConvert.DeserializeObject<FullTrips>(result).TripCollection.First(x => x.TripNumber == notifiedTripNo)));
+                                    OnSelection(this, new ItemTappedEventArgs(null, notifiedTrip));
                                     break;
                                 case 3:
                                 case 9:
                                 case 11:
                                 case 12:
                                 case 4://Handling TripEscort Page --> JourneyStarted/Boarded
-                                    OnSelection(this, new ItemTappedEventArgs(null, JsonConvert.DeserializeObject<FullTrips>(result).TripCollection.First(x => x.TripNumber == notifiedTripNo)));
+                                    OnSelection(this, new ItemTappedEventArgs(null, notifiedTrip));
                                     break;
                                 default:
                                     fulllist = JsonConvert.DeserializeObject<FullTrips>(result);
