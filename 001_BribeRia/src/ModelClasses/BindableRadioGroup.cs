@@ -101,13 +101,7 @@ namespace BribeRia.ModelClasses
                 return;
             }
             int index = Items.IndexOf(button);
-            foreach (var other in Items)
-            {
-                if (other != button && other.Checked)
-                {
-                    other.Checked = false;
-                }
-            }
+            // The new index clears the other buttons (CheckSelected).
             SelectedIndex = index;
             CheckedChanged?.Invoke(button, index);
         }
