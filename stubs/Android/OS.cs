@@ -103,7 +103,6 @@ namespace Android.OS
         public string GetString(string key) => (string)Get(key);
         public int GetInt(string key, int defaultValue) => Get(key) is Java.Lang.Integer i ? i.IntValue() : defaultValue;
         public bool ContainsKey(string key) => Map.ContainsKey(key);
-        public ICollection<string> KeySet() => Map.Keys;
     }
 
     public enum BuildVersionCodes

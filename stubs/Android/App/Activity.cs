@@ -127,11 +127,6 @@ namespace Android.App
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual OS.IBinder OnBind(Intent intent) => null;
         public virtual void OnDestroy() { }
-        public void StopSelf()
-        {
-            lock (Phone.Sync) Phone.RunningServices.Remove(this);
-            OnDestroy();
-        }
     }
 
     public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }

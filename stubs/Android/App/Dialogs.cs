@@ -42,18 +42,14 @@ namespace Android.App
 
     public class PendingIntent : Java.Lang.Object
     {
-        readonly Context _context;
         readonly Intent _intent;
-        PendingIntent(Context context, Intent intent) { _context = context; _intent = intent; }
+        PendingIntent(Intent intent) { _intent = intent; }
 
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, intent);
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, intent) { _broadcast = true };
-        bool _broadcast;
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
 
         public void Send()
         {
-            if (_broadcast) _context.SendBroadcast(_intent);
-            else Application.Context.StartActivity(_intent.AddFlags(ActivityFlags.NewTask));
+            Application.Context.StartActivity(_intent.AddFlags(ActivityFlags.NewTask));
         }
     }
 

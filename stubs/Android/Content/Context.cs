@@ -139,7 +139,6 @@ namespace Android.Content
         readonly List<string> _actions = new List<string>();
         public IntentFilter() { }
         public IntentFilter(string action) { _actions.Add(action); }
-        public void AddAction(string action) => _actions.Add(action);
         internal bool Matches(Intent intent) => intent.Action != null && _actions.Contains(intent.Action);
     }
 

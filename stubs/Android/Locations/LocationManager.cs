@@ -36,7 +36,6 @@ namespace Android.Locations
 
         public string GetBestProvider(Criteria criteria, bool enabledOnly) => !enabledOnly || Phone.Settings.Location.Enabled ? GpsProvider : null;
 
-        public Location GetLastKnownLocation(string provider) => Phone.Settings.Location.Enabled ? CurrentFix(provider) : null;
 
         public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
         {

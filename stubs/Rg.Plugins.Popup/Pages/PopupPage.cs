@@ -1,5 +1,4 @@
 // Stand-in for Rg.Plugins.Popup's PopupPage (not served here): a page shown over the current one through PopupNavigation.
-using System;
 using Xamarin.Forms;
 
 namespace Rg.Plugins.Popup.Pages
@@ -10,19 +9,5 @@ namespace Rg.Plugins.Popup.Pages
         /// When true, a tap on the dimmed background outside the content closes the pop-up.
         /// </summary>
         public bool CloseWhenBackgroundIsClicked { get; set; } = true;
-
-        public event EventHandler BackgroundClicked;
-
-        /// <summary>
-        /// A tap on the background: raises BackgroundClicked, then closes the pop-up when it allows it.
-        /// </summary>
-        public void SendBackgroundClick()
-        {
-            BackgroundClicked?.Invoke(this, EventArgs.Empty);
-            if (CloseWhenBackgroundIsClicked)
-            {
-                Services.PopupNavigation.RemovePageAsync(this);
-            }
-        }
     }
 }
