@@ -25,11 +25,15 @@ namespace BribeRia.Launch
   type [entry] <text>                 type into an entry (named, or the only one shown)
   date [picker] <yyyy-MM-dd>          pick a date
   notification [n]                    tap a notification (the newest when n is left out)
+  pull [list]                         pull a list down to refresh it
   back                                the Back key
+  home                                the Home key: the app goes to the background
+  open                                the app's icon: back to the front, or a new start
   sms <text>                          an incoming SMS
   push key=value key=""a b"" ...        a push message from the back end
   gps <lat> <lng> [accuracy] [speed]  a new GPS fix
   network on|off
+  location on|off                     the device's location switch
   quit";
 
         #region The screen as text
@@ -47,10 +51,10 @@ namespace BribeRia.Launch
             /// <summary>The lines without their text: when these change, the screen itself changed.</summary>
             public readonly List<string> Shape = new List<string>();
             public readonly List<Target> Targets = new List<Target>();
-            public readonly List<(string Name, List<Action> Rows)> Lists = new List<(string, List<Action>)>();
+            public readonly List<(string Name, ListView View, List<Action> Rows)> Lists = new List<(string, ListView, List<Action>)>();
             /// <summary>The toasts, notifications and crashes not printed yet.</summary>
             public readonly List<string> News = new List<string>();
-            public int Toasts, Crashes;
+            public int Toasts, Crashes, Opened;
             public List<NotificationRecord> Notifications;
 
             public string Text => string.Join(Environment.NewLine, Lines);
@@ -64,15 +68,18 @@ namespace BribeRia.Launch
         }
 
         static string _printedText = "", _printedForm = "";
-        static int _toastsSeen, _crashesSeen;
+        static int _toastsSeen, _crashesSeen, _openedSeen;
         static readonly HashSet<NotificationRecord> NotificationsSeen = new HashSet<NotificationRecord>();
 
         /// <summary>What the screen shows now: pages, popups, dialogs, and the toasts, notifications and crashes not printed yet.</summary>
         static Screen Read() => Phone.RunOnMain(() =>
         {
             var screen = new Screen();
-            var pages = PhonePlatform.ShownPages;
+            // Closed or in the background, the app shows nothing but what it put over other apps.
+            var away = Phone.AppKilled || Phone.AppInBackground;
+            var pages = away ? new List<Page>() : PhonePlatform.ShownPages;
             if (Phone.AppKilled) screen.Add("(the app is closed)");
+            else if (Phone.AppInBackground) screen.Add("(the home screen)");
             else if (pages.Count == 0) screen.Add("(" + Phone.CurrentActivity?.GetType().Name + ")");
             // The flyout opens by a swipe, or by the menu button on the navigation bar when there is one.
             if (pages.OfType<FlyoutPage>().LastOrDefault() is FlyoutPage flyout && (flyout.IsGestureEnabled || NavigationPage.GetHasNavigationBar(pages.Last())))
@@ -80,13 +87,15 @@ namespace BribeRia.Launch
                 screen.Add("[menu]");
                 screen.Targets.Add(new Target { Name = "menu", Tap = () => flyout.IsPresented = !flyout.IsPresented });
             }
-            var popups = PopupNavigation.PopupStack;
+            var popups = away ? new List<Rg.Plugins.Popup.Pages.PopupPage>() : PopupNavigation.PopupStack;
             var names = new Dictionary<Element, string>();
             foreach (var page in pages.Concat(popups)) AddNames(names, page);
             // An open flyout lies over its detail: it comes last.
             foreach (var page in pages.OfType<ContentPage>().OrderBy(p => pages.OfType<FlyoutPage>().Any(f => f.Flyout == p))) AddPage(screen, page, "==", names);
             foreach (var popup in popups) AddPage(screen, popup, "== popup", names);
-            foreach (var dialog in Phone.OpenDialogs)
+            foreach (var view in Phone.WindowViews)
+                screen.Add("-- over other apps: " + view.GetType().Name + (view is Android.Widget.ImageView image ? " " + AppResources.NameOf(image.ImageResource) : ""));
+            foreach (var dialog in away ? new List<DialogRecord>() : Phone.OpenDialogs)
             {
                 screen.Add("-- dialog " + Quote(dialog.Title) + " " + string.Join(" ", dialog.Buttons.Select(b => "[" + b + "]")), Quote(dialog.Message));
                 foreach (var button in dialog.Buttons) screen.Targets.Add(new Target { Text = button, Tap = () => dialog.Tap(button) });
@@ -101,6 +110,10 @@ namespace BribeRia.Launch
                 var n = screen.Notifications[i];
                 if (!NotificationsSeen.Contains(n)) screen.News.Add("notification " + (i + 1) + ": " + OneLine(n.Title + " — " + n.Text + string.Concat(n.Lines.Select(l => "\n" + l))));
             }
+            // Another app's screen (dialer, maps, settings, store) opens over the app.
+            var opened = Phone.ExternalIntents;
+            screen.Opened = opened.Count;
+            foreach (var intent in opened.Skip(_openedSeen)) screen.News.Add("opened: " + intent.Action + (intent.Data != null ? " " + intent.Data : ""));
             var crashes = Phone.Crashes;
             screen.Crashes = crashes.Count;
             foreach (var crash in crashes.Skip(_crashesSeen)) screen.News.Add("crash: " + crash.GetType().Name + ": " + crash.Message);
@@ -140,8 +153,16 @@ namespace BribeRia.Launch
                 return;
             }
 
-            string text = null;
-            switch (element)
+            string text = null, state = null;
+            // A native two-state button (a radio button's renderer): its text and state; a tap clicks it.
+            var renderer = PhonePlatform.GetRenderer(element);
+            if (renderer?.GetType().GetProperty("Control")?.GetValue(renderer) is Android.Widget.CompoundButton native)
+            {
+                text = native.Text;
+                state = native.Checked ? " (checked)" : " (not checked)";
+                tap = () => native.PerformClick();
+            }
+            else switch (element)
             {
                 case Button b: text = b.Text; break;
                 case Label l: text = l.Text ?? l.FormattedText?.ToString(); break;
@@ -154,7 +175,7 @@ namespace BribeRia.Launch
             if (shown)
             {
                 var shape = indent + element.GetType().Name + (name != null ? " " + name : "");
-                screen.Add(shape, element is Label || element is Button || element is Image ? Quote(text) : text);
+                screen.Add(shape, (element is Label || element is Button || element is Image || state != null ? Quote(text) : text) + state);
                 screen.Targets.Add(new Target { Name = name, Text = element is InputView ? null : text, Element = element, Tap = tap });
             }
             var inner = name != null ? indent + "  " : indent;
@@ -182,7 +203,7 @@ namespace BribeRia.Launch
                 screen.Add(indent + "  row " + (i + 1) + ":", string.Join(" | ", row.Targets.Where(t => !string.IsNullOrEmpty(t.Text)).Select(t => OneLine(t.Text))));
                 screen.Targets.AddRange(row.Targets);
             }
-            screen.Lists.Add((name, rows));
+            screen.Lists.Add((name, list, rows));
         }
 
         static string Quote(string text) => "\"" + OneLine(text) + "\"";
@@ -196,6 +217,7 @@ namespace BribeRia.Launch
             _printedForm = screen.Form;
             _toastsSeen = screen.Toasts;
             _crashesSeen = screen.Crashes;
+            _openedSeen = screen.Opened;
             NotificationsSeen.UnionWith(screen.Notifications);
             if (screen.Text != _printedText)
             {
@@ -302,8 +324,18 @@ namespace BribeRia.Launch
                     if (note == null) throw new InvalidOperationException("no such notification");
                     note.Tap();
                     break;
+                case "pull":
+                    var pulled = Await(s => s.Lists.LastOrDefault(l => (args.Length == 0 || Same(l.Name, args[0])) && l.View.IsPullToRefreshEnabled && ((IListViewController)l.View).RefreshAllowed).View, "list to pull");
+                    Phone.RunOnMain(() => ((IListViewController)pulled).SendRefreshing());
+                    break;
                 case "back":
                     Phone.Back();
+                    break;
+                case "home":
+                    Phone.Home();
+                    break;
+                case "open":
+                    Phone.OpenApp();
                     break;
                 case "sms":
                     Phone.ReceiveSms(rest);
@@ -316,6 +348,9 @@ namespace BribeRia.Launch
                     break;
                 case "network":
                     Phone.SetNetwork(Same(args.FirstOrDefault(), "on"));
+                    break;
+                case "location":
+                    Phone.SetLocationEnabled(Same(args.FirstOrDefault(), "on"));
                     break;
                 default:
                     Console.WriteLine(Commands);

@@ -16,6 +16,12 @@ namespace Android.Runtime
         /// <summary>Ids come from the app's generated Resource class as built; nothing to update.</summary>
         public static void UpdateIdValues() { }
     }
+
+    public static class Extensions
+    {
+        /// <summary>No Java peers here: the object already is the bound type.</summary>
+        public static TResult JavaCast<TResult>(this Java.Lang.Object instance) where TResult : class => (TResult)(object)instance;
+    }
 }
 
 namespace Android
@@ -72,6 +78,8 @@ namespace Android.Graphics
         public static implicit operator int(Color c) => c._argb;
         public override string ToString() => "#" + _argb.ToString("X8");
     }
+
+    public enum Format { Translucent = -3 }
 }
 
 namespace Android.Util
@@ -93,7 +101,34 @@ namespace Android.Util
 namespace Android.Views
 {
     [Flags]
-    public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024 }
+    public enum WindowManagerFlags { NotFocusable = 8, KeepScreenOn = 128, Fullscreen = 1024 }
+
+    public enum WindowManagerTypes { Phone = 2002, ApplicationOverlay = 2038 }
+
+    public class WindowManagerLayoutParams : ViewGroup.LayoutParams
+    {
+        public WindowManagerLayoutParams(int w, int h, WindowManagerTypes type, WindowManagerFlags flags, Graphics.Format format)
+        {
+            Width = w; Height = h; Type = type; Flags = flags; Format = format;
+        }
+
+        public WindowManagerTypes Type { get; }
+        public WindowManagerFlags Flags { get; }
+        public Graphics.Format Format { get; }
+    }
+
+    public interface IWindowManager
+    {
+        void AddView(View view, ViewGroup.LayoutParams @params);
+        void RemoveView(View view);
+    }
+
+    /// <summary>Views added through it lie over every app (Phone.WindowViews) until removed.</summary>
+    sealed class WindowManager : Java.Lang.Object, IWindowManager
+    {
+        public void AddView(View view, ViewGroup.LayoutParams @params) => Phone.AddWindowView(view);
+        public void RemoveView(View view) => Phone.RemoveWindowView(view);
+    }
 
     public class Window : Java.Lang.Object
     {
@@ -116,6 +151,13 @@ namespace Android.Views
     public class ViewGroup : View
     {
         public ViewGroup(Context context) : base(context) { }
+
+        public class LayoutParams : Java.Lang.Object
+        {
+            public const int WrapContent = -2;
+            public int Width { get; set; }
+            public int Height { get; set; }
+        }
     }
 }
 
@@ -182,6 +224,11 @@ namespace Android.Widget
             set { if (_checked == value) return; _checked = value; CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value)); }
         }
 
+        public virtual void Toggle() => Checked = !Checked;
+
+        /// <summary>The user's click: the button toggles.</summary>
+        public bool PerformClick() { Toggle(); return true; }
+
         public class CheckedChangeEventArgs : EventArgs
         {
             public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
@@ -192,6 +239,16 @@ namespace Android.Widget
     public class RadioButton : CompoundButton
     {
         public RadioButton(Context context) : base(context) { }
+
+        /// <summary>A checked radio button stays checked when clicked.</summary>
+        public override void Toggle() { if (!Checked) base.Toggle(); }
+    }
+
+    public class ImageView : Views.View
+    {
+        public ImageView(Context context) : base(context) { }
+        public int ImageResource { get; private set; }
+        public void SetImageResource(int resId) => ImageResource = resId;
     }
 
     public class ListView : Views.ViewGroup

@@ -238,7 +238,8 @@ namespace BribeRia.Tests
             if (signIn) SignIn();
             var list = Field<ListView>(WaitForPage<XamlFiles.RideSchedule>(), "lstSheduled");
             Assert.True(Phone.WaitFor(() => list.TemplatedItems.Any(c => (c.BindingContext as ModelClasses.TripDetailsViewModel)?.TripNumber == tripNumber), PageWait), "no card for trip " + tripNumber);
-            TapView(Rows(list).First(r => Phone.RunOnMain(() => ((ModelClasses.TripDetailsViewModel)r.BindingContext).TripNumber) == tripNumber));
+            // One look at the rows: a reload between two would leave a card without its trip.
+            TapView(Phone.RunOnMain(() => Rows(list).First(r => (r.BindingContext as ModelClasses.TripDetailsViewModel)?.TripNumber == tripNumber)));
             Assert.True(Phone.WaitFor(() => PhonePlatform.ShownPages.LastOrDefault() is T, PageWait), typeof(T).Name + " never appeared");
             var page = Shown<T>();
             Assert.True(Phone.WaitFor(() => IsShown(page.FindByName<StackLayout>("ParentStack")), PageWait), typeof(T).Name + " never loaded");

@@ -118,10 +118,10 @@ namespace BribeRia.Tests
             using (var app = AppSession.Start())
             {
                 Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity, 30000));
-                Phone.RunOnMain(() => Application.Current.SendSleep());
-                Assert.True(FloatingWidgetService.IsIconShown);
-                Phone.RunOnMain(() => Application.Current.SendResume());
-                Assert.False(FloatingWidgetService.IsIconShown);
+                Phone.Home();
+                Assert.True(Phone.WaitFor(() => Phone.WindowViews.OfType<Android.Widget.ImageView>().Any(v => v.ImageResource == Resource.Drawable.caricon)));
+                Phone.OpenApp();
+                Assert.True(Phone.WaitFor(() => Phone.WindowViews.Count == 0));
             }
         }
 

@@ -206,7 +206,7 @@ namespace BribeRia.Tests
                 var group = request.FindByName<BindableRadioGroup>("MyRadiouGroup");
                 var error = request.FindByName<Label>("lblerror");
                 var confirm = request.FindByName<StackLayout>("showrejectoverlay");
-                void Pick(string reason) => Phone.RunOnMain(() => group.Items.First(b => b.Text == reason).Checked = true);
+                void Pick(string reason) => Phone.RunOnMain(() => ((BribeRia.Droid.RadioButtonRenderer)Xamarin.Forms.Platform.Android.PhonePlatform.GetRenderer(group.Items.First(b => b.Text == reason))).Control.PerformClick());
 
                 AppSession.Tap(request, "REJECT");
                 Assert.True(Phone.WaitFor(() => Phone.RunOnMain(() => group.Items.Count) == 4 && Shown(request, "overlay")));

@@ -23,6 +23,7 @@ namespace Android.App
         public Views.Window Window { get; } = new Views.Window();
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed => _state == State.Destroyed;
+        internal bool IsStopped => _state == State.Stopped;
         public override Context ApplicationContext => Application.Context;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }

@@ -44,6 +44,7 @@ namespace Android.Content
                         case LocationService: service = new Locations.LocationManager(); break;
                         case NotificationService: service = new NotificationManager(); break;
                         case ActivityService: service = new ActivityManager(); break;
+                        case WindowService: service = new Views.WindowManager(); break;
                         default: return null;
                     }
                     Services[name] = service;

@@ -56,6 +56,13 @@ namespace Android.StandIn
             throw new Android.Content.Res.Resources.NotFoundException(kind + "/" + res.name);
         }
 
+        /// <summary>"kind/name" of a resource id, as the app's Resource class names it.</summary>
+        public static string NameOf(int id)
+        {
+            Load();
+            return Ids.TryGetValue(id, out var res) ? res.kind.ToLowerInvariant() + "/" + res.name : "#0x" + id.ToString("x");
+        }
+
         internal static string GetString(int id) => Find(id, "String", "string").Value;
         internal static string GetColor(int id) => Find(id, "Color", "color").Value.Trim();
         internal static int[] GetIntArray(int id) =>

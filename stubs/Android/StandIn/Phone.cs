@@ -40,6 +40,7 @@ namespace Android.StandIn
         static readonly List<DialogRecord> _dialogs = new List<DialogRecord>();
         static readonly List<NotificationRecord> _notifications = new List<NotificationRecord>();
         static readonly List<Intent> _external = new List<Intent>();
+        static readonly List<Views.View> _windowViews = new List<Views.View>();
         static readonly List<System.Exception> _crashes = new List<System.Exception>();
 
         public static IReadOnlyList<Activity> Activities { get { lock (Sync) return ActivityStack.ToList(); } }
@@ -52,6 +53,10 @@ namespace Android.StandIn
         public static IReadOnlyList<NotificationRecord> Notifications { get { lock (Sync) return _notifications.ToList(); } }
         /// <summary>Intents for other apps and system screens (settings, dialer, maps).</summary>
         public static IReadOnlyList<Intent> ExternalIntents { get { lock (Sync) return _external.ToList(); } }
+        /// <summary>Views the app put over every app through the window manager (a floating icon).</summary>
+        public static IReadOnlyList<Views.View> WindowViews { get { lock (Sync) return _windowViews.ToList(); } }
+        /// <summary>The app runs but is not in front (the Home key).</summary>
+        public static bool AppInBackground => CurrentActivity?.IsStopped == true;
         /// <summary>Exceptions that would have crashed the app on a phone.</summary>
         public static IReadOnlyList<System.Exception> Crashes { get { lock (Sync) return _crashes.ToList(); } }
 
@@ -72,7 +77,7 @@ namespace Android.StandIn
                 lock (Sync)
                 {
                     ActivityStack.Clear(); RunningServices.Clear(); Receivers.Clear();
-                    _toasts.Clear(); _dialogs.Clear(); _notifications.Clear(); _external.Clear(); _crashes.Clear();
+                    _toasts.Clear(); _dialogs.Clear(); _notifications.Clear(); _external.Clear(); _windowViews.Clear(); _crashes.Clear();
                     AppKilled = false;
                 }
                 Gms.Auth.Api.Phone.SmsRetrieverClient.Active = false;
@@ -92,7 +97,7 @@ namespace Android.StandIn
 
         internal static void KillApp()
         {
-            lock (Sync) { AppKilled = true; ActivityStack.Clear(); RunningServices.Clear(); Receivers.Clear(); }
+            lock (Sync) { AppKilled = true; ActivityStack.Clear(); RunningServices.Clear(); Receivers.Clear(); _windowViews.Clear(); }
         }
 
         internal static void Crash(System.Exception ex)
@@ -141,6 +146,18 @@ namespace Android.StandIn
         #region The user and the world
         /// <summary>The Back key: to the top activity.</summary>
         public static void Back() => Post(() => CurrentActivity?.OnBackPressed());
+
+        /// <summary>The Home key: the app's activity goes to the background (paused, stopped).</summary>
+        public static void Home() => Post(() => CurrentActivity?.PerformStop());
+
+        /// <summary>The app's icon again: a running app comes back to the front and resumes; a closed one starts (a killed one in a new process: its queued work gone).</summary>
+        public static void OpenApp()
+        {
+            var top = CurrentActivity;
+            if (top != null) { Post(top.PerformResume); return; }
+            RunOnMain(() => { if (AppKilled) MainLooper.Clear(); AppKilled = false; });
+            TapAppIcon(AppAssembly);
+        }
 
         /// <summary>A new GPS fix: to every location listener (platform and fused).</summary>
         public static void SetLocation(double latitude, double longitude, float accuracy = 5, float speed = 0)
@@ -199,6 +216,8 @@ namespace Android.StandIn
         internal static void AddToast(ToastRecord toast) { lock (Sync) _toasts.Add(toast); }
         internal static void AddDialog(DialogRecord dialog) { lock (Sync) _dialogs.Add(dialog); }
         internal static void AddExternal(Intent intent) { lock (Sync) _external.Add(intent); }
+        internal static void AddWindowView(Views.View view) { lock (Sync) _windowViews.Add(view); }
+        internal static void RemoveWindowView(Views.View view) { lock (Sync) _windowViews.Remove(view); }
 
         internal static void Notify(NotificationRecord n)
         {
