@@ -269,18 +269,19 @@ namespace BribeRia.Droid
                     return;
                 }
             }
+            int running = 0;
             Device.StartTimer(TimeSpan.FromSeconds(seconds), () =>
             {
-                // Calls go one at a time (HttpHelper holds ServiceOutput): a sender posts while no
-                // other call runs, else it waits for its next tick instead of blocking a thread.
-                Task.Run(() =>
+                // A sender still running from its last tick skips this one. The timers tick
+                // together, so each waits its turn for HttpHelper, which takes calls one at a time.
+                if (System.Threading.Interlocked.CompareExchange(ref running, 1, 0) == 0)
                 {
-                    if (System.Threading.Monitor.TryEnter(ModelClasses.ServiceOutput.ServiceInstance))
+                    Task.Run(() =>
                     {
                         try { action(); }
-                        finally { System.Threading.Monitor.Exit(ModelClasses.ServiceOutput.ServiceInstance); }
-                    }
-                });
+                        finally { running = 0; }
+                    });
+                }
                 return true;
             });
         }
