@@ -237,7 +237,8 @@ namespace BribeRia.Tests
         {
             if (signIn) SignIn();
             var list = Field<ListView>(WaitForPage<XamlFiles.RideSchedule>(), "lstSheduled");
-            Assert.True(Phone.WaitFor(() => list.TemplatedItems.Any(c => (c.BindingContext as ModelClasses.TripDetailsViewModel)?.TripNumber == tripNumber), PageWait), "no card for trip " + tripNumber);
+            // A card can be tapped once the list shows (a load hides it behind its loader).
+            Assert.True(Phone.WaitFor(() => list.TemplatedItems.Any(c => (c.BindingContext as ModelClasses.TripDetailsViewModel)?.TripNumber == tripNumber) && IsShown(list), PageWait), "no card for trip " + tripNumber);
             // One look at the rows: a reload between two would leave a card without its trip.
             TapView(Phone.RunOnMain(() => Rows(list).First(r => (r.BindingContext as ModelClasses.TripDetailsViewModel)?.TripNumber == tripNumber)));
             Assert.True(Phone.WaitFor(() => PhonePlatform.ShownPages.LastOrDefault() is T, PageWait), typeof(T).Name + " never appeared");

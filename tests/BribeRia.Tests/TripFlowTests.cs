@@ -190,6 +190,7 @@ namespace BribeRia.Tests
 
                 app.OpenTrip<TripDetails>("100102", signIn: false);
                 Phone.RunOnMain(() => schedule.Navigation.PopToRootAsync());
+                Phone.WaitIdle();
                 var finished = app.OpenTrip<ProgressPage>("100103", signIn: false);
                 Assert.False(Shown(finished, "IsEndRide"));
             }
