@@ -6,7 +6,8 @@
 // inner envelope. Envelope calls need the session token from OTP_MATCHED in the AuthToken header (a bad
 // one answers ERROR, which the app reads as 101) and every reply to them echoes it back.
 // Outside the app's paths: POST /admin/allocate/{trip}/{mobile} (the desk allocates a trip; sends the
-// new-trip push) and GET /admin/outbox (the SMS and pushes it would have sent to phones).
+// new-trip push), POST /admin/board/{trip}/{associate}/checkin|noshow|checkout (the associate boards a
+// running trip, or is marked a no-show; answers the TripAction code) and GET /admin/outbox (the SMS and pushes it would have sent to phones).
 using System.IO.Compression;
 using System.Text;
 using System.Text.Json;
@@ -127,6 +128,8 @@ namespace BribeRia.Server
             #region Desk (tests and the launcher)
             app.MapPost("/admin/allocate/{trip}/{mobile}", (string trip, string mobile) =>
                 state.AllocateTrip(trip, mobile) ? Results.Ok() : Results.NotFound());
+            app.MapPost("/admin/board/{trip}/{associate}/{action}", (string trip, string associate, string action) =>
+                Results.Text(state.BoardingAction(trip, associate, Array.IndexOf(new[] { "checkin", "noshow", "checkout" }, action) + 5).ToString()));
             app.MapGet("/admin/outbox", () => Results.Text(JsonSerializer.Serialize(state.Outbox), "application/json"));
             #endregion
         }

@@ -414,7 +414,7 @@ namespace BribeRia.Server
         /// TripAction: applies one action of the driver to the trip and answers the ResultCodes.cs code:
         /// 0 done, 1 start SLA not reached, 2 another trip in progress, 3 not the right state for it,
         /// 4 aborted/cancelled, 5 no such trip, 6 already done, 7 already rejected, 8 another cab's trip,
-        /// 98 bad input (associate, OTP, reason, action), 111 drop start outside the facility.
+        /// 98 bad input (reason, action), 111 drop start outside the facility.
         /// </summary>
         public int TripAction(string mobile, JsonNode a)
         {
@@ -490,21 +490,6 @@ namespace BribeRia.Server
                         t.StartLat = lat;
                         t.StartLong = lng;
                         return 0;
-                    case 5: // check-in
-                    case 6: // no-show
-                    case 7: // check-out
-                        return running ? BoardingAction(t, action, a, now, lat, lng) : 3;
-                    case 10: // bulk check-out
-                        if (!running)
-                        {
-                            return 3;
-                        }
-                        var boarded = t.Stops.Where(s => s.CheckIn != null && s.CheckOut == null).ToList();
-                        foreach (var s in boarded)
-                        {
-                            (s.CheckOut, s.CheckOutLat, s.CheckOutLong) = (now, lat, lng);
-                        }
-                        return boarded.Count > 0 ? 0 : 6;
                     case 11: // ride back to the facility
                         if (t.Status != 3)
                         {
@@ -523,6 +508,7 @@ namespace BribeRia.Server
                         t.RideEnd = now;
                         t.DistanceTravelled = Str(a, "DistanceTravelled");
                         t.EndReason = Str(a, "ReasonComments");
+                        Console.WriteLine($"[server] trip {t.TripNumber} {(action == 4 ? "completed" : action == 9 ? "ended by panic" : "cancelled")}, {t.Gps.Count} GPS points");
                         return 0;
                     default:
                         return 98;
@@ -530,49 +516,63 @@ namespace BribeRia.Server
             }
         }
 
-        int BoardingAction(TripRecord t, int action, JsonNode a, DateTime now, string lat, string lng)
+        /// <summary>
+        /// The back end's side boards an associate of a running trip (the app only reads it from GetRideDetails):
+        /// 5 check-in, 6 no-show, 7 check-out, where the trip's last GPS point puts the cab. Answers the TripAction
+        /// codes: 0 done, 3 trip not running or check-out before check-in, 5 no such trip, 6 already done, 98 no such
+        /// associate on the trip or action.
+        /// </summary>
+        public int BoardingAction(string tripNumber, string associateId, int action)
         {
-            var s = t.Stops.FirstOrDefault(x => x.Associate.AssociateID == Str(a, "AssociateID"));
-            if (s == null)
+            lock (gate)
             {
-                return 98;
-            }
-            string pin = Str(a, "AssociatePin");
-            switch (action)
-            {
-                case 5:
-                    if (s.CheckIn != null || s.NoShow != null)
-                    {
-                        return 6;
-                    }
-                    if (pin != s.CheckInOTP)
-                    {
-                        return 98;
-                    }
-                    (s.CheckIn, s.CheckInLat, s.CheckInLong) = (now, lat, lng);
-                    return 0;
-                case 6:
-                    if (s.CheckIn != null || s.NoShow != null)
-                    {
-                        return 6;
-                    }
-                    (s.NoShow, s.NoShowLat, s.NoShowLong, s.NoShowReason) = (now, lat, lng, Str(a, "ReasonComments"));
-                    return 0;
-                default:
-                    if (s.CheckOut != null)
-                    {
-                        return 6;
-                    }
-                    if (s.CheckIn == null)
-                    {
-                        return 3;
-                    }
-                    if (pin != "0" && pin != s.CheckOutOTP)
-                    {
-                        return 98;
-                    }
-                    (s.CheckOut, s.CheckOutLat, s.CheckOutLong) = (now, lat, lng);
-                    return 0;
+                var t = trips.FirstOrDefault(x => x.TripNumber == tripNumber);
+                if (t == null)
+                {
+                    return 5;
+                }
+                var s = t.Stops.FirstOrDefault(x => x.Associate.AssociateID == associateId);
+                if (s == null || action < 5 || action > 7)
+                {
+                    return 98;
+                }
+                if (t.Status != 3 && t.Status != 11)
+                {
+                    return 3;
+                }
+                var now = DateTime.Now;
+                var at = t.Gps.LastOrDefault();
+                string lat = at == null ? null : D(at.Lat), lng = at == null ? null : D(at.Lng);
+                switch (action)
+                {
+                    case 5:
+                        if (s.CheckIn != null || s.NoShow != null)
+                        {
+                            return 6;
+                        }
+                        (s.CheckIn, s.CheckInLat, s.CheckInLong) = (now, lat, lng);
+                        break;
+                    case 6:
+                        if (s.CheckIn != null || s.NoShow != null)
+                        {
+                            return 6;
+                        }
+                        (s.NoShow, s.NoShowLat, s.NoShowLong) = (now, lat, lng);
+                        break;
+                    default:
+                        if (s.CheckOut != null)
+                        {
+                            return 6;
+                        }
+                        if (s.CheckIn == null)
+                        {
+                            return 3;
+                        }
+                        (s.CheckOut, s.CheckOutLat, s.CheckOutLong) = (now, lat, lng);
+                        break;
+                }
+                Console.WriteLine($"[server] trip {t.TripNumber}: {s.Associate.Name} ({associateId}) {(action == 5 ? "checked in" : action == 6 ? "marked no-show" : "checked out")}");
+                return 0;
             }
         }
         #endregion
