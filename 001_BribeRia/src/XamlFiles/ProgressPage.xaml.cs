@@ -86,7 +86,7 @@ namespace BribeRia.XamlFiles
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             lblTripInfo.Text = string.Format("{0} | {1}", PageData.Summary.Source, PageData.Summary.Destination);
-                            lblTripStatus.Text = Constants.GetNotifyToaster(PageData.Summary.CurrentStatus);
+                            lblTripStatus.Text = PageData.Summary.Status;
                             lstProgress.ItemsSource = PageData.Associates;
                             slActions.IsVisible = isRunning;
                             btnFacility.IsVisible = isRunning && !IsPickType;
