@@ -75,7 +75,8 @@ namespace BribeRia.Droid
         public static Stream GenerateStreamFromString(string s)
         {
             MemoryStream stream = new MemoryStream();
-            StreamWriter writer = new StreamWriter(stream);
+            // leaveOpen: closing the writer leaves the stream open for the reader.
+            StreamWriter writer = new StreamWriter(stream, new UTF8Encoding(false), 1024, true);
             try
             {
                 writer.Write(s);

@@ -281,6 +281,11 @@ namespace BribeRia.Droid
         {
             base.OnElementChanged(e);
 
+            if (e.OldElement != null)
+            {
+                MessagingCenter.Unsubscribe<ICommonReceiver, Android.Locations.Location>(this, "LocationReceiver");
+            }
+
             if (e.NewElement != null)
             {
                 var formsMap = (CustomMap)e.NewElement;
@@ -298,6 +303,18 @@ namespace BribeRia.Droid
                 // GetMapAsync calls OnMapReady on this renderer once the native map is available.
                 Control.GetMapAsync(this);
             }
+        }
+
+        /// <summary>
+        /// A disposed renderer (its page closed) stops following the location messages.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                MessagingCenter.Unsubscribe<ICommonReceiver, Android.Locations.Location>(this, "LocationReceiver");
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -116,9 +116,10 @@ namespace BribeRia.Droid
 
         private async Task CallGetAsyncIsGPSEnabled()
         {
+            GoogleApiClient mGoogleApiClient = null;
             try
             {
-                GoogleApiClient mGoogleApiClient = new GoogleApiClient.Builder(Forms.Context)
+                mGoogleApiClient = new GoogleApiClient.Builder(Forms.Context)
                     .AddConnectionCallbacks(this)
                     .AddOnConnectionFailedListener(this)
                     .AddApi(LocationServices.API)
@@ -162,7 +163,11 @@ namespace BribeRia.Droid
                     mGoogleApiClient = null;
                 }
             }
-            catch { }
+            catch
+            {
+                // A failed check disconnects its client too.
+                mGoogleApiClient?.Disconnect();
+            }
         }
 
         public void OnLocationChanged(Android.Locations.Location location) { }

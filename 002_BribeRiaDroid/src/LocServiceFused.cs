@@ -126,14 +126,14 @@ namespace BribeRia.Droid
 
         #region "Framework Methods for Start and Stop FusedLocationAPI"
         /// <summary>
-        /// Builds a fresh client when there is none or it is not connected. In that case the result
-        /// only means a connection is under way.
+        /// Builds a fresh client when there is none or it is neither connected nor connecting. The
+        /// result may only mean a connection is under way.
         /// </summary>
         public bool StartFusedUpdates()
         {
             try
             {
-                if (mGoogleApiClient == null || mGoogleApiClient.IsConnected == false)
+                if (mGoogleApiClient == null || (mGoogleApiClient.IsConnected == false && mGoogleApiClient.IsConnecting == false))
                 {
                     return BuildGoogleApiClient();
                 }
@@ -144,7 +144,7 @@ namespace BribeRia.Droid
                 return false;
             }
 
-            return mGoogleApiClient.IsConnected;
+            return mGoogleApiClient.IsConnected || mGoogleApiClient.IsConnecting;
         }
 
         public void OnLocationChanged(Android.Locations.Location location)
@@ -185,8 +185,9 @@ namespace BribeRia.Droid
                 // "LocationReceiver" to receive fixes.
                 Xamarin.Forms.MessagingCenter.Send<ICommonReceiver, Android.Locations.Location>(this, "LocationReceiver", location);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Threading.Tasks.Task.Run(() => { new HttpHelper().ExceptionLogService(ex); });
             }
         }
 

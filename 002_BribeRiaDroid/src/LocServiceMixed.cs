@@ -131,6 +131,7 @@ namespace BribeRia.Droid
                 }
                 catch (Exception ex)
                 {
+                    System.Threading.Tasks.Task.Run(() => { new BribeRia.HelperClasses.HttpHelper().ExceptionLogService(ex); });
                 }
             }
         }

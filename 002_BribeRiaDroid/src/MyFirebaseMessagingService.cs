@@ -100,7 +100,7 @@ namespace BribeRia.Droid
 						.SetVibrate(new long[] { 100, 250, 100, 250, 100, 250 })
 						.SetContentIntent(pendingIntent)
 						.SetPriority(Convert.ToInt32(NotificationPriority.High))
-						.SetCategory(NotificationPriorityCategory.Calls.ToString())
+						.SetCategory(Notification.CategoryCall)
 						.SetChannelId(NOTIFICATION_CHANNEL_ID)
 						.SetDefaults((int)(NotificationDefaults.All));
 
@@ -136,8 +136,9 @@ namespace BribeRia.Droid
 				// notification instead of adding one.
 				notificationManager.Notify(requestCode, notificationBuilder.Build());
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				System.Threading.Tasks.Task.Run(() => { new BribeRia.HelperClasses.HttpHelper().ExceptionLogService(ex); });
 			}
 		}
 

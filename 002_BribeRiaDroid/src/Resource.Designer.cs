@@ -187,6 +187,9 @@ namespace BribeRia.Droid
             // aapt resource value: 0x7F02002B
             public const int seventeen = 2130837547;
             
+            // aapt resource value: 0x7F0201A4
+            public const int shadow = 2130837924;
+            
             // aapt resource value: 0x7F02002C
             public const int signout = 2130837548;
             

@@ -51,9 +51,8 @@ namespace BribeRia.Droid
                     int simSlotIndex = 0;
                     if (simCount > 1)
                     {
-                        // On multi-SIM phones a missing or non-string "slot" extra throws here.
-                        // The catch logs it and no message is sent.
-                        simSlotIndex = int.Parse((string)intent.Extras.Get("slot"));
+                        // The "slot" extra comes as a number or as text, or not at all (slot 0).
+                        simSlotIndex = Convert.ToInt32(intent.Extras.Get("slot")?.ToString() ?? "0");
                     }
                     Java.Lang.Object[] objpdus = (Java.Lang.Object[]) intent.Extras.Get("pdus");
                     // A long SMS can arrive as several PDUs. Each one is checked alone, and the

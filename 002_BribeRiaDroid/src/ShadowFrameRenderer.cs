@@ -20,7 +20,7 @@ namespace BribeRia.Droid
                 // background is only set while one is attached.
                 if (e.NewElement != null)
                 {
-                    ViewGroup.SetBackgroundResource(2130837924);
+                    ViewGroup.SetBackgroundResource(Resource.Drawable.shadow);
                 }
             }
             catch(Exception ex)

@@ -18,9 +18,13 @@ namespace Android.Support.V4.App
             void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults);
         }
 
-        /// <summary>Asks the user (a dialog "Allow"/"Deny"); the answer goes to the activity's OnRequestPermissionsResult.</summary>
+        /// <summary>
+        /// Asks the user (the system's permission screen, a dialog "Allow"/"Deny"); the answer goes to the activity's
+        /// OnRequestPermissionsResult if it still runs. A NoHistory activity is left for that screen, and so finishes.
+        /// </summary>
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
+            if (activity.GetType().GetCustomAttributes(typeof(ActivityAttribute), true).OfType<ActivityAttribute>().Any(a => a.NoHistory)) activity.Finish();
             var dialog = new DialogRecord { Title = "Allow " + AppResources.PackageName + " to use these permissions?", Message = string.Join("\n", permissions) };
             void Answer(bool allow)
             {
@@ -30,7 +34,7 @@ namespace Android.Support.V4.App
                     if (granted != null) granted.AddRange(permissions.Except(granted));
                 }
                 var results = permissions.Select(p => Phone.Settings.IsGranted(p) ? Permission.Granted : Permission.Denied).ToArray();
-                activity.DeliverPermissions(requestCode, permissions, results);
+                if (!activity.IsDestroyed) activity.DeliverPermissions(requestCode, permissions, results);
             }
             dialog.AddButton("Allow", () => Answer(true));
             dialog.AddButton("Deny", () => Answer(false));
@@ -86,7 +90,7 @@ namespace Android.Support.V4.Content
 
         public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {
-            lock (Phone.Sync) Phone.Receivers.Add((receiver, filter, true));
+            lock (Phone.Sync) Phone.Receivers.Add((receiver, filter, true, null));
         }
 
         public void UnregisterReceiver(BroadcastReceiver receiver)

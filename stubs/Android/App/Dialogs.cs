@@ -60,10 +60,9 @@ namespace Android.App
     public enum NotificationPriority { Min = -2, Low = -1, Default = 0, High = 1, Max = 2 }
     public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
     [Flags] public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4, All = -1 }
-    public enum NotificationPriorityCategory { Alarms = 32, Calls = 8, Events = 2, Messages = 4, Reminders = 1 }
-
     public class Notification : Java.Lang.Object
     {
+        public const string CategoryCall = "call";
         internal NotificationRecord Record;
     }
 

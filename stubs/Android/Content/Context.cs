@@ -56,9 +56,12 @@ namespace Android.Content
         public string GetString(int resId) => Resources.GetString(resId);
 
         /// <summary>Registers the receiver; for the sticky ACTION_BATTERY_CHANGED it returns the battery's state (receiver may be null).</summary>
-        public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+        public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => RegisterReceiver(receiver, filter, null, null);
+
+        /// <summary>Only senders holding broadcastPermission reach the receiver.</summary>
+        public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, string broadcastPermission, OS.Handler scheduler)
         {
-            if (receiver != null) lock (Phone.Sync) Phone.Receivers.Add((receiver, filter, false));
+            if (receiver != null) lock (Phone.Sync) Phone.Receivers.Add((receiver, filter, false, broadcastPermission));
             return filter.Matches(new Intent(Intent.ActionBatteryChanged)) ? OS.BatteryManager.StickyIntent() : null;
         }
 
@@ -155,6 +158,8 @@ namespace Android.Content
         public bool Enabled { get; set; }
         public bool Exported { get; set; }
         public string Name { get; set; }
+        /// <summary>The permission a sender must hold.</summary>
+        public string Permission { get; set; }
     }
 
     public class DialogClickEventArgs : EventArgs

@@ -223,6 +223,8 @@ namespace Android.Gms.Auth.Api.Phone
         public const string SmsRetrievedAction = "com.google.android.gms.auth.api.phone.SMS_RETRIEVED";
         public const string ExtraStatus = "com.google.android.gms.auth.api.phone.EXTRA_STATUS";
         public const string ExtraSmsMessage = "com.google.android.gms.auth.api.phone.EXTRA_SMS_MESSAGE";
+        /// <summary>Held by Play Services alone: the retriever's broadcasts carry it.</summary>
+        public const string SendPermission = "com.google.android.gms.auth.api.phone.permission.SEND";
         public static SmsRetrieverClient GetClient(Context context) => new SmsRetrieverClient();
     }
 
@@ -242,7 +244,7 @@ namespace Android.Gms.Auth.Api.Phone
                 Active = false;
                 var timeout = new Intent(SmsRetriever.SmsRetrievedAction);
                 timeout.PutExtra(SmsRetriever.ExtraStatus, new Common.Apis.Statuses(Common.Apis.CommonStatusCodes.Timeout));
-                Application.Context.SendBroadcast(timeout);
+                global::Android.StandIn.Phone.Deliver(timeout, false, SmsRetriever.SendPermission);
             }, 5 * 60 * 1000);
             return new Tasks.Task();
         }
@@ -256,6 +258,7 @@ namespace Com.Google.Android.Gms.Auth.Api.Phone
         public const string SmsRetrievedAction = global::Android.Gms.Auth.Api.Phone.SmsRetriever.SmsRetrievedAction;
         public const string ExtraStatus = global::Android.Gms.Auth.Api.Phone.SmsRetriever.ExtraStatus;
         public const string ExtraSmsMessage = global::Android.Gms.Auth.Api.Phone.SmsRetriever.ExtraSmsMessage;
+        public const string SendPermission = global::Android.Gms.Auth.Api.Phone.SmsRetriever.SendPermission;
         public static SmsRetrieverClient GetClient(global::Android.Content.Context context) => new SmsRetrieverClient();
     }
 

@@ -10,7 +10,8 @@ namespace Java.Lang
         internal Object(object value) { Value = value; }
 
         public Class Class => Class.Of(GetType());
-        public void Dispose() { }
+        public void Dispose() => Dispose(true);
+        protected virtual void Dispose(bool disposing) { }
 
         internal static Object Box(object value) => value == null ? null : value as Object ?? (value is int i ? new Integer(i) : new Object(value));
         internal static object Unbox(Object o) => o == null ? null : o is Integer i ? i.IntValue() : o.Value ?? o;

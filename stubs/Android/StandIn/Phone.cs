@@ -35,7 +35,8 @@ namespace Android.StandIn
 
         internal static readonly List<Activity> ActivityStack = new List<Activity>();
         internal static readonly List<Service> RunningServices = new List<Service>();
-        internal static readonly List<(BroadcastReceiver receiver, IntentFilter filter, bool local)> Receivers = new List<(BroadcastReceiver, IntentFilter, bool)>();
+        /// <summary>Registered receivers; permission: what a sender must hold to reach the receiver (null: anyone).</summary>
+        internal static readonly List<(BroadcastReceiver receiver, IntentFilter filter, bool local, string permission)> Receivers = new List<(BroadcastReceiver, IntentFilter, bool, string)>();
         static readonly List<ToastRecord> _toasts = new List<ToastRecord>();
         static readonly List<DialogRecord> _dialogs = new List<DialogRecord>();
         static readonly List<NotificationRecord> _notifications = new List<NotificationRecord>();
@@ -191,7 +192,7 @@ namespace Android.StandIn
                 var retrieved = new Intent(Gms.Auth.Api.Phone.SmsRetriever.SmsRetrievedAction);
                 retrieved.PutExtra(Gms.Auth.Api.Phone.SmsRetriever.ExtraStatus, new Gms.Common.Apis.Statuses(Gms.Common.Apis.CommonStatusCodes.Success));
                 retrieved.PutExtra(Gms.Auth.Api.Phone.SmsRetriever.ExtraSmsMessage, text);
-                Application.Context.SendBroadcast(retrieved);
+                Deliver(retrieved, false, Gms.Auth.Api.Phone.SmsRetriever.SendPermission);
             }
             var sms = new Intent("android.provider.Telephony.SMS_RECEIVED");
             sms.PutExtra("pdus", new Java.Lang.Object[] { Java.Lang.Object.Box(Telephony.SmsMessage.ToPdu(from, text)) });
@@ -228,16 +229,17 @@ namespace Android.StandIn
         #endregion
 
         #region Broadcasts
-        internal static void Deliver(Intent intent, bool local)
+        /// <summary>To the receivers whose filter takes the intent and whose permission, if any, the sender holds.</summary>
+        internal static void Deliver(Intent intent, bool local, string senderPermission = null)
         {
             Post(() =>
             {
                 List<BroadcastReceiver> targets;
-                lock (Sync) targets = Receivers.Where(r => r.local == local && r.filter.Matches(intent)).Select(r => r.receiver).ToList();
+                lock (Sync) targets = Receivers.Where(r => r.local == local && r.filter.Matches(intent) && (r.permission == null || r.permission == senderPermission)).Select(r => r.receiver).ToList();
                 if (!local && AppAssembly != null)
                 {
                     // Receivers the manifest declares ([BroadcastReceiver] with [IntentFilter]) get a new instance.
-                    foreach (var t in AppAssembly.GetTypes().Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && t.GetCustomAttribute<BroadcastReceiverAttribute>() != null))
+                    foreach (var t in AppAssembly.GetTypes().Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && t.GetCustomAttribute<BroadcastReceiverAttribute>() is BroadcastReceiverAttribute a && (a.Permission == null || a.Permission == senderPermission)))
                         if (t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action)))
                             targets.Add((BroadcastReceiver)Activator.CreateInstance(t, true));
                 }
