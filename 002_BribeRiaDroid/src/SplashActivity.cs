@@ -12,10 +12,11 @@ using System.Text;
 namespace BribeRia.Droid
 {
     /// <summary>
-    /// NoHistory keeps the splash out of the back stack, so pressing Back from the main screen
-    /// never returns here.
+    /// The splash finishes once it starts the main screen, so pressing Back from the main screen
+    /// never returns here. It is not NoHistory: that would end it under the permission screen,
+    /// and the permission result would never arrive.
     /// </summary>
-    [Activity(Label = "One Transport", MainLauncher = true, NoHistory = true, Theme = "@style/Theme.Splash")]
+    [Activity(Label = "One Transport", MainLauncher = true, Theme = "@style/Theme.Splash")]
     public class SplashActivity : Activity, ActivityCompat.IOnRequestPermissionsResultCallback
     {
 
@@ -44,6 +45,7 @@ namespace BribeRia.Droid
                     mainIntent.PutExtra("vehiclenumber", vehiclenumber);
                 }
                 StartActivity(mainIntent);
+                Finish();
             }
         }
 
@@ -73,6 +75,7 @@ namespace BribeRia.Droid
                         mainIntent.PutExtra("vehiclenumber", vehiclenumber);
                     }
                     StartActivity(mainIntent);
+                    Finish();
                 }
                 else
                 {
@@ -91,6 +94,7 @@ namespace BribeRia.Droid
                     mainIntent.PutExtra("vehiclenumber", vehiclenumber);
                 }
                 StartActivity(mainIntent);
+                Finish();
             }
         }
         private bool IsAllAppPermissionsAvailable()
@@ -159,6 +163,7 @@ namespace BribeRia.Droid
                                 mainIntent.PutExtra("vehiclenumber", vehiclenumber);
                             }
                             StartActivity(mainIntent);
+                            Finish();
                         }
                         // The return skips the base call and the second start below.
                         return;
@@ -173,6 +178,7 @@ namespace BribeRia.Droid
                         mainIntent.PutExtra("vehiclenumber", vehiclenumber);
                     }
                     StartActivity(mainIntent);
+                    Finish();
                 }
             }
             catch (Exception ex)
@@ -186,6 +192,7 @@ namespace BribeRia.Droid
                         mainIntent.PutExtra("vehiclenumber", vehiclenumber);
                     }
                     StartActivity(mainIntent);
+                    Finish();
                 }
             }
         }

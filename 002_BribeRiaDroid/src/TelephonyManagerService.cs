@@ -878,7 +878,7 @@ namespace BribeRia.Droid
             {
                 try
                 {
-                    Android.App.Application.Context.RegisterReceiver(BribeRia.Droid.Recievers.SMSBroadcastReceiver.Instance, new IntentFilter(SmsRetriever.SmsRetrievedAction));
+                    Android.App.Application.Context.RegisterReceiver(BribeRia.Droid.Recievers.SMSBroadcastReceiver.Instance, new IntentFilter(SmsRetriever.SmsRetrievedAction), SmsRetriever.SendPermission, null);
                 }
                 catch
                 {
@@ -986,7 +986,7 @@ namespace BribeRia.Droid
             {
                 try
                 {
-                    // Uses the same receiver instance and filter as RegisterOnSleepReceiver.
+                    // Uses the same receiver instance as RegisterOnSleepReceiver (screen off).
                     // Unregistering through either method removes it for both.
                     Android.App.Application.Context.RegisterReceiver(AppScreenReceiver.Instance, new IntentFilter("android.intent.action.SCREEN_ON"));
                 }
@@ -1075,7 +1075,7 @@ namespace BribeRia.Droid
             {
                 try
                 {
-                    Android.App.Application.Context.RegisterReceiver(AppScreenReceiver.Instance, new IntentFilter("android.intent.action.SCREEN_ON"));
+                    Android.App.Application.Context.RegisterReceiver(AppScreenReceiver.Instance, new IntentFilter("android.intent.action.SCREEN_OFF"));
                 }
                 catch
                 {

@@ -14,9 +14,9 @@ namespace BribeRia.Droid.Recievers
 
     /// <summary>
     /// Exported so the Play Services SMS Retriever, which runs outside this app's process, can
-    /// deliver the retrieved-SMS broadcast here.
+    /// deliver the retrieved-SMS broadcast here; only a sender holding its SEND permission can.
     /// </summary>
-    [BroadcastReceiver(Enabled = true, Exported = true)]
+    [BroadcastReceiver(Enabled = true, Exported = true, Permission = SmsRetriever.SendPermission)]
     [IntentFilter(new[] { SmsRetriever.SmsRetrievedAction })]
 
     public class SMSBroadcastReceiver : BroadcastReceiver, IReadSMS
