@@ -7,8 +7,7 @@ using Xamarin.Forms;
 namespace BribeRia.Droid
 {
     /// <summary>
-    /// Screen on (the filter TelephonyManagerService registers it with): sent on the "ScreenReceiver"
-    /// channel, where the floating icon listens.
+    /// Screen on and off: sent on the "ScreenReceiver" channel, where the floating icon listens.
     /// </summary>
     public class AppScreenReceiver : BroadcastReceiver, ICommonReceiver
     {
@@ -31,6 +30,10 @@ namespace BribeRia.Droid
             if (intent.Action == "android.intent.action.SCREEN_ON")
             {
                 MessagingCenter.Send<ICommonReceiver, int>(this, "ScreenReceiver", Convert.ToInt32(Constants.TypeofReceiver.SCREEN_ON_BROADCAST_RECEIVER));
+            }
+            else if (intent.Action == "android.intent.action.SCREEN_OFF")
+            {
+                MessagingCenter.Send<ICommonReceiver, int>(this, "ScreenReceiver", Convert.ToInt32(Constants.TypeofReceiver.SCREEN_OFF_BROADCAST_RECEIVER));
             }
         }
     }

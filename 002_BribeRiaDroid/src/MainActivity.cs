@@ -324,12 +324,14 @@ namespace BribeRia.Droid
             return FirebaseInstanceId.Instance.Token;
         }
         /// <summary>
-        /// Unregisters every receiver that OnCreate registered, and sends the screen-on message to
-        /// the floating icon, before the base class tears down the activity.
+        /// Unregisters every receiver that OnCreate registered, and its "CommonReceiver"
+        /// subscription, and sends the screen-on message to the floating icon, before the base
+        /// class tears down the activity.
         /// </summary>
         protected override void OnDestroy()
         {
             RegisterReceivers(false);
+            MessagingCenter.Unsubscribe<ICommonReceiver, int>(this, "CommonReceiver");
             EnableDisableScreenFloatingIcon(true);
             base.OnDestroy();
             System.GC.Collect();
@@ -559,6 +561,11 @@ namespace BribeRia.Droid
                 // Detaches from the previous element so it no longer drives this control after the
                 // renderer is reused.
                 e.OldElement.PropertyChanged -= ElementOnPropertyChanged;
+            }
+            // Detached (disposed) renderers have no new element to show.
+            if (e.NewElement == null)
+            {
+                return;
             }
 
             if (_activity == null)

@@ -153,9 +153,7 @@ namespace BribeRia.Droid
 
 		public void LogLocationOnAssociateCheckIn(string associateId)
 		{
-			// Resets the total to 0 and records that as the start reading, so every associate
-			// checked in earlier now has a start reading above the new total.
-			_totalDistance = 0d;
+			// Records the running total as this associate's start reading.
 			Android.Locations.Location refLoc = null;
 			if (_currentLocation == null)
 			{
@@ -168,7 +166,8 @@ namespace BribeRia.Droid
 			{
 				refLoc = _currentLocation;
 			}
-			// Add throws if this associate is already checked in and not yet checked out.
+			// Add throws if this associate is already checked in and not yet checked out; check-out
+			// removes both records.
 			_assocstartlocmapping.Add(associateId, refLoc);
 			_assocstartodomapping.Add(associateId, _totalDistance);
 		}
@@ -182,14 +181,16 @@ namespace BribeRia.Droid
 			if (_assocstartlocmapping.ContainsKey(associateId))
 			{
 				startLoc = _assocstartlocmapping[associateId];
-				// Peek throws on an empty stack when no location has been received yet.
-				currLoc = _currentLocation == null ? _locationStack.Peek() : _currentLocation;
+				// Null when no location has been received yet.
+				currLoc = GetCurrentLocation();
+				_assocstartlocmapping.Remove(associateId);
 			}
 
 			if (_assocstartodomapping.ContainsKey(associateId))
 			{
 				// For example, a check-in at 0 and a total of 3250 gives 3250 metres.
 				distanceTraveled = _totalDistance - _assocstartodomapping[associateId];
+				_assocstartodomapping.Remove(associateId);
 			}
 			else
 			{
@@ -314,17 +315,18 @@ namespace BribeRia.Droid
 			_activity.StartActivity(callIntent);
 		}
 
+		/// <summary>
+		/// An app cannot switch location on itself: this opens the device's location settings.
+		/// </summary>
 		public void SetLocationEnabled()
 		{
-			var intent = new Intent("Android.Locations.GPS_ENABLED_CHANGE");
-			intent.PutExtra("enabled", true);
-			intent.SetAction("android.location.GPS_ENABLED_CHANGE");
+			var intent = new Intent(Android.Provider.Settings.ActionLocationSourceSettings);
 			if (_activity == null)
 			{
 				_activity = Xamarin.Forms.Forms.Context as Activity;
 			}
 
-			_activity.SendBroadcast(intent);
+			_activity.StartActivity(intent);
 		}
 	}
 }

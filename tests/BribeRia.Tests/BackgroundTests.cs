@@ -122,6 +122,32 @@ namespace BribeRia.Tests
                 Assert.True(Phone.WaitFor(() => Phone.WindowViews.OfType<Android.Widget.ImageView>().Any(v => v.ImageResource == Resource.Drawable.caricon)));
                 Phone.OpenApp();
                 Assert.True(Phone.WaitFor(() => Phone.WindowViews.Count == 0));
+
+                // The screen going off shows it too; on again, it goes.
+                Android.App.Application.Context.SendBroadcast(new Intent("android.intent.action.SCREEN_OFF"));
+                Assert.True(Phone.WaitFor(() => Phone.WindowViews.Count == 1));
+                Android.App.Application.Context.SendBroadcast(new Intent("android.intent.action.SCREEN_ON"));
+                Assert.True(Phone.WaitFor(() => Phone.WindowViews.Count == 0));
+            }
+        }
+
+        [Fact]
+        public void AMainActivityMadeAgainAloneAnswersTheLocationState()
+        {
+            // Without Play Services, location off reaches MainActivity as a "CommonReceiver" message.
+            using (var app = AppSession.Start(device: d => d.PlayServices = false))
+            {
+                Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity, 30000));
+                var first = Phone.CurrentActivity;
+                Phone.RunOnMain(() => first.Finish());
+                Assert.True(Phone.WaitFor(() => Phone.CurrentActivity == null));
+                Phone.OpenApp();
+                Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is MainActivity && Phone.CurrentActivity != first, 30000));
+
+                Phone.SetLocationEnabled(false);
+                Assert.True(Phone.WaitFor(() => Phone.OpenDialogs.Any(d => d.Title == "GPS Connectivity")));
+                Phone.WaitIdle();
+                Assert.Single(Phone.OpenDialogs, d => d.Title == "GPS Connectivity");
             }
         }
 
@@ -200,6 +226,24 @@ namespace BribeRia.Tests
                 distance.StartTripDistanceCalculation();
                 Fix(12.9910, 77.6000);
                 Assert.InRange(distance.StopTripDistanceCalculation(), 100, 120);
+
+                // Each associate's distance runs from its own check-in; out and in again starts afresh.
+                distance.StartTripDistanceCalculation();
+                distance.LogLocationOnAssociateCheckIn("1001");
+                Fix(12.9920, 77.6000);
+                distance.LogLocationOnAssociateCheckIn("1002");
+                Fix(12.9930, 77.6000);
+                Assert.InRange(distance.GetDistanceTravelledOnAssociateCheckOut("1001"), 220, 225);
+                Assert.InRange(distance.GetDistanceTravelledOnAssociateCheckOut("1002"), 110, 113);
+                distance.LogLocationOnAssociateCheckIn("1001");
+                Fix(12.9940, 77.6000);
+                Assert.InRange(distance.GetDistanceTravelledOnAssociateCheckOut("1001"), 110, 113);
+
+                // A check-out before any fix of a new start.
+                distance.StopTripDistanceCalculation();
+                RestartDistanceService();
+                distance.LogLocationOnAssociateCheckIn("1003");
+                Assert.Equal(0, distance.GetDistanceTravelledOnAssociateCheckOut("1003"));
             }
         }
 
