@@ -221,7 +221,8 @@ namespace BribeRia
                     // code, which ShowPopup converts to int. When it is empty, code 100 is used.
                     if (helper.GetJsonFromService("/988-SP1/restservices/rest/GetRideDetails/" + TripNo, out resp))
                     {
-                        Device.BeginInvokeOnMainThread(() =>
+                        // Waited for, so that an exception while binding reaches the catch below.
+                        Device.InvokeOnMainThreadAsync(() =>
                         {
                             // Both the Eta and the Waypoints must be present for the full route
                             // map. Otherwise a plain map is built that shows only the facility
@@ -400,7 +401,7 @@ namespace BribeRia
                             // properties set above. This must come last so the values are in place
                             // when bindings are read.
                             this.BindingContext = this;
-                        });
+                        }).Wait();
                     }
                     else
                     {
