@@ -618,9 +618,8 @@ namespace BribeRia.HelperClasses
                 }
                 catch (Exception e)
                 {
-                    // If deserialization had already replaced userDetails with null, this
-                    // assignment itself throws out of the method.
-                    userDetails.Error = "150";
+                    // A fresh object, as deserialization may have replaced userDetails with null.
+                    userDetails = new MobileDetails { Error = "150" };
                     if (ConfigurationHelper.IsHttpLogExcepEnabled)
                     {
                         ExceptionLogService(e);
