@@ -83,6 +83,9 @@ namespace BribeRia.Tests
             Phone.Hosts["services.example"] = Server.BaseAddress.ToString().TrimEnd('/');
         }
 
+        /// <summary>The server's state lock: while the test holds it, the server answers nothing (a back end too slow to answer).</summary>
+        public object ServerGate => typeof(ServerState).GetField("gate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Server.State);
+
         const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
         /// <summary>
         /// The statics a new process starts with: the head's (its singletons, the cached fix, the trip distance, the push

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Android.StandIn;
+using BribeRia.ConfigurationClass;
 using BribeRia.ModelClasses;
 using BribeRia.XamlFiles;
 using Rg.Plugins.Popup.Services;
@@ -182,6 +183,14 @@ namespace BribeRia.Tests
                 Assert.True(Phone.WaitFor(() => AppSession.IsShown(empty)));
                 Phone.RunOnMain(() => picker.Date = DateTime.Today.AddDays(1));
                 Assert.True(Phone.WaitFor(() => Card("100104") != null && !AppSession.IsShown(empty)));
+                // A back end too slow to answer: the day's load ends with the app's timeout, its exception log too.
+                ConfigurationHelper.AppTimeout = 1000;
+                lock (app.ServerGate)
+                {
+                    Phone.RunOnMain(() => picker.Date = DateTime.Today.AddDays(-1));
+                    Assert.True(Phone.WaitFor(() => AppSession.IsShown(empty), 8000));
+                }
+                ConfigurationHelper.AppTimeout = 60000;
 
                 Phone.RunOnMain(() => picker.Date = DateTime.Today);
                 Assert.True(app.Server.State.AllocateTrip("100301", Driver));

@@ -557,10 +557,9 @@ namespace BribeRia.HelperClasses
 
                     using (var client = new HttpClient(handler))
                     {
-                        // 100000000 ms is about 27.8 hours, so in practice this post does not time
-                        // out on the client side and the blocking .Result can wait for a long
-                        // time.
-                        client.Timeout = TimeSpan.FromMilliseconds(100000000);
+                        // The app's timeout, as for its other calls: the blocking .Result waits no
+                        // longer than the call whose failure it reports.
+                        client.Timeout = TimeSpan.FromMilliseconds(ConfigurationHelper.AppTimeout);
                         client.BaseAddress = new Uri("https://services.example");
                         client.DefaultRequestHeaders.Accept.Clear();
                         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
