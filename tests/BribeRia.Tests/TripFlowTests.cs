@@ -183,12 +183,13 @@ namespace BribeRia.Tests
                 Assert.True(Phone.WaitFor(() => AppSession.IsShown(empty)));
                 Phone.RunOnMain(() => picker.Date = DateTime.Today.AddDays(1));
                 Assert.True(Phone.WaitFor(() => Card("100104") != null && !AppSession.IsShown(empty)));
-                // A back end too slow to answer: the day's load ends with the app's timeout, its exception log too.
+                // A back end too slow to answer: the day's load ends with the app's timeout, its exception log too,
+                // and no other day's trips stay listed.
                 ConfigurationHelper.AppTimeout = 1000;
                 lock (app.ServerGate)
                 {
                     Phone.RunOnMain(() => picker.Date = DateTime.Today.AddDays(-1));
-                    Assert.True(Phone.WaitFor(() => AppSession.IsShown(empty), 8000));
+                    Assert.True(Phone.WaitFor(() => AppSession.IsShown(empty) && AppSession.Rows(list).Count == 0, 8000));
                 }
                 ConfigurationHelper.AppTimeout = 60000;
 

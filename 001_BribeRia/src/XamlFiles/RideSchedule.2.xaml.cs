@@ -545,9 +545,10 @@ namespace BribeRia.XamlFiles
 				}
 				else
 				{
-					// The empty or failed result still clears the indicator and shows the no-rides
-					// notice, but the ListView keeps its previous ItemsSource.
+					// The empty or failed result clears the list and the indicator, and shows the
+					// no-rides notice.
 					lblTotalRides.Text = "(0 TRIPS)";
+					lstSheduled.ItemsSource = null;
 
 					// hide activity indicator
 					ShowActivityIndicator(false);

@@ -343,6 +343,9 @@ namespace BribeRia.XamlFiles
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
+                            // No other day's trips stay listed under the picked date.
+                            lstSheduled.ItemsSource = null;
+                            lblTotalRides.Text = "0";
                             slNoRides.IsVisible = true;
                         });
                     }
@@ -360,6 +363,8 @@ namespace BribeRia.XamlFiles
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
+                            lstSheduled.ItemsSource = null;
+                            lblTotalRides.Text = "0";
                             slNoRides.IsVisible = true;
                         });
                     }
