@@ -86,11 +86,12 @@ namespace BribeRia.Tests
         [Fact]
         public void StartAtTheFacilityStartsTheTrip()
         {
-            using (var app = AppSession.Start())
+            // The facility has no start radius of its own: the configured one (500 m) holds, about 110 m off its point.
+            using (var app = AppSession.Start(AppSession.Seed(s => s["MasterLists"]["9"]["Rows"].AsArray().RemoveAt(0))))
             {
                 Trip(app, "100101", 1);
                 var details = app.OpenTrip<TripDetails>("100101");
-                Phone.SetLocation(FacilityLat, FacilityLng);
+                Phone.SetLocation(FacilityLat + 0.001, FacilityLng);
 
                 AppSession.Tap(details, "START TRIP");
                 Assert.True(Phone.WaitFor(() => Shown(details, "slStartRide")));

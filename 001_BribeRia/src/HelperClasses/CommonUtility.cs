@@ -213,14 +213,17 @@ namespace BribeRia.HelperClasses
                     }
                 }
                 // IsStart picks which stored range applies: the start range for a trip start, the
-                // end range otherwise.
+                // end range otherwise. A stored range of 0 means none is set for the facility, so
+                // the configured radius is used.
                 if (IsStart)
                 {
                     radiusSetInMtrs = App.Database.GetRangeforStart();
+                    radiusSetInMtrs = radiusSetInMtrs != 0 ? radiusSetInMtrs : ConfigurationHelper.StartRadiusRange;
                 }
                 else
                 {
                     radiusSetInMtrs = App.Database.GetRangeforEnd();
+                    radiusSetInMtrs = radiusSetInMtrs != 0 ? radiusSetInMtrs : ConfigurationHelper.EndRadiusRange;
                 }
 
                 // flDistance is in km, so it is scaled back to meters before comparing, e.g. 0.35
