@@ -649,15 +649,15 @@ namespace BribeRia
             return true;
         }
 
-        private void OTP_Page()
+        private async void OTP_Page()
         {
             //Page Visualizations
             slGrids.IsVisible = true;
             slMobNo.IsVisible = false;
             slButtons.IsVisible = false;
 
-            //OTP generate and SMS
-            if (!CreateOTP_SendSMS())
+            //OTP generate and SMS, off the main thread
+            if (!await Task.Run(() => CreateOTP_SendSMS()))
             {
                 //If OTP generation fails
                 slGrids.IsVisible = false;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Android.StandIn;
 using BribeRia.ConfigurationClass;
 using BribeRia.XamlFiles;
@@ -22,7 +23,24 @@ namespace BribeRia.Tests
         {
             using (var app = AppSession.Start())
             {
-                app.SignIn();
+                // The OTP is asked for off the main thread: the server holds its answer to the number check, then
+                // the test takes the app's request slot (the shared ServiceOutput) before the OTP request can.
+                var slot = ModelClasses.ServiceOutput.ServiceInstance;
+                bool SlotFree() { if (!Monitor.TryEnter(slot)) return false; Monitor.Exit(slot); return true; }
+                AppSession.Settle();
+                HomePage home;
+                lock (app.ServerGate)
+                {
+                    home = app.SubmitNumber(AppSession.ActiveDriver);
+                    Assert.True(SpinWait.SpinUntil(() => !SlotFree(), 10000));
+                }
+                lock (slot)
+                {
+                    Assert.True(SpinWait.SpinUntil(() => home.FindByName<StackLayout>("slGrids").IsVisible, 10000));
+                    Assert.True(System.Threading.Tasks.Task.Run(() => Phone.RunOnMain(() => { })).Wait(3000), "the screen froze");
+                }
+                Phone.ReceiveSms(app.WaitForOtpSms(home, AppSession.ActiveDriver));
+                app.WaitForPage<RideSchedule>();
 
                 Assert.True(File.Exists(app.TempFile));
                 Assert.Equal(AppSession.ActiveDriver, TempConfigDetails.Instance.MobileNumber);
