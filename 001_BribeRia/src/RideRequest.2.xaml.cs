@@ -31,8 +31,8 @@ namespace BribeRia
             {
                 int th = (int)Device.OnPlatform((App.ScreenSize.Height - App.AppWorkingHeight), 10 - ((App.ScreenSize.Height - App.AppWorkingHeight) / 2), (App.ScreenSize.Height - App.AppWorkingHeight) - 5);
             });
-            // Only a call made while IsSubmitted is false gets past this guard. This method sets
-            // it but never clears it, including on the validation-failure return below.
+            // Only a call made while IsSubmitted is false gets past this guard. A refused reason or
+            // check clears it again, so that Submit or Reject can be tapped again.
             if (!IsSubmitted)
             {
                 IsSubmitted = true;
@@ -67,11 +67,13 @@ namespace BribeRia
                     }
                     else if (err == "109")
                     {
+                        IsSubmitted = false;
                         overlay.IsVisible = false;
                         DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
                     }
                     else
                     {
+                        IsSubmitted = false;
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(err), 0, "RIDEREQUEST")));

@@ -229,6 +229,14 @@ namespace BribeRia.Tests
                 AppSession.Tap(request, "SUBMIT");
                 Assert.True(AppSession.IsShown(error));
                 AppSession.Tap(request, "CLOSE");
+                // Offline, Submit says so and closes the reasons; back online, Reject opens them again.
+                AppSession.Tap(request, "REJECT");
+                Assert.True(Phone.WaitFor(() => Shown(request, "overlay")));
+                Pick("Vehicle breakdown");
+                Phone.SetNetwork(false);
+                AppSession.Tap(request, "SUBMIT");
+                Assert.True(Toasted("Your Network connection failed to connect"));
+                Phone.SetNetwork(true);
 
                 AppSession.Tap(request, "REJECT");
                 Assert.True(Phone.WaitFor(() => Shown(request, "overlay")));
