@@ -254,9 +254,9 @@ namespace BribeRia.XamlFiles
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        // In this branch the result is converted to an integer to look up its
-                        // error description.
-                        PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(result), 0, "PROGRESSPAGE"), false));
+                        // In this branch the error code after "FAIL " is converted to an integer
+                        // to look up its error description.
+                        PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(result.Replace("FAIL ", string.Empty)), 0, "PROGRESSPAGE"), false));
                     });
                 }
 
