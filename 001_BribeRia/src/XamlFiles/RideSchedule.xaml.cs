@@ -122,7 +122,9 @@ namespace BribeRia.XamlFiles
 
         private async Task ExecuteCommandTaskBindDetailsToPage()
         {
-            BindDetailsToPage();
+            // The load runs off the UI thread, as on appearing; BindDetailsToPage marshals its
+            // own UI work.
+            await Task.Run(() => BindDetailsToPage());
 
             #region Checking Battery percentage and showing popups
             // Warns only when the battery is under the configured level and the phone is not
