@@ -761,8 +761,8 @@ namespace BribeRia
                             // Example with legs 1000, 2000 and 3000 m: passenger 0 gets 6000,
                             // passenger 1 gets 6000 - 3000 = 3000, and passenger 2 gets 3000 -
                             // 2000 = 1000.
-                            Perc_Distance = RideReqObj.Associates.IndexOf(ass) < RideReqObj.Eta.Count ? (!string.IsNullOrEmpty(RideReqObj.Eta[Count].DistanceValueInMeters) ? Double.Parse(RideReqObj.Eta[Count].DistanceValueInMeters) : 0) : 0;
-                            Perc_Time = RideReqObj.Associates.IndexOf(ass) < RideReqObj.Eta.Count ? (!string.IsNullOrEmpty(RideReqObj.Eta[Count].DurationValueInSeconds) ? Double.Parse(RideReqObj.Eta[Count].DurationValueInSeconds) : 0) : 0;
+                            Perc_Distance = Count < RideReqObj.Eta.Count ? (!string.IsNullOrEmpty(RideReqObj.Eta[Count].DistanceValueInMeters) ? Double.Parse(RideReqObj.Eta[Count].DistanceValueInMeters) : 0) : 0;
+                            Perc_Time = Count < RideReqObj.Eta.Count ? (!string.IsNullOrEmpty(RideReqObj.Eta[Count].DurationValueInSeconds) ? Double.Parse(RideReqObj.Eta[Count].DurationValueInSeconds) : 0) : 0;
                         }
                     }
                     else
@@ -797,8 +797,8 @@ namespace BribeRia
                         if (IsPickType)
                         {
                             // A leg that rounds to 0 m means this passenger shares the previous
-                            // stop, so the previous passenger's figures are repeated. A passenger
-                            // index at or beyond Eta.Count also gets 0 here and takes this branch.
+                            // stop, so the previous passenger's figures are repeated. A leg index
+                            // at or beyond Eta.Count also gets 0 here and takes this branch.
                             if (Math.Round(Perc_Distance, 0) == 0 && RideReqObj.Associates.IndexOf(ass) != 0)
                             {
                                 distance = PrevDistance;
