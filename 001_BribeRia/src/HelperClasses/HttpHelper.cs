@@ -112,6 +112,9 @@ namespace BribeRia.HelperClasses
             string tag = string.Empty;
             try
             {
+                // As in AsyncPostCall, a call that fails in a handler below never reads as an
+                // earlier call's success.
+                ServiceOutput.ServiceInstance.SuccessStatus = false;
                 using (var handler = new AndroidClientHandler())
                 {
                     handler.UseDefaultCredentials = true;
@@ -207,8 +210,8 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(taskcancelled);
                 }
-                // SuccessStatus is not set in these handlers; callers rely on the reset done
-                // before the call to leave it false.
+                // SuccessStatus is not set in these handlers; the reset at the start of the call
+                // leaves it false.
                 ServiceOutput.ServiceInstance.Content = "103";
             }
             catch (UnknownHostException hostException)
