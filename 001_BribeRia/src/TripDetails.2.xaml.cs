@@ -19,19 +19,19 @@ namespace BribeRia
         async void RescindMarkAbsent_Tapped(object sender, EventArgs e)
         {
             await Task.Delay(500);
-            IsClicked = true;
+            IsClicked = false;
         }
 
         async void RescindMarkClear_Tapped(object sender, EventArgs e)
         {
             await Task.Delay(500);
-            IsClicked = true;
+            IsClicked = false;
         }
 
         async void RescindMarkNoShow_Tapped(object sender, EventArgs e)
         {
             await Task.Delay(500);
-            IsClicked = true;
+            IsClicked = false;
         }
 
         async void RescindStart_Tapped(object sender, EventArgs e)
