@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Android.StandIn;
+using BribeRia.ConfigurationClass;
 using BribeRia.ModelClasses;
 using BribeRia.XamlFiles;
 using Rg.Plugins.Popup.Services;
@@ -85,11 +86,12 @@ namespace BribeRia.Tests
         [Fact]
         public void StartAtTheFacilityStartsTheTrip()
         {
-            using (var app = AppSession.Start())
+            // The facility has no start radius of its own: the configured one (500 m) holds, about 110 m off its point.
+            using (var app = AppSession.Start(AppSession.Seed(s => s["MasterLists"]["9"]["Rows"].AsArray().RemoveAt(0))))
             {
                 Trip(app, "100101", 1);
                 var details = app.OpenTrip<TripDetails>("100101");
-                Phone.SetLocation(FacilityLat, FacilityLng);
+                Phone.SetLocation(FacilityLat + 0.001, FacilityLng);
 
                 AppSession.Tap(details, "START TRIP");
                 Assert.True(Phone.WaitFor(() => Shown(details, "slStartRide")));
@@ -182,6 +184,15 @@ namespace BribeRia.Tests
                 Assert.True(Phone.WaitFor(() => AppSession.IsShown(empty)));
                 Phone.RunOnMain(() => picker.Date = DateTime.Today.AddDays(1));
                 Assert.True(Phone.WaitFor(() => Card("100104") != null && !AppSession.IsShown(empty)));
+                // A back end too slow to answer: the day's load ends with the app's timeout, its exception log too,
+                // and no other day's trips stay listed.
+                ConfigurationHelper.AppTimeout = 1000;
+                lock (app.ServerGate)
+                {
+                    Phone.RunOnMain(() => picker.Date = DateTime.Today.AddDays(-1));
+                    Assert.True(Phone.WaitFor(() => AppSession.IsShown(empty) && AppSession.Rows(list).Count == 0, 8000));
+                }
+                ConfigurationHelper.AppTimeout = 60000;
 
                 Phone.RunOnMain(() => picker.Date = DateTime.Today);
                 Assert.True(app.Server.State.AllocateTrip("100301", Driver));
@@ -218,6 +229,14 @@ namespace BribeRia.Tests
                 AppSession.Tap(request, "SUBMIT");
                 Assert.True(AppSession.IsShown(error));
                 AppSession.Tap(request, "CLOSE");
+                // Offline, Submit says so and closes the reasons; back online, Reject opens them again.
+                AppSession.Tap(request, "REJECT");
+                Assert.True(Phone.WaitFor(() => Shown(request, "overlay")));
+                Pick("Vehicle breakdown");
+                Phone.SetNetwork(false);
+                AppSession.Tap(request, "SUBMIT");
+                Assert.True(Toasted("Your Network connection failed to connect"));
+                Phone.SetNetwork(true);
 
                 AppSession.Tap(request, "REJECT");
                 Assert.True(Phone.WaitFor(() => Shown(request, "overlay")));

@@ -112,6 +112,9 @@ namespace BribeRia.HelperClasses
             string tag = string.Empty;
             try
             {
+                // As in AsyncPostCall, a call that fails in a handler below never reads as an
+                // earlier call's success.
+                ServiceOutput.ServiceInstance.SuccessStatus = false;
                 using (var handler = new AndroidClientHandler())
                 {
                     handler.UseDefaultCredentials = true;
@@ -207,8 +210,8 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(taskcancelled);
                 }
-                // SuccessStatus is not set in these handlers; callers rely on the reset done
-                // before the call to leave it false.
+                // SuccessStatus is not set in these handlers; the reset at the start of the call
+                // leaves it false.
                 ServiceOutput.ServiceInstance.Content = "103";
             }
             catch (UnknownHostException hostException)
@@ -557,10 +560,9 @@ namespace BribeRia.HelperClasses
 
                     using (var client = new HttpClient(handler))
                     {
-                        // 100000000 ms is about 27.8 hours, so in practice this post does not time
-                        // out on the client side and the blocking .Result can wait for a long
-                        // time.
-                        client.Timeout = TimeSpan.FromMilliseconds(100000000);
+                        // The app's timeout, as for its other calls: the blocking .Result waits no
+                        // longer than the call whose failure it reports.
+                        client.Timeout = TimeSpan.FromMilliseconds(ConfigurationHelper.AppTimeout);
                         client.BaseAddress = new Uri("https://services.example");
                         client.DefaultRequestHeaders.Accept.Clear();
                         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
@@ -618,9 +620,8 @@ namespace BribeRia.HelperClasses
                 }
                 catch (Exception e)
                 {
-                    // If deserialization had already replaced userDetails with null, this
-                    // assignment itself throws out of the method.
-                    userDetails.Error = "150";
+                    // A fresh object, as deserialization may have replaced userDetails with null.
+                    userDetails = new MobileDetails { Error = "150" };
                     if (ConfigurationHelper.IsHttpLogExcepEnabled)
                     {
                         ExceptionLogService(e);

@@ -122,7 +122,9 @@ namespace BribeRia.XamlFiles
 
         private async Task ExecuteCommandTaskBindDetailsToPage()
         {
-            BindDetailsToPage();
+            // The load runs off the UI thread, as on appearing; BindDetailsToPage marshals its
+            // own UI work.
+            await Task.Run(() => BindDetailsToPage());
 
             #region Checking Battery percentage and showing popups
             // Warns only when the battery is under the configured level and the phone is not
@@ -343,6 +345,9 @@ namespace BribeRia.XamlFiles
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
+                            // No other day's trips stay listed under the picked date.
+                            lstSheduled.ItemsSource = null;
+                            lblTotalRides.Text = "0";
                             slNoRides.IsVisible = true;
                         });
                     }
@@ -360,6 +365,8 @@ namespace BribeRia.XamlFiles
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
+                            lstSheduled.ItemsSource = null;
+                            lblTotalRides.Text = "0";
                             slNoRides.IsVisible = true;
                         });
                     }
