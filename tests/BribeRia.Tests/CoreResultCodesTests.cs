@@ -5,7 +5,7 @@ namespace BribeRia.Tests
 {
     /// <summary>
     /// The texts the pages show for a result code: "Already" (6) takes the page and the action,
-    /// and the codes the app returns itself have a text.
+    /// the codes the app returns itself have a text, and any other code reads as an error.
     /// </summary>
     public class CoreResultCodesTests
     {
@@ -22,10 +22,12 @@ namespace BribeRia.Tests
         }
 
         [Fact]
-        public void NoDataConnectionCodeHasItsText()
+        public void NoDataConnectionCodeHasItsTextAndAnUnlistedCodeAnErrorText()
         {
             // The home page looks 109 up when the phone has no data connection.
             Assert.Equal("Your Network connection failed to connect", new ResultCodes().getEnumKey(109, 0, "HOMEPAGE"));
+            // A code the table lacks reads as something gone wrong.
+            Assert.StartsWith("Oops !!! something went wrong.", new ResultCodes().getEnumKey(97, 0, "HOMEPAGE"));
         }
     }
 }

@@ -47,8 +47,8 @@ namespace BribeRia.HelperClasses
 
         public  string  getEnumKey(int value, int actionType, string frompage)
         {
-            // returns the first occurencd of the matching code
-            string result = codes.Where(x => x.ResultCode == value).FirstOrDefault().ResutlDescription;
+            // returns the first occurencd of the matching code; a code the table lacks reads as 102
+            string result = (codes.Where(x => x.ResultCode == value).FirstOrDefault() ?? codes.First(x => x.ResultCode == 102)).ResutlDescription;
 
             // Code 6 holds only "Already", so it is never shown alone when the page and action
             // match below. Otherwise it is returned bare. Example: RIDEREQUEST with actionType 1
