@@ -48,7 +48,7 @@ namespace BribeRia
             NavigationPage.SetHasNavigationBar(this, false);
             loaderror = err;
 
-            MessagingCenter.Subscribe<IReadSMS, string>(this, "SmsOtpReader", (s, args) =>
+            MessagingCenter.Subscribe<IReadSMS, string>(this, "SmsOtpReader", async (s, args) =>
             {
                 if (runtimer)
                 {
@@ -57,7 +57,8 @@ namespace BribeRia
                     lblOTP.Text = "Authenticating OTP.....";
                     ShowActivityInd.IsVisible = true;
                     lblActivityText.Text = "Authenticating OTP...";
-                    Task.Run(async () =>
+                    // The indicator stays until the authentication ends.
+                    await Task.Run(async () =>
                     {
                         await ExecuteOTP(args);
 

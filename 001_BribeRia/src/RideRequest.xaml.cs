@@ -170,11 +170,10 @@ namespace BribeRia
             }
             catch (Exception ex)
             {
-                // If InitializeComponent or the subscription throws, helper is still unassigned
-                // here, because it is only created in BindDetailsToPageOnAppearing.
+                // helper is only created in BindDetailsToPageOnAppearing: a new one logs.
                 Task.Run(() =>
                 {
-                    helper.ExceptionLogService(ex);
+                    new HttpHelper().ExceptionLogService(ex);
                 });
                 pushResponsePopupDataNotFoundOnServerError();
             }
@@ -685,18 +684,17 @@ namespace BribeRia
             // Rejection is not blocked on connectivity. ExecuteRejectRide then gates on GPS alone.
             Confirmation.IsVisible = false;
             showrejectoverlay.IsVisible = false;
-            ExecuteRejectRide();
+            await ExecuteRejectRide();
             IsSubmitted = false;
         }
-        private void ExecuteRejectRide()
+        private async Task ExecuteRejectRide()
         {
             bool res = DependencyServicesHelper.StartLocationUpdates(drivermobilenumber, string.Empty, false, true);
 
             if (res)
             {
-                // This Task.Delay is not awaited, so the location is read straight away with no
-                // wait.
-                Task.Delay(2000);
+                // The location is read once the updates had two seconds to bring a fix.
+                await Task.Delay(2000);
                 Android.Locations.Location ListClass = DependencyServicesHelper.GetCurrentLocation();
 
                 // A missing fix, or one at exactly 0,0, counts as GPS not ready yet. The driver is

@@ -513,7 +513,7 @@ namespace BribeRia.HelperClasses
             TripActionObject.ActionInstance.DeviationLat = deviationlat;
             TripActionObject.ActionInstance.DeviationLong = deviationlng;
             TripActionObject.ActionInstance.DistanceTravelled = distance;
-            TripActionObject.ActionInstance.Speed = string.Format("{0:0.00}", speed);
+            TripActionObject.ActionInstance.Speed = string.Format("{0:0.00}", Convert.ToDouble(speed));
             TripActionObject.ActionInstance.IsRange = isRange;
             TripActionObject.ActionInstance.ReasonID = reasonID;
             TripActionObject.ActionInstance.ReasonComments = reasonComments;
@@ -1036,10 +1036,8 @@ namespace BribeRia.HelperClasses
             var deviceTime = Convert.ToDateTime(Systemdt);
             var ServerTime = Convert.ToDateTime(currdt);
 
-            var difference = deviceTime - ServerTime;
-            // TotalDays is fractional, so any non-zero gap, even one second, gives true. Only
-            // identical times count as not expired.
-            if (Math.Abs(difference.TotalDays) != 0)
+            // Only another day counts: entries of the same day, whatever their times, stay valid.
+            if (deviceTime.Date != ServerTime.Date)
             {
                 return true;
             }

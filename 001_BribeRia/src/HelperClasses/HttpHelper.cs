@@ -82,12 +82,14 @@ namespace BribeRia.HelperClasses
         {
             try
             {
-                await AsyncGetCall("988-SP1/restservices/rest/GetRideSchedule/" + mobileNo + "/" + DateTime.Now.ToString(Constants.date_Format));
-                if (ServiceOutput.ServiceInstance.SuccessStatus)
+                // Through GetJsonFromService, off the caller's thread: one call at a time on the
+                // shared ServiceOutput.
+                string content = string.Empty;
+                if (await Task.Run(() => GetJsonFromService("988-SP1/restservices/rest/GetRideSchedule/" + mobileNo + "/" + DateTime.Now.ToString(Constants.date_Format), out content)))
                 {
-                    return JsonConvert.SerializeObject(JsonConvert.DeserializeObject<FullTrips>(ServiceOutput.ServiceInstance.Content).TripCollection);
+                    return JsonConvert.SerializeObject(JsonConvert.DeserializeObject<FullTrips>(content).TripCollection);
                 }
-                return "FAIL " + ServiceOutput.ServiceInstance.Content;
+                return "FAIL " + content;
             }
             catch (Exception ex)
             {

@@ -74,13 +74,14 @@ namespace BribeRia.XamlFiles
             };
             // Status messages arrive as integer values of Constants.TypeofReceiver and are
             // compared after converting each enum member to int. Screen on and off messages leave
-            // the banner as it is; any unlisted value hides both the banner and its label.
+            // the banner as it is; any unlisted value hides both the banner and its label, which
+            // the next banner shows again.
             MessagingCenter.Subscribe<ICommonReceiver, int>(this, "CommonReceiver", (s, args) =>
             {
                 if (args == Convert.ToInt32(Constants.TypeofReceiver.Is_Network_Disabled))
                 {
                     slNetworkError.IsVisible = true;
-
+                    lblNetworkmsg.IsVisible = true;
                     lblNetworkmsg.Text = " Internet is slow or disconnected. Try connecting again ";
                 }
                 else if (args == Convert.ToInt32(Constants.TypeofReceiver.Is_NetWork_Enabled))
@@ -90,6 +91,7 @@ namespace BribeRia.XamlFiles
                 else if (args == Convert.ToInt32(Constants.TypeofReceiver.Is_Fused_Disabled))
                 {
                     slNetworkError.IsVisible = true;
+                    lblNetworkmsg.IsVisible = true;
                     lblNetworkmsg.Text = "Location Services is turned off. Please turn on";
                 }
                 else if (args == Convert.ToInt32(Constants.TypeofReceiver.Is_Screen_Enabled))

@@ -451,14 +451,13 @@ namespace BribeRia.XamlFiles
                 // too.
                 var ts = Convert.ToDateTime(d2) - Convert.ToDateTime(d1);
                 // For spans of a day or more, TotalHours is used so the days are folded into the
-                // hours. Convert.ToInt32 rounds half to even, so 26.5 hours shows as "26 hr" and
-                // 27.5 shows as "28 hr", while the minutes part stays 30.
+                // hours, its whole hours only: 26.5 hours shows as "26 hr" and the minutes part 30.
                 if (ts.Days > 0)
                 {
-                    if (Convert.ToInt32(ts.TotalHours) < 1)
+                    if ((int)ts.TotalHours < 1)
                         return ts.Minutes + " min" + Append_S(ts.Minutes);
                     else
-                        return Convert.ToInt32(ts.TotalHours) + " hr" + Append_S(Convert.ToInt32(ts.TotalHours)) + " " + ts.Minutes + " min" + Append_S(ts.Minutes);
+                        return (int)ts.TotalHours + " hr" + Append_S((int)ts.TotalHours) + " " + ts.Minutes + " min" + Append_S(ts.Minutes);
                 }
                 else
                 {
