@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -24,7 +25,7 @@ namespace Android.Support.V4.App
         /// </summary>
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
-            if (activity.GetType().GetCustomAttributes(typeof(ActivityAttribute), true).OfType<ActivityAttribute>().Any(a => a.NoHistory)) activity.Finish();
+            if (activity.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true) activity.Finish();
             var dialog = new DialogRecord { Title = "Allow " + AppResources.PackageName + " to use these permissions?", Message = string.Join("\n", permissions) };
             void Answer(bool allow)
             {
