@@ -56,7 +56,7 @@ namespace BribeRia.HelperClasses
                 // CalculateDistance gives meters, as setAndGetFacilityID stores it raw. Dividing
                 // by 1000 makes flDistance kilometers, which is the unit GetDistanceRadius is
                 // compared in below.
-                var flDistance = DependencyServicesHelper.CalculateDistance(orgln, lcObjGPS) / 1000;
+                var flDistance = DependencyServicesHelper.CalculateDistance(orgln, lcObjGPS) / Constants.Integer_Value_Thousand;
                 if (flDistance > 1)
                 {
                     // Above 1 km the label is rounded to whole kilometers, e.g. 3.6 -> "4 km".
@@ -125,7 +125,7 @@ namespace BribeRia.HelperClasses
                 Android.Locations.Location orgln = new Android.Locations.Location("");
                 orgln.Latitude = pickdroplat;
                 orgln.Longitude = pickdroplng;
-                var flDistance = DependencyServicesHelper.CalculateDistance(orgln, lcObjGPS) / 1000;
+                var flDistance = DependencyServicesHelper.CalculateDistance(orgln, lcObjGPS) / Constants.Integer_Value_Thousand;
                 if (flDistance > 1)
                 {
                     distance = string.Format("{0:0}{1}", flDistance, " km");
@@ -190,7 +190,7 @@ namespace BribeRia.HelperClasses
                 orgln.Longitude = pickdroplng;
                 Latitude = lcObjGPS.Latitude.ToString();
                 Longitude = lcObjGPS.Longitude.ToString();
-                var flDistance = DependencyServicesHelper.CalculateDistance(orgln, lcObjGPS) / 1000;
+                var flDistance = DependencyServicesHelper.CalculateDistance(orgln, lcObjGPS) / Constants.Integer_Value_Thousand;
                 if (flDistance > 1)
                 {
                     distance = string.Format("{0:0}{1}", flDistance, " km");
@@ -228,7 +228,7 @@ namespace BribeRia.HelperClasses
 
                 // flDistance is in km, so it is scaled back to meters before comparing, e.g. 0.35
                 // km -> 350 m against a 300 m range -> out of range.
-                if (flDistance * 1000 > radiusSetInMtrs)
+                if (flDistance * Constants.Integer_Value_Thousand > radiusSetInMtrs)
                 {
                     return false;
                 }
@@ -282,11 +282,11 @@ namespace BribeRia.HelperClasses
             {
                 if (IsTimeOfDayBetween(DateTime.Now, new TimeSpan(ConfigurationHelper.speed_starttime_Hours, ConfigurationHelper.speed_starttime_Minutes, 0), new TimeSpan(ConfigurationHelper.speed_endtime_Hours, ConfigurationHelper.speed_endtime_Minutes, 0)))
                 {
-                    if (SpeedType == 1)
+                    if (SpeedType == Constants.speed_Type_Info)
                     {
                         return ConfigurationHelper.speed_Info_AMValue;
                     }
-                    else if (SpeedType == 2)
+                    else if (SpeedType == Constants.speed_Type_Warn)
                     {
                         return ConfigurationHelper.speed_Warn_AMValue;
                     }
@@ -297,11 +297,11 @@ namespace BribeRia.HelperClasses
                 }
                 else
                 {
-                    if (SpeedType == 1)
+                    if (SpeedType == Constants.speed_Type_Info)
                     {
                         return ConfigurationHelper.speed_Info_PMValue;
                     }
-                    else if (SpeedType == 2)
+                    else if (SpeedType == Constants.speed_Type_Warn)
                     {
                         return ConfigurationHelper.speed_Warn_PMValue;
                     }
@@ -340,7 +340,7 @@ namespace BribeRia.HelperClasses
         public static string GetResultdescription(int response, int actiontype, string frompage)
         {
             ResultCodes RC = new ResultCodes();
-            return (string)RC.getEnumKey(response, actiontype, frompage);
+            return RC.getEnumKey(response, actiontype, frompage);
         }
 
         /// <summary>
@@ -390,8 +390,8 @@ namespace BribeRia.HelperClasses
             {
                 // The formatted time is the UTC clock time. No conversion to the device time zone
                 // happens here.
-                DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(utc);
-                return epoch.ToString("yyyy-MM-dd HH:mm"); ;
+                DateTime utcTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(utc);
+                return utcTime.ToString("yyyy-MM-dd HH:mm"); ;
             }
             catch
             {
@@ -549,27 +549,27 @@ namespace BribeRia.HelperClasses
         /// compression. The background pushes post their own object: the shared PostInstance may
         /// be a page's request being built at the same time.
         /// </summary>
-        public static PostDetails SetGeofencePostObject(IEnumerable<GeofenceEntries> Obj)
+        public static PostDetails SetGeofencePostObject(IEnumerable<GeofenceEntries> entries)
         {
-            PostDetails obj = new PostDetails();
-            obj.Flag = string.Empty;
-            obj.ZippedObjInString =  DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(Obj));
-            return obj;
+            PostDetails postObj = new PostDetails();
+            postObj.Flag = string.Empty;
+            postObj.ZippedObjInString =  DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(entries));
+            return postObj;
         }
 
-        public static PostDetails SetOverSpeedPostObject(IEnumerable<OverSpeedEntries> Obj)
+        public static PostDetails SetOverSpeedPostObject(IEnumerable<OverSpeedEntries> entries)
         {
-            PostDetails obj = new PostDetails();
-            obj.Flag = string.Empty;
-            obj.ZippedObjInString =  DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(Obj));
-            return obj;
+            PostDetails postObj = new PostDetails();
+            postObj.Flag = string.Empty;
+            postObj.ZippedObjInString =  DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(entries));
+            return postObj;
         }
 
-        public static PostDetails SetGPSViaAPIPostObject(IEnumerable<GPSEntries> Obj)
+        public static PostDetails SetGPSViaAPIPostObject(IEnumerable<GPSEntries> entries)
         {
             PostDetails postCredential = new PostDetails();
             postCredential.Flag = string.Empty;
-            postCredential.ZippedObjInString = DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(Obj));
+            postCredential.ZippedObjInString = DependencyServicesHelper.CheckandCompress(JsonConvert.SerializeObject(entries));
             return postCredential;
         }
 
@@ -1375,17 +1375,17 @@ namespace BribeRia.HelperClasses
             {
                 obj.StartPMMinutes = ConfigurationHelper.speed_endtime_Minutes;
             }
-            if (obj.SpeedType == 1)
+            if (obj.SpeedType == Constants.speed_Type_Info)
             {
                 ConfigurationHelper.speed_Info_AMValue = obj.AMSpeed;
                 ConfigurationHelper.speed_Info_PMValue = obj.PMSpeed;
             }
-            else if (obj.SpeedType == 2)
+            else if (obj.SpeedType == Constants.speed_Type_Warn)
             {
                 ConfigurationHelper.speed_Warn_AMValue = obj.AMSpeed;
                 ConfigurationHelper.speed_Warn_PMValue = obj.PMSpeed;
             }
-            else if (obj.SpeedType == 3)
+            else if (obj.SpeedType == Constants.speed_Type_Critical)
             {
                 ConfigurationHelper.speed_Critical_AMValue = obj.AMSpeed;
                 ConfigurationHelper.speed_Critical_PMValue = obj.PMSpeed;
@@ -1481,12 +1481,12 @@ namespace BribeRia.HelperClasses
             if (dBStartEndRangefacilitywiseVer > ConfigurationHelper.StartEndRadiusfacilitywise_version)
             {
                 //to invoke start end range facilities
-                string jsonResponseGPSFacilities = string.Empty;
-                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + 9, out jsonResponseGPSFacilities))
+                string jsonResponseStartEndFacilities = string.Empty;
+                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + Constants.List_StartEndFacilitywiseRadius, out jsonResponseStartEndFacilities))
                 {
-                    if (jsonResponseGPSFacilities != null)
+                    if (jsonResponseStartEndFacilities != null)
                     {
-                        var facilityStartEnd = helper.GetStartEndFacilitiesListFromService(jsonResponseGPSFacilities);
+                        var facilityStartEnd = helper.GetStartEndFacilitiesListFromService(jsonResponseStartEndFacilities);
                         if (facilityStartEnd != null)
                         {
                             // The old rows are deleted before saving, so if the save fails the
@@ -1526,7 +1526,7 @@ namespace BribeRia.HelperClasses
             {
                 //to invoke gps facilities 
                 string jsonResponseGPSFacilities = string.Empty;
-                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + 7, out jsonResponseGPSFacilities))
+                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + Constants.List_GPSFacilities, out jsonResponseGPSFacilities))
                 {
                     if (jsonResponseGPSFacilities != null)
                     {
@@ -1574,7 +1574,7 @@ namespace BribeRia.HelperClasses
             {
                 //to invoke deviation radius values
                 string jsonResponseDeviationRadius = string.Empty;
-                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + 8, out jsonResponseDeviationRadius))
+                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + Constants.List_DeviationRadius, out jsonResponseDeviationRadius))
                 {
                     if (jsonResponseDeviationRadius != null)
                     {
@@ -1619,7 +1619,7 @@ namespace BribeRia.HelperClasses
             {
                 //to invoke geofence records
                 string jsonResponseGeofence = string.Empty;
-                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + 4, out jsonResponseGeofence))
+                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + Constants.List_Geofence, out jsonResponseGeofence))
                 {
                     if (jsonResponseGeofence != null)
                     {
@@ -1672,7 +1672,7 @@ namespace BribeRia.HelperClasses
             {
                 //to invoke server port values
                 string jsonResponsePorts = string.Empty;
-                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + 5, out jsonResponsePorts))
+                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + Constants.List_Ports, out jsonResponsePorts))
                 {
                     if (jsonResponsePorts != null)
                     {
@@ -1708,12 +1708,12 @@ namespace BribeRia.HelperClasses
             if (dBSpeedVersion > ConfigurationHelper.serverSpeed_version)
             {
                 //to invoke speed records
-                string jsonResponseGeofence = string.Empty;
-                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + 6, out jsonResponseGeofence))
+                string jsonResponseSpeed = string.Empty;
+                if (helper.GetJsonFromService("/988-SP1/restservices/rest/MasterReasons/" + Constants.List_Speed, out jsonResponseSpeed))
                 {
-                    if (jsonResponseGeofence != null)
+                    if (jsonResponseSpeed != null)
                     {
-                        var serverSpeedList = helper.GetServerSpeedListFromService(jsonResponseGeofence);
+                        var serverSpeedList = helper.GetServerSpeedListFromService(jsonResponseSpeed);
                         if (serverSpeedList != null && serverSpeedList.Count() > 0)
                         {
                             App.Database.DeleteServerSpeedData();

@@ -63,7 +63,7 @@ namespace BribeRia.HelperClasses
                 }
                 // Any exception from the wait, including an AggregateException wrapping the inner
                 // task, is reported as the generic "102" code.
-                content = "102";
+                content = Constants.server_exceptionCode;
                 return false;
             }
         }
@@ -171,7 +171,7 @@ namespace BribeRia.HelperClasses
                                         }
                                         else
                                         {
-                                            ServiceOutput.ServiceInstance.Content = (value.Status == "ERROR") ? "101" : "102";
+                                            ServiceOutput.ServiceInstance.Content = (value.Status == "ERROR") ? Constants.server_sessionExpiredCode : Constants.server_exceptionCode;
                                             ServiceOutput.ServiceInstance.SuccessStatus = false;
                                         }
                                     }
@@ -186,7 +186,7 @@ namespace BribeRia.HelperClasses
                                 }
                                 else
                                 {
-                                    ServiceOutput.ServiceInstance.Content = (resultObject.Status == "ERROR") ? "101" : "102";
+                                    ServiceOutput.ServiceInstance.Content = (resultObject.Status == "ERROR") ? Constants.server_sessionExpiredCode : Constants.server_exceptionCode;
                                     ServiceOutput.ServiceInstance.SuccessStatus = false;
                                 }
                             }
@@ -195,7 +195,7 @@ namespace BribeRia.HelperClasses
 
                                 // A non-success HTTP status carries no server detail and is
                                 // reported as "102".
-                                ServiceOutput.ServiceInstance.Content = "102";
+                                ServiceOutput.ServiceInstance.Content = Constants.server_exceptionCode;
                                 ServiceOutput.ServiceInstance.SuccessStatus = false;
                             }
 
@@ -214,7 +214,7 @@ namespace BribeRia.HelperClasses
                 }
                 // SuccessStatus is not set in these handlers; the reset at the start of the call
                 // leaves it false.
-                ServiceOutput.ServiceInstance.Content = "103";
+                ServiceOutput.ServiceInstance.Content = Constants.server_Timeout;
             }
             catch (UnknownHostException hostException)
             {
@@ -222,7 +222,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(hostException);
                 }
-                ServiceOutput.ServiceInstance.Content = "104";
+                ServiceOutput.ServiceInstance.Content = Constants.network_error;
 
             }
             catch (OperationCanceledException oce)
@@ -231,7 +231,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(oce);
                 }
-                ServiceOutput.ServiceInstance.Content = "103";
+                ServiceOutput.ServiceInstance.Content = Constants.server_Timeout;
             }
             catch (EOFException eofExcep)
             {
@@ -239,7 +239,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(eofExcep);
                 }
-                ServiceOutput.ServiceInstance.Content = "104";
+                ServiceOutput.ServiceInstance.Content = Constants.network_error;
             }
             catch (SSLException sslExcep)
             {
@@ -247,7 +247,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(sslExcep);
                 }
-                ServiceOutput.ServiceInstance.Content = "104";
+                ServiceOutput.ServiceInstance.Content = Constants.network_error;
             }
             catch (IOException ioExcep)
             {
@@ -255,7 +255,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(ioExcep);
                 }
-                ServiceOutput.ServiceInstance.Content = "104";
+                ServiceOutput.ServiceInstance.Content = Constants.network_error;
             }
 
             catch (Exception ex)
@@ -264,7 +264,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(ex);
                 }
-                ServiceOutput.ServiceInstance.Content = "102";
+                ServiceOutput.ServiceInstance.Content = Constants.server_exceptionCode;
             }
             return true;
 
@@ -343,7 +343,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(ex);
                 }
-                content = "102";
+                content = Constants.server_exceptionCode;
                 return false;
             }
         }
@@ -445,7 +445,7 @@ namespace BribeRia.HelperClasses
                                         }
                                         else
                                         {
-                                            ServiceOutput.ServiceInstance.Content = (value.Status == "ERROR") ? "101" : "102";
+                                            ServiceOutput.ServiceInstance.Content = (value.Status == "ERROR") ? Constants.server_sessionExpiredCode : Constants.server_exceptionCode;
                                             ServiceOutput.ServiceInstance.SuccessStatus = false;
                                         }
                                     }
@@ -461,13 +461,13 @@ namespace BribeRia.HelperClasses
                                 else
                                 {
                                     ServiceOutput.ServiceInstance.SuccessStatus = false;
-                                    ServiceOutput.ServiceInstance.Content = (resultObject.Status == "ERROR") ? "101" : "102";
+                                    ServiceOutput.ServiceInstance.Content = (resultObject.Status == "ERROR") ? Constants.server_sessionExpiredCode : Constants.server_exceptionCode;
                                 }
                             }
                             else
                             {
 
-                                ServiceOutput.ServiceInstance.Content = "102";
+                                ServiceOutput.ServiceInstance.Content = Constants.server_exceptionCode;
                                 ServiceOutput.ServiceInstance.SuccessStatus = false;
 
 
@@ -483,7 +483,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(taskcancelled);
                 }
-                ServiceOutput.ServiceInstance.Content = "103";
+                ServiceOutput.ServiceInstance.Content = Constants.server_Timeout;
 
             }
             catch (OperationCanceledException oce)
@@ -492,7 +492,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(oce);
                 }
-                ServiceOutput.ServiceInstance.Content = "103";
+                ServiceOutput.ServiceInstance.Content = Constants.server_Timeout;
 
             }
             catch (UnknownHostException hostException)
@@ -501,7 +501,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(hostException);
                 }
-                ServiceOutput.ServiceInstance.Content = "104";
+                ServiceOutput.ServiceInstance.Content = Constants.network_error;
 
             }
             catch (EOFException eofExcep)
@@ -510,7 +510,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(eofExcep);
                 }
-                ServiceOutput.ServiceInstance.Content = "104";
+                ServiceOutput.ServiceInstance.Content = Constants.network_error;
             }
             catch (SSLException sslExcep)
             {
@@ -518,7 +518,7 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(sslExcep);
                 }
-                ServiceOutput.ServiceInstance.Content = "104";
+                ServiceOutput.ServiceInstance.Content = Constants.network_error;
             }
             catch (IOException ioExcep)
             {
@@ -526,14 +526,14 @@ namespace BribeRia.HelperClasses
                 {
                     ExceptionLogService(ioExcep);
                 }
-                ServiceOutput.ServiceInstance.Content = "104";
+                ServiceOutput.ServiceInstance.Content = Constants.network_error;
             }
             catch (Exception ex)
             {
                 // Unlike the other handlers, this one reports the exception regardless of
                 // IsHttpLogExcepEnabled.
                 ExceptionLogService(ex);
-                ServiceOutput.ServiceInstance.Content = "102";
+                ServiceOutput.ServiceInstance.Content = Constants.server_exceptionCode;
             }
             return true;
         }
@@ -623,7 +623,7 @@ namespace BribeRia.HelperClasses
                 catch (Exception e)
                 {
                     // A fresh object, as deserialization may have replaced userDetails with null.
-                    userDetails = new MobileDetails { Error = "150" };
+                    userDetails = new MobileDetails { Error = Constants.server_Connection_Failure };
                     if (ConfigurationHelper.IsHttpLogExcepEnabled)
                     {
                         ExceptionLogService(e);
@@ -757,8 +757,7 @@ namespace BribeRia.HelperClasses
             {
                 if (!string.IsNullOrEmpty(json))
                 {
-                    var geofenceList = JsonConvert.DeserializeObject<Collection<GeoFenceZoneList>>(json);
-                    return geofenceList;
+                    return JsonConvert.DeserializeObject<Collection<GeoFenceZoneList>>(json);
                 }
                 return new Collection<GeoFenceZoneList>();
             }
@@ -780,8 +779,7 @@ namespace BribeRia.HelperClasses
             {
                 if (!string.IsNullOrEmpty(json))
                 {
-                    var serverportssList = JsonConvert.DeserializeObject<Collection<ServerPortList>>(json);
-                    return serverportssList;
+                    return JsonConvert.DeserializeObject<Collection<ServerPortList>>(json);
                 }
                 return new Collection<ServerPortList>();
             }
@@ -803,8 +801,7 @@ namespace BribeRia.HelperClasses
             {
                 if (!string.IsNullOrEmpty(json))
                 {
-                    var serverGPSFacilitiesListList = JsonConvert.DeserializeObject<Collection<GPSFacilitiesForBatch>>(json);
-                    return serverGPSFacilitiesListList;
+                    return JsonConvert.DeserializeObject<Collection<GPSFacilitiesForBatch>>(json);
                 }
                 return new Collection<GPSFacilitiesForBatch>();
             }
@@ -826,8 +823,7 @@ namespace BribeRia.HelperClasses
             {
                 if (!string.IsNullOrEmpty(json))
                 {
-                    var serverStartEndFacilitiesListList = JsonConvert.DeserializeObject<Collection<StartEndRangeFacilitiesList>>(json);
-                    return serverStartEndFacilitiesListList;
+                    return JsonConvert.DeserializeObject<Collection<StartEndRangeFacilitiesList>>(json);
                 }
                 return new Collection<StartEndRangeFacilitiesList>();
             }
@@ -849,8 +845,7 @@ namespace BribeRia.HelperClasses
             {
                 if (!string.IsNullOrEmpty(json))
                 {
-                    var objList = JsonConvert.DeserializeObject<Collection<DeviationRadiusFacilities>>(json);
-                    return objList;
+                    return JsonConvert.DeserializeObject<Collection<DeviationRadiusFacilities>>(json);
                 }
                 return new Collection<DeviationRadiusFacilities>();
             }
@@ -872,8 +867,7 @@ namespace BribeRia.HelperClasses
             {
                 if (!string.IsNullOrEmpty(json))
                 {
-                    var serverSpeedList = JsonConvert.DeserializeObject<Collection<SpeedList>>(json);
-                    return serverSpeedList;
+                    return JsonConvert.DeserializeObject<Collection<SpeedList>>(json);
                 }
                 return new Collection<SpeedList>();
             }
@@ -971,21 +965,19 @@ namespace BribeRia.HelperClasses
                 // An empty array is handled like no data and gets the "NA" placeholder values.
                 if ((!string.IsNullOrEmpty(json)) && json != "[]")
                 {
-                    FullTrips allTrips;
                     var tripJson = JsonConvert.DeserializeObject<Collection<TripDetailsViewModel>>(json);
 
                     // Only trips whose ScheduleType is exactly "Scheduled" count; for example
                     // three scheduled and one other trip give "3 Rides".
                     var totalRides = (from rides in tripJson where rides.ScheduleType == "Scheduled" select rides.TripNumber).Count();
 
-                    allTrips = new FullTrips
+                    return new FullTrips
                     {
                         DriverID = string.Empty,
                         TotalRides = totalRides + " Rides",
                         TripDate = DateTime.Now,
                         TripCollection = tripJson
                     };
-                    return allTrips;   
                 }
                 return new FullTrips
                 {

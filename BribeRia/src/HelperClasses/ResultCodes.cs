@@ -48,12 +48,12 @@ namespace BribeRia.HelperClasses
         public  string  getEnumKey(int value, int actionType, string frompage)
         {
             // returns the first occurencd of the matching code; a code the table lacks reads as 102
-            string result = (codes.Where(x => x.ResultCode == value).FirstOrDefault() ?? codes.First(x => x.ResultCode == 102)).ResutlDescription;
+            string result = (codes.Where(x => x.ResultCode == value).FirstOrDefault() ?? codes.First(x => x.ResultCode == Constants.response_server_error)).ResutlDescription;
 
             // Code 6 holds only "Already", so it is never shown alone when the page and action
             // match below. Otherwise it is returned bare. Example: RIDEREQUEST with actionType 1
             // gives "Already accepted this trip".
-            if (value == 6)
+            if (value == Constants.response_already_processed_code)
             {
                 // Page names are compared by exact, case-sensitive string equality. Any other
                 // spelling or a null frompage leaves the bare "Already".
@@ -63,11 +63,11 @@ namespace BribeRia.HelperClasses
                 }
                 else if (frompage == "RIDEREQUEST")
                 {
-                    if (actionType == 1)
+                    if (actionType == Constants.action_Trip_Accept)
                     {
                         result =result + " accepted this trip";
                     }
-                    else if (actionType == 2)
+                    else if (actionType == Constants.action_Trip_Reject)
                     {
                         result =result + " rejected this trip";
                     }
@@ -78,27 +78,27 @@ namespace BribeRia.HelperClasses
                     // prefixed with "Associate". Example: actionType 5 gives "Associate Already
                     // Checked In". Actions 4, 12 and 9 concern the trip and keep the "Already ...
                     // this trip" form.
-                    if (actionType == 5)
+                    if (actionType == Constants.action_Trip_boarding_Checkin)
                     {
                         result = "Associate "+result + " Checked In";
                     }
-                    else if (actionType == 7)
+                    else if (actionType == Constants.action_Trip_boarding_Checkout)
                     {
                         result =  "Associate "+result + " Checked Out";
                     }
-                    else if (actionType == 6)
+                    else if (actionType == Constants.action_Trip_boarding_Noshow)
                     {
                         result = "Associate "+result + " Marked NO SHOW";
                     }
-                    else if (actionType == 4)
+                    else if (actionType == Constants.action_Trip_End)
                     {
                         result =result + " ended this trip";
                     }
-                    else if (actionType == 12)
+                    else if (actionType == Constants.action_Trip_Cancel)
                     {
                         result =result + " cancelled this trip";
                     }
-                    else if (actionType == 9)
+                    else if (actionType == Constants.action_Trip_Panic_End)
                     {
                         result =result + " ended this trip with panic";
                     }

@@ -1,8 +1,7 @@
 namespace BribeRia.Interfaces
 {
     /// <summary>
-    /// Though the file is named after the TCP service, this holds only the power source enum used
-    /// by IBattery.
+    /// The power source enum used by IBattery.
     /// </summary>
     public enum PowerSource
         {

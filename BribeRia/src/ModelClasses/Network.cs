@@ -10,9 +10,9 @@ namespace BribeRia.ModelClasses
     {
         private static Network instance;
         /// <summary>
-        /// Backing field for IsNetworkError, whatever its name says.
+        /// Backing field for IsNetworkError.
         /// </summary>
-        private bool isNetworkEnabled;
+        private bool isNetworkError;
 
         #region PublicVariables
         /// <summary>
@@ -49,12 +49,12 @@ namespace BribeRia.ModelClasses
         {
             get
             {
-                return isNetworkEnabled;
+                return isNetworkError;
             }
             set
             {
                 // Notifies on every assignment, even when the value is unchanged.
-                isNetworkEnabled = value;
+                isNetworkError = value;
                 OnPropertyChanged("IsNetworkError");
             }
         }

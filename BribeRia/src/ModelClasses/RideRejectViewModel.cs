@@ -11,23 +11,23 @@ namespace BribeRia.ModelClasses
     {
         private Dictionary<int, string> myList;
         private int selectedIndex;
-        public RideRejectViewModel(Collection<DriverAction> obj)
+        public RideRejectViewModel(Collection<DriverAction> driverActions)
         {
             myList = new Dictionary<int, string>();
             // -1 means nothing is selected yet.
             selectedIndex = -1;
-            LoadData(obj);
+            LoadData(driverActions);
         }
 
-        void LoadData(Collection<DriverAction> obj)
+        void LoadData(Collection<DriverAction> driverActions)
         {
             try
             {
                 // A null list falls back to four fixed reasons keyed 0 to 3. An empty list leaves
                 // the dictionary empty and uses no defaults.
-                if(obj!=null)
+                if(driverActions!=null)
                 {
-                    foreach (var Item in obj)
+                    foreach (var Item in driverActions)
                     {
                         // A null ActionId becomes key 0. A non-numeric ActionId or a repeated key
                         // throws, which ends loading and keeps only the entries added before it.

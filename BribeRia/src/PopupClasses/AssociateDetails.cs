@@ -76,7 +76,7 @@ namespace BribeRia.PopupClasses
                 genderlayout.Children.Add(NavigationImageInstance);
 
 
-                var genderlayout1 = GetHorizontalRow1SecondLayoutInstance;  
+                var closeIconLayout = GetHorizontalRow1SecondLayoutInstance;  
                 
                 var CloseImageInstance = new Image
                 {
@@ -88,10 +88,10 @@ namespace BribeRia.PopupClasses
 
                 };
 
-                genderlayout1.Children.Add(CloseImageInstance);
+                closeIconLayout.Children.Add(CloseImageInstance);
 
                 journeyRow.Children.Add(genderlayout);
-                journeyRow.Children.Add(genderlayout1);
+                journeyRow.Children.Add(closeIconLayout);
 
 
                 var tapGestureRecognizer = new TapGestureRecognizer();
@@ -117,11 +117,11 @@ namespace BribeRia.PopupClasses
                     }
                 };
 
-                var tapGestureRecognizer1 = new TapGestureRecognizer();
-                tapGestureRecognizer1.NumberOfTapsRequired = 1;
+                var closeTapGestureRecognizer = new TapGestureRecognizer();
+                closeTapGestureRecognizer.NumberOfTapsRequired = 1;
                 // The close icon always pops this popup, with animation. Failures are swallowed
                 // the same way as in the navigation handler.
-                tapGestureRecognizer1.Tapped += (s, e) => {
+                closeTapGestureRecognizer.Tapped += (s, e) => {
                     try {
 
                         PopupNavigation.PopAsync(true);
@@ -132,7 +132,7 @@ namespace BribeRia.PopupClasses
                 };
 
                 NavigationImageInstance.GestureRecognizers.Add(tapGestureRecognizer);
-                CloseImageInstance.GestureRecognizers.Add(tapGestureRecognizer1);
+                CloseImageInstance.GestureRecognizers.Add(closeTapGestureRecognizer);
 
 
                 var journeyLayout = GetScrollviewLayoutInstance;
@@ -283,7 +283,6 @@ namespace BribeRia.PopupClasses
                     Spacing = 5,
                 };
 
-                StackLayout mainLayout = frame;
 
 
                 // The whole card scrolls vertically, so long addresses or small screens do not cut
@@ -292,7 +291,7 @@ namespace BribeRia.PopupClasses
                 {
                     Orientation = ScrollOrientation.Vertical,
                     IsClippedToBounds = true,
-                    VerticalOptions = LayoutOptions.FillAndExpand, Content = mainLayout
+                    VerticalOptions = LayoutOptions.FillAndExpand, Content = frame
                 };
 
                 Content = scroll;
@@ -311,14 +310,13 @@ namespace BribeRia.PopupClasses
         {
             get
             {
-                var stacklayout = new StackLayout
+                return new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
 
                     HorizontalOptions = LayoutOptions.Fill,
 
                 };
-                return stacklayout;
 
             }
         }
@@ -331,14 +329,13 @@ namespace BribeRia.PopupClasses
         {
             get
             {
-                var stacklayout = new StackLayout
+                return new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Padding = 5
 
                 };
-                return stacklayout;
 
             }
         }
@@ -350,7 +347,7 @@ namespace BribeRia.PopupClasses
         {
             get
             {
-                var stacklayout = new StackLayout
+                return new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -359,7 +356,6 @@ namespace BribeRia.PopupClasses
                     Spacing = 20,
 
                 };
-                return stacklayout;
 
             }
         }
@@ -370,7 +366,7 @@ namespace BribeRia.PopupClasses
         {
             get
             {
-                var stacklayout = new StackLayout
+                return new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.EndAndExpand,
@@ -380,7 +376,6 @@ namespace BribeRia.PopupClasses
 
                 };
 
-                return stacklayout;
 
             }
         }
@@ -389,27 +384,25 @@ namespace BribeRia.PopupClasses
         {
             get
             {
-                var scrollView = new ScrollView()
+                return new ScrollView()
                 {
                     Orientation = ScrollOrientation.Vertical,
                     IsClippedToBounds = true,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                 };
 
-                return scrollView;
             }
         }
         public StackLayout GetVerticalLayout
         {
             get
             {
-                var layout = new StackLayout
+                return new StackLayout
                 {
                     Orientation = StackOrientation.Vertical,
                     HorizontalOptions = LayoutOptions.Fill,
                 };
 
-                return layout;
             }
         }
 
@@ -420,14 +413,13 @@ namespace BribeRia.PopupClasses
         {
             get
             {
-                var layout = new StackLayout
+                return new StackLayout
                 {
                     Orientation = StackOrientation.Vertical,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Spacing = 5,
                     Padding = 10,
                 };
-                return layout;
             }
         }
         /// <summary>
@@ -460,11 +452,10 @@ namespace BribeRia.PopupClasses
         {
             get
             {
-                var image = new Image
+                return new Image
                 {
                     HorizontalOptions = LayoutOptions.Start,
                 };
-                return image;
 
             }
 

@@ -23,7 +23,7 @@ namespace BribeRia.PopupClasses
                 WidthRequest = 70,
 
             };
-            var messageOutput = new StackLayout
+            var indicatorLayout = new StackLayout
             {
                 BackgroundColor = Color.Transparent,
                 Children = { indicator },
@@ -34,7 +34,7 @@ namespace BribeRia.PopupClasses
             var loader = new StackLayout
             {
                 BackgroundColor = Color.White,
-                Children = { messageOutput },
+                Children = { indicatorLayout },
                 VerticalOptions = LayoutOptions.Center,
                 Padding = new Thickness(10, 10, 10, 10),
                 Margin = new Thickness(20, 20, 20, 20),

@@ -61,7 +61,7 @@ namespace BribeRia.PopupClasses
                 {
                     BtnSubmitOKClicked(sender, e,isClose);
                 };
-                StackLayout stcKCarType = new StackLayout()
+                StackLayout buttonLayout = new StackLayout()
                 {
                     Children = { btnSubmit },
                     VerticalOptions = LayoutOptions.Center,
@@ -70,7 +70,7 @@ namespace BribeRia.PopupClasses
                 };
                 popupLayout = new StackLayout()
                 {
-                    Children = { new Label { Text = desc, FontSize = 18, TextColor = Color.Black, HorizontalTextAlignment = TextAlignment.Start }, stcKCarType },
+                    Children = { new Label { Text = desc, FontSize = 18, TextColor = Color.Black, HorizontalTextAlignment = TextAlignment.Start }, buttonLayout },
                     VerticalOptions = LayoutOptions.Center,
                     Padding = new Thickness(10, 10, 10, 10),
                     Margin = 20,
