@@ -124,7 +124,7 @@ namespace BribeRia
                     {
                         slGrids.IsVisible = false;
                         slMobNo.IsVisible = true;
-                        PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32("106"), 0, "HOMEPAGE"), false));
+                        PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_insertSIM_errorCode, 0, "HOMEPAGE"), false));
                     });
                 }
                 else AuthenticateDetails(args);
@@ -179,7 +179,7 @@ namespace BribeRia
             {
                 txtMobNo.Text = string.Empty;
                 slMobNo.IsVisible = true;
-                if (loaderror != "108")
+                if (loaderror != Constants.No_Temp_errorCode)
                 {
                     await Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(loaderror), 0, "HOMEPAGE"), false));
                 }
@@ -290,19 +290,19 @@ namespace BribeRia
                             CommonUtility.validateAndDownloadConfigurations(DBGeoZoneVersion, DBPortVersion, DBSpeedVersion,
                             DBDeviationRadiusVersion, DBGPSFacilitiesVersion, DBStartEndRangeVersion);
                         }
-                        else if (errCheck == "108")
+                        else if (errCheck == Constants.No_Temp_errorCode)
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
                                 slMobNo.IsVisible = true;
                             });
                         }
-                        else if (errCheck == "109")
+                        else if (errCheck == Constants.No_GPRS_errorCode)
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
                                 Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(errCheck), 0, "HOMEPAGE"),
-                                    GetMobileDetails.IsTempFileExist() ? errCheck == "101" ? false : true : false));
+                                    GetMobileDetails.IsTempFileExist() ? errCheck == Constants.server_sessionExpiredCode ? false : true : false));
 
                             });
                         }
@@ -311,7 +311,7 @@ namespace BribeRia
                             Device.BeginInvokeOnMainThread(() =>
                             {
                                 Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(errCheck), 0, "HOMEPAGE"),
-                                    GetMobileDetails.IsTempFileExist() ? errCheck == "101" ? false : true : false));
+                                    GetMobileDetails.IsTempFileExist() ? errCheck == Constants.server_sessionExpiredCode ? false : true : false));
                             });
                         }
 
@@ -331,18 +331,18 @@ namespace BribeRia
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (error == "101" || error == "106")
+                        if (error == Constants.server_sessionExpiredCode || error == Constants.insertSIM_errorCode)
                         {
                             slMobNo.IsVisible = true;
                         }
                         Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(error), 0, "HOMEPAGE"),
-                            GetMobileDetails.IsTempFileExist() ? error != "101" ? true : false : false));
+                            GetMobileDetails.IsTempFileExist() ? error != Constants.server_sessionExpiredCode ? true : false : false));
                     });
 
                 }
 
             }
-            else if (err == "108")
+            else if (err == Constants.No_Temp_errorCode)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -354,7 +354,7 @@ namespace BribeRia
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     bool isTemp = false;
-                    if (err == "106")
+                    if (err == Constants.insertSIM_errorCode)
                     {
                         isTemp = true;
                     }
@@ -515,7 +515,7 @@ namespace BribeRia
             ReadMobiledetails();
             givenMobileNo = txtMobNo.Text.Trim();
             details.MobileNumber = givenMobileNo;
-            if (!long.TryParse(givenMobileNo, out _) || givenMobileNo.Length != 10)
+            if (!long.TryParse(givenMobileNo, out _) || givenMobileNo.Length != Constants.Mobile_Number_Max_Length)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -529,7 +529,7 @@ namespace BribeRia
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     txtMobNo.Unfocus();
-                    if (responseStatus == "151")
+                    if (responseStatus == Constants.driver_Inactive)
                     {
                         Navigation.PushPopupAsync(new NormalOkAlert("Your mobile number is not registered with us.Try with a registered number.", false));
                     }
@@ -557,7 +557,7 @@ namespace BribeRia
                     responseStatus = "0";
                     return true;
                 }
-                responseStatus = "151";
+                responseStatus = Constants.driver_Inactive;
                 return false;
             }
             responseStatus = result.Error;
@@ -570,9 +570,9 @@ namespace BribeRia
         }
         void Entry_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (e.NewTextValue.Length > 10)
+            if (e.NewTextValue.Length > Constants.Mobile_Number_Max_Length)
             {
-                txtMobNo.Text = txtMobNo.Text.Remove(10);
+                txtMobNo.Text = txtMobNo.Text.Remove(Constants.Mobile_Number_Max_Length);
             }
             if (e.NewTextValue.Contains("."))
             {
@@ -624,7 +624,7 @@ namespace BribeRia
             }
             else
             {
-                if (err == "107")
+                if (err == Constants.No_GPS_errorCode)
                 {
                     DependencyServicesHelper.CallGetIsGPSEnabled();
                 }
@@ -663,7 +663,7 @@ namespace BribeRia
                 //If OTP generation fails
                 slGrids.IsVisible = false;
                 runtimer = false;
-                Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32("104"), 0, "HOMEPAGE"), false));
+                Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_Network_error, 0, "HOMEPAGE"), false));
                 slButtons.IsVisible = true;
                 return;
             }
@@ -703,7 +703,7 @@ namespace BribeRia
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     //If OTP generation fails
-                    Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32("104"), 0, "HOMEPAGE"), false));
+                    Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_Network_error, 0, "HOMEPAGE"), false));
                     runtimer = false;
                     slButtons.IsVisible = true;
                     slGrids.IsVisible = false;
@@ -747,13 +747,13 @@ namespace BribeRia
                     {
                         if (sec < 10)
                         {
-                            secondView.Text = Convert.ToString("0" + sec);
+                            secondView.Text = "0" + sec;
                         }
                         else
                         {
                             secondView.Text = Convert.ToString(sec);
                         }
-                        minuteView.Text = Convert.ToString("0" + minutes);
+                        minuteView.Text = "0" + minutes;
 
                         await Task.Delay(1000);
 
@@ -888,7 +888,7 @@ namespace BribeRia
                         slButtons.IsVisible = true;
                         slMobNo.IsVisible = false;
 
-                        Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32("104"), 0, "HOMEPAGE"), false));
+                        Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_Network_error, 0, "HOMEPAGE"), false));
                         runtimer = false;
 
                     });
@@ -910,7 +910,7 @@ namespace BribeRia
                             slButtons.IsVisible = true;
                             slMobNo.IsVisible = false;
 
-                            Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32("104"), 0, "HOMEPAGE"), false));
+                            Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_Network_error, 0, "HOMEPAGE"), false));
                             runtimer = false;
                         });
                     }

@@ -56,7 +56,7 @@ namespace BribeRia
                         });
                     }
                 }
-                else if (err == "108")
+                else if (err == Constants.No_Temp_errorCode)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -85,12 +85,12 @@ namespace BribeRia
         /// </summary>
         public async void AcceptTrip()
         {
-            ((VisualElement)ShowActivityInd).IsVisible = true;
-            ((VisualElement)Confirmation).IsVisible = false;
-            ((VisualElement)showAcceptoverlay).IsVisible = false;
+            ShowActivityInd.IsVisible = true;
+            Confirmation.IsVisible = false;
+            showAcceptoverlay.IsVisible = false;
             lblActivityText.Text = "Accepting Trip...";
             await Task.Run(() => ExecuteAcceptTrip());
-            ((VisualElement)ShowActivityInd).IsVisible = false;
+            ShowActivityInd.IsVisible = false;
             IsSubmitted = false;
         }
 
@@ -113,8 +113,8 @@ namespace BribeRia
                     });
                     return;
                 }
-                int result = AcceptRejectRideLogService(1, "0", "NA");
-                if (result == 0)
+                int result = AcceptRejectRideLogService(Constants.action_Trip_Accept, "0", "NA");
+                if (result == Constants.response_success_code)
                 {
                     // Tracking is started again with the flags swapped, only after the server
                     // accepted the response (result 0).
@@ -125,16 +125,16 @@ namespace BribeRia
                 {
                     // 101 replaces the whole main page with MasterDriver instead of showing a
                     // pop-up.
-                    if (result == 101)
+                    if (result == Constants.response_session_expired_code)
                     {
-                        Device.BeginInvokeOnMainThread(() => { Xamarin.Forms.Application.Current.MainPage = new XamlFiles.MasterDriver("101", true, null); });
+                        Device.BeginInvokeOnMainThread(() => { Xamarin.Forms.Application.Current.MainPage = new XamlFiles.MasterDriver(Constants.server_sessionExpiredCode, true, null); });
                     }
                     else
                     {
                         // Any other non-zero code stops the tracking started above and shows the
                         // text mapped from the code.
                         DependencyServicesHelper.StopLocationUpdates(false, false, true);
-                        Device.BeginInvokeOnMainThread(() => { PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 1, "RIDEREQUEST")), true); });
+                        Device.BeginInvokeOnMainThread(() => { PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, Constants.action_Trip_Accept, "RIDEREQUEST")), true); });
                     }
                 }
             }
@@ -142,8 +142,8 @@ namespace BribeRia
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    ((VisualElement)Confirmation).IsVisible = false;
-                    ((VisualElement)showAcceptoverlay).IsVisible = false;
+                    Confirmation.IsVisible = false;
+                    showAcceptoverlay.IsVisible = false;
                     PopupNavigation.PushAsync(new NormalOkAlert("Error in accessing your location,Kindly close the app and try again"), true);
                 });
             }

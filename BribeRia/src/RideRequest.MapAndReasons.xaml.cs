@@ -65,7 +65,7 @@ namespace BribeRia
                         showAcceptoverlay.IsVisible = false;
                         showrejectoverlay.IsVisible = true;
                     }
-                    else if (err == "109")
+                    else if (err == Constants.No_GPRS_errorCode)
                     {
                         IsSubmitted = false;
                         overlay.IsVisible = false;
@@ -107,9 +107,9 @@ namespace BribeRia
 
             // Caps the reason at 100 characters. Setting Text raises TextChanged again, this time
             // with at most 100 characters, so it does not loop.
-            if (e.NewTextValue.Length > 100)
+            if (e.NewTextValue.Length > Constants.Reason_text_Max_Length)
             {
-                this.txtReason.Text = this.txtReason.Text.Remove(100);
+                this.txtReason.Text = this.txtReason.Text.Remove(Constants.Reason_text_Max_Length);
             }
         }
         #endregion
@@ -154,14 +154,14 @@ namespace BribeRia
                     helper.PostJsonFromService("/988-SP1/restservices/rest/TripAction", postDetails, string.Empty, out dataa);
                     return Convert.ToInt32(dataa);
                 }
-                else if (err == "108")
+                else if (err == Constants.No_Temp_errorCode)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         Navigation.PushAsync(new HomePage(err, null));
                     });
                 }
-                else if (err == "109")
+                else if (err == Constants.No_GPRS_errorCode)
                 {
                     DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
                 }
@@ -186,7 +186,7 @@ namespace BribeRia
                 });
             }
 
-            return 99;
+            return Constants.response_error_code;
         }
         #endregion 
 
@@ -206,12 +206,12 @@ namespace BribeRia
                 string sourceAddress = string.Empty;
                 if (RideType.ToLower() != "pickup")
                 {
-                    label = Convert.ToString("Drop #" + (sq == 99 ? totalpickdrop : sq));
+                    label = "Drop #" + (sq == 99 ? totalpickdrop : sq);
                     sourceAddress = ea;
                 }
                 else
                 {
-                    label = Convert.ToString("Pick-up #" + (sq == 99 ? 1 : sq));
+                    label = "Pick-up #" + (sq == 99 ? 1 : sq);
                     sourceAddress = sa;
                 }
                 var position = new Position(latitude, longitude);
@@ -267,11 +267,11 @@ namespace BribeRia
                         totalduration = totalduration + Double.Parse(eta.DurationValueInSeconds);
                         totaldistance = totaldistance + Double.Parse(eta.DistanceValueInMeters);
                     }
-                    if (totaldistance >= 1000)
+                    if (totaldistance >= Constants.Integer_Value_Thousand)
                     {
                         // Math.Round uses banker's rounding, so 2540 m shows "3 km" and 2500 m
                         // shows "2 km".
-                        SbTotalETA.Append(Math.Round(totaldistance / 1000) + " km");
+                        SbTotalETA.Append(Math.Round(totaldistance / Constants.Integer_Value_Thousand) + " km");
                     }
                     else
                     {
@@ -282,21 +282,21 @@ namespace BribeRia
                     int hrs = 0;
                     int mins = 0;
                     int s = 0;
-                    lblETA_Duration_Mins.Text = Convert.ToString(Math.Round(totalduration / 60));
+                    lblETA_Duration_Mins.Text = Convert.ToString(Math.Round(totalduration / Constants.Integer_Value_Sixty));
                     // Seconds are dropped. For example, 3725 s gives hrs 1 and remainder 125, so
                     // mins is 2. Under 60 s both are 0 and nothing follows "ETA ".
-                    if (totalduration >= 3600)
+                    if (totalduration >= Constants.Integer_Value_In_Seconds)
                     {
-                        hrs = (int)totalduration / 3600;
-                        s = (int)totalduration % 3600;
-                        if (s >= 60)
+                        hrs = (int)totalduration / Constants.Integer_Value_In_Seconds;
+                        s = (int)totalduration % Constants.Integer_Value_In_Seconds;
+                        if (s >= Constants.Integer_Value_Sixty)
                         {
-                            mins = s / 60;
+                            mins = s / Constants.Integer_Value_Sixty;
                         }
                     }
                     else
                     {
-                        mins = (int)totalduration / 60;
+                        mins = (int)totalduration / Constants.Integer_Value_Sixty;
                     }
                     SbTotalETA.Append((hrs > 0 ? hrs + " hour" + CommonUtility.Append_S(hrs) + " " : "") + (mins > 0 ? mins + " min" + CommonUtility.Append_S(mins) + " " : ""));
                     lblDistanceAndTime.Text = SbTotalETA.ToString();
@@ -443,11 +443,11 @@ namespace BribeRia
                 myList = new Dictionary<int, string>();
 
                 CollectionDriver objreasons = new CollectionDriver();
-                Collection<DriverAction> objlist = new Collection<DriverAction>();
+                Collection<DriverAction> rejectReasons = new Collection<DriverAction>();
                 string param = string.Empty;
                 string Output = string.Empty;
 
-                param = $"/988-SP1/restservices/rest/MasterReasons/" + 3;
+                param = $"/988-SP1/restservices/rest/MasterReasons/" + Constants.reasons_Reject;
                 // Everything inside the main-thread lambda runs after this try has exited, so its
                 // exceptions (for example, a duplicate ActionId in Dictionary.Add) are not caught
                 // here.
@@ -459,10 +459,10 @@ namespace BribeRia
                         if (Output != null)
                         {
                             objreasons = helper.GetDriverActionsFromService(Output);
-                            objlist = objreasons.RideRejectReasons;
-                            foreach (DriverAction result in objlist)
+                            rejectReasons = objreasons.RideRejectReasons;
+                            foreach (DriverAction driverAction in rejectReasons)
                             {
-                                MyList.Add(Convert.ToInt32(result.ActionId), result.RejectReason);
+                                MyList.Add(Convert.ToInt32(driverAction.ActionId), driverAction.RejectReason);
                             }
                             // The pairs give each button its reason's ActionId.
                             MyRadiouGroup.ItemsSource = MyList;
@@ -488,7 +488,7 @@ namespace BribeRia
                     {
                         IsSubmitted = false;
                         overlay.IsVisible = false;
-                        Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(string.IsNullOrEmpty(Output) ? "100" : Output), 0, "RIDEREQUEST")));
+                        Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(string.IsNullOrEmpty(Output) ? Constants.server_errorCode : Output), 0, "RIDEREQUEST")));
                     });
                 }
             }
@@ -512,9 +512,9 @@ namespace BribeRia
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     // 101 replaces the whole root page instead of showing a popup.
-                    if (responseCode == 101)
+                    if (responseCode == Constants.response_session_expired_code)
                     {
-                        App.Current.MainPage = new MasterDriver("101", true);
+                        App.Current.MainPage = new MasterDriver(Constants.server_sessionExpiredCode, true);
                     }
                     else
                     {
@@ -658,7 +658,7 @@ namespace BribeRia
                             Navigation.PopToRootAsync();
                         });
                     }
-                    else if (err == "109")
+                    else if (err == Constants.No_GPRS_errorCode)
                     {
                         DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
                     }
@@ -708,12 +708,12 @@ namespace BribeRia
             {
                 if (Navigation.NavigationStack.Count > 0)
                 {
-                    Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(100, 0, "RIDEREQUEST")));
+                    Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_data_not_found, 0, "RIDEREQUEST")));
                     Navigation.PopToRootAsync();
                 }
                 else
                 {
-                    Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(100, 0, "RIDEREQUEST")));
+                    Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new PopupClasses.NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_data_not_found, 0, "RIDEREQUEST")));
                     App.Current.MainPage = new NavigationPage(new MasterDriver(drivermobilenumber));
                 }
             });
@@ -835,7 +835,7 @@ namespace BribeRia
                     assETA.CalculatedDistance = Convert.ToInt32(Math.Round(distance, 0));
                     // Distance is sent in whole meters and duration in whole minutes. For example,
                     // 3725 s becomes 62.
-                    assETA.CalculatedDuration = Convert.ToInt32(Math.Round(duration / 60, 0));
+                    assETA.CalculatedDuration = Convert.ToInt32(Math.Round(duration / Constants.Integer_Value_Sixty, 0));
                     assETA.SequenceID = ass.Sequence;
                     // The literal text "null" is sent as "0".
                     assETA.SourceID = ass.SourceID == "null" ? "0" : ass.SourceID;
@@ -893,14 +893,14 @@ namespace BribeRia
                     await Navigation.PushAsync(new StatusUpdatePage(Status, TripNo, drivermobilenumber));
                 });
             }
-            else if (err == "108")
+            else if (err == Constants.No_Temp_errorCode)
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     await Navigation.PushAsync(new HomePage(err));
                 });
             }
-            else if (err == "107")//GPS
+            else if (err == Constants.No_GPS_errorCode)//GPS
             {
                 DependencyServicesHelper.CallGetIsGPSEnabled();
             }

@@ -228,7 +228,7 @@ namespace BribeRia
                             // pin.
                             if (resp == string.Empty || resp == null)
                             {
-                                PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32("100"), 0, "RIDEREQUEST"), false));
+                                PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_data_not_found, 0, "RIDEREQUEST"), false));
                                 return;
                             }
 
@@ -313,7 +313,7 @@ namespace BribeRia
                             // up in the outer catch and shows the server-error popup.
                             pickdroppoints = (RideType.ToLower() == "drop") ? RideReqObj.Associates.Count.ToString() + " Drop point" + CommonUtility.Append_S(RideReqObj.Associates.Count) : RideReqObj.Associates.Count.ToString() + " Pick-up point" + CommonUtility.Append_S(RideReqObj.Associates.Count);
                             DateTime keyPointTime = Convert.ToDateTime(RideReqObj.Associates[0].AssociateTime);
-                            DateTime keyPointTime2 = Convert.ToDateTime(RideReqObj.Associates[0].ShiftTime);
+                            DateTime keyPointEndTime = Convert.ToDateTime(RideReqObj.Associates[0].ShiftTime);
                             RejectSLA = GetMobileDetails.ReadTempField("Reject_SLA_PickUp");
 
                             // Any RideType other than "pickup" (case-insensitive) is treated as a
@@ -324,12 +324,12 @@ namespace BribeRia
                                 IsPickType = false;
                                 SourceImg = "departingicon.png";
                                 DestinationImg = "arrivalicon.png";
-                                keyPointTime2 = Convert.ToDateTime(RideReqObj.Associates[0].AssociateTime);
+                                keyPointEndTime = Convert.ToDateTime(RideReqObj.Associates[0].AssociateTime);
                                 // totalduration is only ever read on this page, never assigned, so
                                 // it stays at its default of 0. The drop end time therefore equals
                                 // the first associate's AssociateTime. For a drop ride the start
                                 // and end labels both come from AssociateTime.
-                                keyPointTime2 = keyPointTime2.AddSeconds(totalduration);
+                                keyPointEndTime = keyPointEndTime.AddSeconds(totalduration);
                                 RejectSLA = GetMobileDetails.ReadTempField("Reject_SLA_Drop");
                             }
                             else
@@ -340,14 +340,14 @@ namespace BribeRia
                             StringBuilder builder = new StringBuilder();
 
                             lblstarttime = keyPointTime.ToString("hh:mm tt");
-                            lblendtime = keyPointTime2.ToString("hh:mm tt");
+                            lblendtime = keyPointEndTime.ToString("hh:mm tt");
 
                             if (!string.IsNullOrEmpty(RejectSLA))
                             {
                                 // RejectSLA is read as minutes. Under 60 it is shown unchanged, so
                                 // "45" gives "45 Mins". A non-numeric value throws FormatException
                                 // from double.Parse and ends in the server-error popup.
-                                if (double.Parse(RejectSLA) < 60)
+                                if (double.Parse(RejectSLA) < Constants.Integer_Value_Sixty)
                                 {
                                     SLAtext = RejectSLA + " Mins";
                                 }
@@ -359,9 +359,9 @@ namespace BribeRia
                                     // gives "2 Hrs". Otherwise the value is split into hours and
                                     // minutes, so "90" gives "1 Hrs 30 Mins " with a trailing
                                     // space.
-                                    if (double.Parse(RejectSLA) % 60 == 0)
+                                    if (double.Parse(RejectSLA) % Constants.Integer_Value_Sixty == 0)
                                     {
-                                        builder.Append((double.Parse(RejectSLA) / 60).ToString() + " Hrs");
+                                        builder.Append((double.Parse(RejectSLA) / Constants.Integer_Value_Sixty).ToString() + " Hrs");
                                         SLAtext = builder.ToString();
                                     }
                                     else
@@ -369,8 +369,8 @@ namespace BribeRia
                                         // The cast applies to the parsed double before the
                                         // division, so fractional minutes are dropped. "90.5"
                                         // gives 1 hour and 30 minutes.
-                                        hours = (int)double.Parse(RejectSLA) / 60;
-                                        mints = (int)double.Parse(RejectSLA) % 60;
+                                        hours = (int)double.Parse(RejectSLA) / Constants.Integer_Value_Sixty;
+                                        mints = (int)double.Parse(RejectSLA) % Constants.Integer_Value_Sixty;
                                         builder.Append((hours > 0 ? hours + " Hrs " : "") + (mints > 0 ? mints + " Mins " : ""));
                                         SLAtext = builder.ToString();
                                     }
@@ -404,15 +404,15 @@ namespace BribeRia
                     }
                     else
                     {
-                        ShowPopup(Convert.ToInt32(string.IsNullOrEmpty(resp) ? ("100") : resp));
+                        ShowPopup(Convert.ToInt32(string.IsNullOrEmpty(resp) ? Constants.server_errorCode : resp));
                         return;
                     }
                 }
-                else if (err == "108")
+                else if (err == Constants.No_Temp_errorCode)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        Navigation.PushAsync(new HomePage("108", null));
+                        Navigation.PushAsync(new HomePage(Constants.No_Temp_errorCode, null));
                     });
                 }
                 else
@@ -425,10 +425,10 @@ namespace BribeRia
 
                 // The battery check runs after the service call returns, whichever branch was
                 // taken. The alert appears only below ConfigurationHelper.LowBatterySLA, and only
-                // when the IBattery status is non-zero.
+                // when the battery is not charging.
                 int batterystatus = Convert.ToInt32(GetMobileDetails.GetBatteryStatus());
 
-                if (batterystatus < ConfigurationHelper.LowBatterySLA && (int)DependencyService.Get<IBattery>().Status != 0)
+                if (batterystatus < ConfigurationHelper.LowBatterySLA && DependencyService.Get<IBattery>().Status != BatteryStatus.Charging)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -475,7 +475,7 @@ namespace BribeRia
                         showrejectoverlay.IsVisible = false;
                     }
                 }
-                else if (err == "109")
+                else if (err == Constants.No_GPRS_errorCode)
                 {
                     DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
                 }
@@ -695,11 +695,11 @@ namespace BribeRia
             {
                 // The location is read once the updates had two seconds to bring a fix.
                 await Task.Delay(2000);
-                Android.Locations.Location ListClass = DependencyServicesHelper.GetCurrentLocation();
+                Android.Locations.Location currentLocation = DependencyServicesHelper.GetCurrentLocation();
 
                 // A missing fix, or one at exactly 0,0, counts as GPS not ready yet. The driver is
                 // asked to retry and nothing is sent.
-                if (ListClass is null || (ListClass.Latitude == 0 && ListClass.Longitude == 0))
+                if (currentLocation is null || (currentLocation.Latitude == 0 && currentLocation.Longitude == 0))
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -710,17 +710,17 @@ namespace BribeRia
                 {
                     // 2 marks a reject. ReasonId and reason go with it, and their values are
                     // whatever this page holds when the call runs.
-                    result = AcceptRejectRideLogService(2, ReasonId.ToString(), reason);
+                    result = AcceptRejectRideLogService(Constants.action_Trip_Reject, ReasonId.ToString(), reason);
 
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         if (result == 1)
                         {
-                            await Navigation.PushAsync(new HomePage("108", null));
+                            await Navigation.PushAsync(new HomePage(Constants.No_Temp_errorCode, null));
                         }
                         else if (result == 2)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false)
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, Constants.action_Trip_Reject, "RIDEREQUEST"), false)
                             {
                                 Topic = "Re-Scheduled!",
                                 resID = result
@@ -728,7 +728,7 @@ namespace BribeRia
                         }
                         else if (result == 3)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false)
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, Constants.action_Trip_Reject, "RIDEREQUEST"), false)
                             {
                                 Topic = "Cancelled",
                                 resID = result
@@ -736,7 +736,7 @@ namespace BribeRia
                         }
                         else if (result == 4)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false) { resID = result });
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, Constants.action_Trip_Reject, "RIDEREQUEST"), false) { resID = result });
                         }
                         else if (result == 5)
                         {
@@ -744,11 +744,11 @@ namespace BribeRia
                         }
                         else if (result == 7)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false) { resID = result });
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, Constants.action_Trip_Reject, "RIDEREQUEST"), false) { resID = result });
                         }
                         else if (result == 8)
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, 2, "RIDEREQUEST"), false) { resID = result });
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(result, Constants.action_Trip_Reject, "RIDEREQUEST"), false) { resID = result });
                         }
                         else if (result == 0)
                         {
@@ -759,7 +759,7 @@ namespace BribeRia
                             {
                                 OKButtonCLicked = async () =>
                                 {
-                                    App.Current.MainPage = new HomePage("108", null);
+                                    App.Current.MainPage = new HomePage(Constants.No_Temp_errorCode, null);
                                     await Task.Delay(0500);
                                 }
                             });
@@ -770,7 +770,7 @@ namespace BribeRia
                         }
                         else
                         {
-                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(100, 2, "RIDEREQUEST"), false));
+                            await PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Constants.response_data_not_found, Constants.action_Trip_Reject, "RIDEREQUEST"), false));
                         }
                     });
                 }

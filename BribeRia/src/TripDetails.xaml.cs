@@ -107,18 +107,18 @@ namespace BribeRia
                     }
                     else
                     {
-                        Device.BeginInvokeOnMainThread(() => SyncGPSAPI());
+                        Device.BeginInvokeOnMainThread(() => ShowStartSLAExceeded());
                     }
                 }
-                else if (err == "108")
+                else if (err == Constants.No_Temp_errorCode)
                 {
                     await Navigation.PushAsync(new HomePage(err, null));
                 }
-                else if (err == "107")
+                else if (err == Constants.No_GPS_errorCode)
                 {
                     DependencyServicesHelper.CallGetIsGPSEnabled();
                 }
-                else if (err == "109")
+                else if (err == Constants.No_GPRS_errorCode)
                 {
                     DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
                 }
@@ -348,7 +348,7 @@ namespace BribeRia
         /// <summary>
         /// The start window has closed: the trip can no longer be started from the phone.
         /// </summary>
-        private void SyncGPSAPI()
+        private void ShowStartSLAExceeded()
         {
             IsClicked = false;
             PopupNavigation.PushAsync(new NormalOkAlert(string.Format(Constants.message_SLA_Start, StartSLAtext, Convert.ToDateTime(PageData.Associates[0].AssociateTime).ToString(Constants.time_Format)), false), true);
@@ -497,7 +497,7 @@ namespace BribeRia
                 PostDetails postDetails = CommonUtility.SetActionPostObject(TripNo, Constants.action_Trip_Start, IsPickType, PageData.Summary.IsFacilityStart, PageData.Summary.SealType,
                     CommonUtility.ToUnixTime(DateTime.Now), 0, latitude, longitude, PageData.Summary.DeviationLat, PageData.Summary.DeviationLong,
                     Constants.constAssID, Constants.constPin, latitude, longitude, Constants.constDistance, Convert.ToString(location.Speed), IsRange,
-                    Constants.constReasonID, Constants.constReasonComments, Convert.ToInt32(Math.Round(duration / 60)), Convert.ToInt32(Math.Round(distanceMeters)), PageData.TotalTolls, "[]");
+                    Constants.constReasonID, Constants.constReasonComments, Convert.ToInt32(Math.Round(duration / Constants.Integer_Value_Sixty)), Convert.ToInt32(Math.Round(distanceMeters)), PageData.TotalTolls, "[]");
                 string data = string.Empty;
                 helper.PostJsonFromService("/988-SP1/restservices/rest/TripAction", postDetails, string.Empty, out data);
                 int result = Convert.ToInt32(string.IsNullOrEmpty(data) ? Constants.server_errorCode : data);

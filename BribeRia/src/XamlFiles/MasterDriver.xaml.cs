@@ -24,7 +24,7 @@ namespace BribeRia.XamlFiles
             givenMobileNo = mobilenumber;
             // Only the value "101" is passed on to HomePage; any other mobile number becomes an
             // empty string.
-            errCheck = mobilenumber == "101" ? mobilenumber : string.Empty;
+            errCheck = mobilenumber == Constants.server_sessionExpiredCode ? mobilenumber : string.Empty;
             DriverFullName.Text = ConfigurationHelper.driverName;
             MobNo.Text = mobilenumber;
             lbltollfree.Text = ConfigurationHelper.IVR_Num;
@@ -87,7 +87,7 @@ namespace BribeRia.XamlFiles
             if (item != null)
             {
                 var title = item.Title;
-                var id = item.TargetType;
+                var targetType = item.TargetType;
                 // Sign out is picked by title, so its Label target type is never created. These
                 // titles must match the ones set in the constructor.
                 if (title == "Sign Out")
@@ -97,12 +97,12 @@ namespace BribeRia.XamlFiles
                     {
                         // If log out fails, the current detail page stays and only a message is
                         // shown.
-                        bool update = GetMobileDetails.LogOut();
-                        if (update)
+                        bool loggedOut = GetMobileDetails.LogOut();
+                        if (loggedOut)
                         {
                             ConfigurationHelper.Sql_Curr_Datetime = string.Empty;
                             IsGestureEnabled = false;                            
-                            Detail = new NavigationPage(new HomePage("113"));
+                            Detail = new NavigationPage(new HomePage(Constants.Success_Logout));
                             IsGestureEnabled = false;
                         }
                         else
@@ -114,11 +114,11 @@ namespace BribeRia.XamlFiles
                     // Profile and Specifics are created with the mobile number only; the remaining
                     // item, RideSchedule, gets number, false and no trip number.
                     if (title == "Profile")
-                        Detail = new NavigationPage((Page)Activator.CreateInstance((Type)id, new object[] { givenMobileNo }));
+                        Detail = new NavigationPage((Page)Activator.CreateInstance(targetType, new object[] { givenMobileNo }));
                     else if (title == "Specifications")
-                        Detail = new NavigationPage((Page)Activator.CreateInstance((Type)id, new object[] { givenMobileNo }));
+                        Detail = new NavigationPage((Page)Activator.CreateInstance(targetType, new object[] { givenMobileNo }));
                     else
-                        Detail = new NavigationPage((Page)Activator.CreateInstance((Type)id, new object[] { givenMobileNo, false, null }));
+                        Detail = new NavigationPage((Page)Activator.CreateInstance(targetType, new object[] { givenMobileNo, false, null }));
                 }
                 // The drawer closes after any selection, including a cancelled sign out.
                 IsPresented = false;

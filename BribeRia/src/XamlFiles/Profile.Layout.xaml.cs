@@ -58,7 +58,7 @@ namespace BribeRia.XamlFiles
                 HorizontalOptions = LayoutOptions.Fill,
                 IsPullToRefreshEnabled = true,
                 HasUnevenRows = true,
-                ItemTemplate = new DataTemplate(new dv().LoadDataTemplate)
+                ItemTemplate = new DataTemplate(new ProfileRowTemplate().LoadDataTemplate)
             };
 
             var listHolder = new StackLayout

@@ -4,7 +4,7 @@ namespace BribeRia.XamlFiles {
     
     public partial class Profile : global::Xamarin.Forms.ContentPage {
         
-        private sealed partial class dv {
+        private sealed partial class ProfileRowTemplate {
             
             /// <summary>
             /// Builds the list cell for one profile item. Every binding path is resolved against

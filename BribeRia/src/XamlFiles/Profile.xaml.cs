@@ -43,10 +43,10 @@ namespace BribeRia.XamlFiles
             }
         }
         /// <summary>
-        /// err and k are shared between the loaders and read inside callbacks queued to the main
+        /// err and response are shared between the loaders and read inside callbacks queued to the main
         /// thread after the call returns.
         /// </summary>
-        public string err = string.Empty, k = string.Empty;
+        public string err = string.Empty, response = string.Empty;
         public Profile(string mobilenumber)
         {
             InitializeComponent();
@@ -116,9 +116,9 @@ namespace BribeRia.XamlFiles
         {
             try
             {
-                // k is reset so that a code from an earlier call is not read if this call fails
-                // before it sets k.
-                k = string.Empty;
+                // response is reset so that a code from an earlier call is not read if this call fails
+                // before it sets response.
+                response = string.Empty;
                 helper = new HttpHelper();
                 // An empty result means validation passed and the request may be sent; any other
                 // value is a result code handled below.
@@ -127,20 +127,20 @@ namespace BribeRia.XamlFiles
                 {
                     string urlParameters = Constants.ServiceEndPoints.GetDriverProfile + DriverMobNo;
 
-                    // On success k holds the JSON body. On failure k holds a result code that is
+                    // On success response holds the JSON body. On failure response holds a result code that is
                     // later compared to the login failure code or passed to Convert.ToInt32, which
                     // throws FormatException on non-numeric text; the catch block then shows that
                     // exception's message.
-                    bool ret = helper.GetJsonFromService(urlParameters, out k);
+                    bool ret = helper.GetJsonFromService(urlParameters, out response);
                     if (ret)
                     {
                         // The list and labels are UI elements, so they are only touched on the
                         // main thread, while the service call itself runs on the calling thread.
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            if (k != null)
+                            if (response != null)
                             {
-                                ProfileCollection objprofilelist = helper.GetProfileDetailsFromService(k);
+                                ProfileCollection objprofilelist = helper.GetProfileDetailsFromService(response);
                                 Collection<ProfileDetails> objlist = new Collection<ProfileDetails>();
                                 // Every entry is marked IsDriverOnly as the inverse of IsOwner
                                 // before it is bound, so the template can tell owner entries from
@@ -190,11 +190,11 @@ namespace BribeRia.XamlFiles
 
                         // A login failure sends the user to HomePage with the code instead of
                         // showing an alert.
-                        if (k == Constants.LoginAuthenticationFailedCode)
+                        if (response == Constants.LoginAuthenticationFailedCode)
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
-                                Navigation.PushAsync(new HomePage(k));
+                                Navigation.PushAsync(new HomePage(response));
                             });
                         }
                         else
@@ -204,7 +204,7 @@ namespace BribeRia.XamlFiles
                                 MasterRelativeLayout.BackgroundColor = Color.White;
                                 lstProfile.ItemsSource = null;
                                 slNoDetails.IsVisible = true;
-                                PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(k), 0, "PROFILEPAGE"), false), true);
+                                PopupNavigation.PushAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(response), 0, "PROFILEPAGE"), false), true);
                             });
                         }
                     }
@@ -252,8 +252,8 @@ namespace BribeRia.XamlFiles
             });
         }
         /// <summary>
-        /// Same load as ExecuteCommandTaskBindDetailsToPage, but it uses literal result codes and a
-        /// literal path, and it shows an alert for any other validation code.
+        /// Same load as ExecuteCommandTaskBindDetailsToPage, but it uses a literal path, and it
+        /// shows an alert for any other validation code.
         /// </summary>
         private void BindDetailsToPageOnAppearing()
         {
@@ -267,14 +267,14 @@ namespace BribeRia.XamlFiles
                 {
                     string urlParameters = "/988-SP1/restservices/rest/GetDriverProfile/" + DriverMobNo;
 
-                    bool ret = helper.GetJsonFromService(urlParameters, out k);
+                    bool ret = helper.GetJsonFromService(urlParameters, out response);
                     if (ret)
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            if (k != null)
+                            if (response != null)
                             {
-                                objprofilelist = helper.GetProfileDetailsFromService(k);
+                                objprofilelist = helper.GetProfileDetailsFromService(response);
                                 // Each entry is flagged IsDriverOnly = !IsOwner, as in the other
                                 // loader.
                                 for (int i = 0; i < objprofilelist.DriverProfileDetails.Count; i++)
@@ -319,25 +319,25 @@ namespace BribeRia.XamlFiles
                             MasterRelativeLayout.BackgroundColor = Color.White;
                             slNoDetails.IsVisible = true;
                             lstProfile.ItemsSource = null;
-                            if (k == "101")
+                            if (response == Constants.LoginAuthenticationFailedCode)
                             {
-                                Navigation.PushAsync(new HomePage(k));
+                                Navigation.PushAsync(new HomePage(response));
                             }
                             else
                             {
-                                Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(k), 0, "PROFILEPAGE"), false), true);
+                                Navigation.PushPopupAsync(new NormalOkAlert(CommonUtility.GetResultdescription(Convert.ToInt32(response), 0, "PROFILEPAGE"), false), true);
                             }
                         });
                     }
                 }
-                else if (err == "108")
+                else if (err == Constants.No_Temp_errorCode)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         Navigation.PushAsync(new HomePage(err));
                     });
                 }
-                else if (err == "109")
+                else if (err == Constants.NetWorkErrorCode)
                 {
                     DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
                 }

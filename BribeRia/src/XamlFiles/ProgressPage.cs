@@ -46,13 +46,13 @@ namespace BribeRia.XamlFiles
 			if (!IsEscortCallClicked)
 			{
 				IsEscortCallClicked = true;
-				string convertedstring = GetTripDetails("EscortNumber");
+				string contactNumber = GetContactNumber("EscortNumber");
 				// Task.Run only queues the work back to the main thread; the await returns once it
 				// is queued, not when the dial or alert ends.
 				await Task.Run(() => Device.BeginInvokeOnMainThread(async () =>
 				{
 					if (Device.RuntimePlatform == Device.Android)
-						DependencyServicesHelper.DialNumber(convertedstring);
+						DependencyServicesHelper.DialNumber(contactNumber);
 					else
 						await DisplayAlert("Alert", "Calling is not supported on this device.", "Ok");
 				}));
@@ -72,11 +72,11 @@ namespace BribeRia.XamlFiles
 			if (!IsOnChkInClicked)
 			{
 				IsOnChkInClicked = true;
-				string convertedstring = GetTripDetails("PickUpNumber");
+				string contactNumber = GetContactNumber("PickUpNumber");
 				await Task.Run(() => Device.BeginInvokeOnMainThread(async () =>
 				{
 					if (Device.RuntimePlatform == Device.Android)
-						DependencyServicesHelper.DialNumber(convertedstring);
+						DependencyServicesHelper.DialNumber(contactNumber);
 					else
 						await DisplayAlert("Alert", "Calling is not supported on this device.", "Ok");
 				}));
@@ -93,11 +93,11 @@ namespace BribeRia.XamlFiles
 			if (!IsOnChkOutClicked)
 			{
 				IsOnChkOutClicked = true;
-				string convertedstring = GetTripDetails("DropNumber");
+				string contactNumber = GetContactNumber("DropNumber");
 				await Task.Run(() => Device.BeginInvokeOnMainThread(async () =>
 				{
 					if (Device.RuntimePlatform == Device.Android)
-						DependencyServicesHelper.DialNumber(convertedstring);
+						DependencyServicesHelper.DialNumber(contactNumber);
 					else
 						await DisplayAlert("Alert", "Calling is not supported on this device.", "Ok");
 				}));

@@ -125,7 +125,7 @@ namespace BribeRia.XamlFiles
         /// <summary>
         /// The trip's contact number for a call: the escort's, the only number the trip carries.
         /// </summary>
-        string GetTripDetails(string numberType)
+        string GetContactNumber(string numberType)
         {
             return PageData == null || PageData.Summary == null || string.IsNullOrEmpty(PageData.Summary.EscortMobileNo) ? string.Empty : PageData.Summary.EscortMobileNo;
         }
@@ -175,7 +175,7 @@ namespace BribeRia.XamlFiles
             PostDetails postDetails = CommonUtility.SetActionPostObject(TripNo, actionId, IsPickType, PageData.Summary.IsFacilityStart, PageData.Summary.SealType,
                 startTimeUTC, isEnd ? CommonUtility.ToUnixTime(DateTime.Now) : 0, PageData.Summary.StartLat, PageData.Summary.StartLong, PageData.Summary.DeviationLat, PageData.Summary.DeviationLong,
                 Constants.constAssID, Constants.constPin, latitude, longitude, distance, speed, isRange, reasonId, reasonComments,
-                Convert.ToInt32(Math.Round(duration / 60)), Convert.ToInt32(Math.Round(distanceMeters)), PageData.TotalTolls, "[]");
+                Convert.ToInt32(Math.Round(duration / Constants.Integer_Value_Sixty)), Convert.ToInt32(Math.Round(distanceMeters)), PageData.TotalTolls, "[]");
             string data = string.Empty;
             helper.PostJsonFromService("/988-SP1/restservices/rest/TripAction", postDetails, string.Empty, out data);
             return Convert.ToInt32(string.IsNullOrEmpty(data) ? Constants.server_errorCode : data);

@@ -94,7 +94,7 @@ namespace BribeRia.XamlFiles
                 isNavigated = false;
                 // Each appearance resets the page to today, dropping any date picked earlier.
                 selectedDate = DateTime.Now.ToString("yyyy-MM-dd");
-                RideDate.Date = Convert.ToDateTime(DateTime.ParseExact(selectedDate, "yyyy-MM-dd", CultureInfo.InvariantCulture));
+                RideDate.Date = DateTime.ParseExact(selectedDate, "yyyy-MM-dd", CultureInfo.InvariantCulture);
                 // Loading runs off the UI thread. The loader stays visible until it finishes.
                 await Task.Run(() => BindDetailsToPageOnAppearing());
 
@@ -225,10 +225,10 @@ namespace BribeRia.XamlFiles
             lists.TripDestination = item.TripDestination == "--" ? "NA" : CommonUtility.Trim_Text(item.TripDestination);
             // Statuses 3 and 11 both read "In Progress". Any status not listed here falls back to
             // "Scheduled", the same as 0.
-            lists.ScheduleType = item.CurrentStatus == 9 ? "Aborted" : item.CurrentStatus == 0 ? "Scheduled" : item.CurrentStatus == Convert.ToInt32(1) ? "Accepted" : item.CurrentStatus == Convert.ToInt32(3) || item.CurrentStatus == Convert.ToInt32(11) ? "In Progress" : item.CurrentStatus == Convert.ToInt32(4) ? "Completed" : item.CurrentStatus == 12? "Cancelled" : "Scheduled";
+            lists.ScheduleType = item.CurrentStatus == 9 ? "Aborted" : item.CurrentStatus == 0 ? "Scheduled" : item.CurrentStatus == 1 ? "Accepted" : item.CurrentStatus == 3 || item.CurrentStatus == 11 ? "In Progress" : item.CurrentStatus == 4 ? "Completed" : item.CurrentStatus == 12? "Cancelled" : "Scheduled";
             // The colours follow the same status order as the label above, so the two must be
             // changed together. An unlisted status takes the "Scheduled" colour.
-            lists.ScheduleTypeColor = item.CurrentStatus == 9 ? "#f4633a" : item.CurrentStatus == 0 ? "#C800A1" : item.CurrentStatus == Convert.ToInt32(1) ? "#00B140" : item.CurrentStatus == Convert.ToInt32(3) || item.CurrentStatus == Convert.ToInt32(11) ? "#ff8f1c" : item.CurrentStatus == Convert.ToInt32(4) ? "#0033a0" : item.CurrentStatus == 12 ? "#4b4d4d" : "#C800A1";
+            lists.ScheduleTypeColor = item.CurrentStatus == 9 ? "#f4633a" : item.CurrentStatus == 0 ? "#C800A1" : item.CurrentStatus == 1 ? "#00B140" : item.CurrentStatus == 3 || item.CurrentStatus == 11 ? "#ff8f1c" : item.CurrentStatus == 4 ? "#0033a0" : item.CurrentStatus == 12 ? "#4b4d4d" : "#C800A1";
             lists.CurrentStatus = item.CurrentStatus;
             return lists;
         }

@@ -85,7 +85,7 @@ namespace BribeRia.XamlFiles
 
                 // A result whose text contains "FAIL" in any letter case is treated as an error.
                 // Otherwise the result is passed to the mapping below.
-                if (result != null && !Convert.ToString(result).ToUpper().Contains("FAIL"))
+                if (result != null && !result.ToUpper().Contains("FAIL"))
                 {
                     // All list and layout changes run inside this main-thread callback because
                     // they touch UI controls.

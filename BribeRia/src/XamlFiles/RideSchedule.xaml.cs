@@ -82,7 +82,7 @@ namespace BribeRia.XamlFiles
             #region Checking Battery percentage and showing popups
             // The alert shows only below the configured battery level and while the phone is not
             // charging. The level is read again for the message text.
-            if (Convert.ToInt32(GetMobileDetails.GetBatteryStatus()) < ConfigurationHelper.LowBatterySLA && (int)DependencyService.Get<IBattery>().Status != (int)Interfaces.BatteryStatus.Charging)
+            if (Convert.ToInt32(GetMobileDetails.GetBatteryStatus()) < ConfigurationHelper.LowBatterySLA && DependencyService.Get<IBattery>().Status != Interfaces.BatteryStatus.Charging)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -129,7 +129,7 @@ namespace BribeRia.XamlFiles
             #region Checking Battery percentage and showing popups
             // Warns only when the battery is under the configured level and the phone is not
             // charging.
-            if (Convert.ToInt32(GetMobileDetails.GetBatteryStatus()) < ConfigurationHelper.LowBatterySLA && (int)DependencyService.Get<IBattery>().Status != (int)Interfaces.BatteryStatus.Charging)
+            if (Convert.ToInt32(GetMobileDetails.GetBatteryStatus()) < ConfigurationHelper.LowBatterySLA && DependencyService.Get<IBattery>().Status != Interfaces.BatteryStatus.Charging)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -186,13 +186,13 @@ namespace BribeRia.XamlFiles
             try
             {
                 var fieldList = new TripDetailsViewModel();
-                var gstVal = new StackLayout();
-                gstVal = (StackLayout)sender;
+                var tappedLayout = new StackLayout();
+                tappedLayout = (StackLayout)sender;
 
                 // This depends on the tapped item's layout. The first label, three StackLayouts
                 // deep, must hold the trip number, or the cast throws and the catch shows its
                 // message.
-                string TripNumberSelected = ((Label)((StackLayout)((StackLayout)gstVal.Children[0]).Children[0]).Children[0]).Text;
+                string TripNumberSelected = ((Label)((StackLayout)((StackLayout)tappedLayout.Children[0]).Children[0]).Children[0]).Text;
 
                 // A trip matches only when one of its fields has the label "Trip Number" and that
                 // field's value equals the tapped text. With no match, frameclick is reset and
@@ -240,7 +240,7 @@ namespace BribeRia.XamlFiles
                 }
                 return;
             }
-            else if (err == "108")
+            else if (err == Constants.No_Temp_errorCode)
             {
                 frameclick = false;
                 Device.BeginInvokeOnMainThread(() =>
@@ -248,12 +248,12 @@ namespace BribeRia.XamlFiles
                     Application.Current.MainPage = new MasterDriver(Constants.server_sessionExpiredCode, true);
                 });
             }
-            else if (err == "107")
+            else if (err == Constants.No_GPS_errorCode)
             {
                 frameclick = false;
                 DependencyServicesHelper.CallGetIsGPSEnabled();
             }
-            else if (err == "109")
+            else if (err == Constants.No_GPRS_errorCode)
             {
                 frameclick = false;
             }
@@ -341,7 +341,7 @@ namespace BribeRia.XamlFiles
                             }
                         });
                     }
-                    else if (result == "104")
+                    else if (result == Constants.network_error)
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
@@ -354,11 +354,11 @@ namespace BribeRia.XamlFiles
                     else if (result == "105")
                     {   /*For Server Errors*/
                     }
-                    else if (result == "101")
+                    else if (result == Constants.server_sessionExpiredCode)
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            Application.Current.MainPage = new MasterDriver("101", true);
+                            Application.Current.MainPage = new MasterDriver(Constants.server_sessionExpiredCode, true);
                         });
                     }
                     else
@@ -371,14 +371,14 @@ namespace BribeRia.XamlFiles
                         });
                     }
                 }
-                else if (err == "108")
+                else if (err == Constants.No_Temp_errorCode)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         lblNetworkmsg.Text = GetResultdescription(Constants.response_session_expired_code, 0, Constants.Page_Home_Page);
                     });
                 }
-                else if (err == "109")
+                else if (err == Constants.No_GPRS_errorCode)
                 {
                     DependencyServicesHelper.ShowMessage("Your Network connection failed to connect");
                 }
@@ -406,7 +406,7 @@ namespace BribeRia.XamlFiles
         #region Fuel consumption
         private void Info_Click(object sender, EventArgs e)
         {
-            this.Navigation.PushPopupAsync(new NormalOkAlert(GetResultdescription(114, 0, "PROGRESSPAGE")));
+            this.Navigation.PushPopupAsync(new NormalOkAlert(GetResultdescription(Constants.response_distance_Not_Computed, 0, "PROGRESSPAGE")));
         }
         #endregion
 
@@ -463,10 +463,10 @@ namespace BribeRia.XamlFiles
                 {
                     // Under a day, only the hours part is used, for example 2h 05m gives "2 hrs 5
                     // mins" if Append_S pluralises.
-                    if (Convert.ToInt32(ts.Hours) < 1)
+                    if (ts.Hours < 1)
                         return ts.Minutes + " min" + Append_S(ts.Minutes);
                     else
-                        return Convert.ToInt32(ts.Hours) + " hr" + Append_S(Convert.ToInt32(ts.Hours)) + " " + ts.Minutes + " min" + Append_S(ts.Minutes);
+                        return ts.Hours + " hr" + Append_S(ts.Hours) + " " + ts.Minutes + " min" + Append_S(ts.Minutes);
                 }
             }
             catch

@@ -14,13 +14,13 @@ namespace BribeRia.XamlFiles
             InitializeComponent();
             NavigationPage.SetHasBackButton(this, true);
             // Kept on the model so both back paths can rebuild MasterDriver for the same driver.
-            Obj.DriverMobNo = mobilenumber;
-            Obj.AndroidVersion = BribeRia.HelperClasses.GetMobileDetails.GetAndroidVersionSpecifications();
-            Obj.NetWorkName = BribeRia.HelperClasses.GetMobileDetails.GetConnectedNetwork();
-            Obj.IsBackgroundEnabled = BribeRia.HelperClasses.GetMobileDetails.IsBackGroundEnabled();
-            Obj.AppVersion = HelperClasses.Constants.Curr_Version;
+            specificsModel.DriverMobNo = mobilenumber;
+            specificsModel.AndroidVersion = BribeRia.HelperClasses.GetMobileDetails.GetAndroidVersionSpecifications();
+            specificsModel.NetWorkName = BribeRia.HelperClasses.GetMobileDetails.GetConnectedNetwork();
+            specificsModel.IsBackgroundEnabled = BribeRia.HelperClasses.GetMobileDetails.IsBackGroundEnabled();
+            specificsModel.AppVersion = HelperClasses.Constants.Curr_Version;
             // One model item drives a single cell whose template lays every detail out as a row.
-            objlist.Add(Obj);
+            objlist.Add(specificsModel);
             lstSpecifics.ItemsSource = objlist;
             // Leaves room for the reset bar placed at 90% height; a screen 800 high gives a list
             // of 680.
@@ -45,12 +45,12 @@ namespace BribeRia.XamlFiles
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                Application.Current.MainPage = new MasterDriver(Obj.DriverMobNo, isHome: false);
+                Application.Current.MainPage = new MasterDriver(specificsModel.DriverMobNo, isHome: false);
             });
 
         }
 
-        ModelClasses.SpecificsModel Obj = new BribeRia.ModelClasses.SpecificsModel();
+        ModelClasses.SpecificsModel specificsModel = new BribeRia.ModelClasses.SpecificsModel();
         Collection<BribeRia.ModelClasses.SpecificsModel> objlist = new Collection<BribeRia.ModelClasses.SpecificsModel>();
 
         async void btnReset(object sender, EventArgs e)
@@ -83,7 +83,7 @@ namespace BribeRia.XamlFiles
             {
                 // Replaces the whole navigation root instead of popping, which drops this page and
                 // its stack; it matches the toolbar back handler.
-                Application.Current.MainPage = new MasterDriver(Obj.DriverMobNo, isHome: false);              
+                Application.Current.MainPage = new MasterDriver(specificsModel.DriverMobNo, isHome: false);              
             });
 
 
