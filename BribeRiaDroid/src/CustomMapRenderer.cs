@@ -179,8 +179,7 @@ namespace BribeRia.Droid
                                 marker.Remove();
                             }
 
-                            var builder_orig = builder;
-                            builder_orig.Include(new LatLng(args.Latitude, args.Longitude));
+                            builder.Include(new LatLng(args.Latitude, args.Longitude));
 
                             var markerOptions = new MarkerOptions()
                                 .SetPosition(new LatLng(args.Latitude, args.Longitude))
@@ -189,7 +188,7 @@ namespace BribeRia.Droid
 
                             marker = map.AddMarker(markerOptions);
 
-                            LatLngBounds bounds = builder_orig.Build();
+                            LatLngBounds bounds = builder.Build();
                             int padding = (int)(mapWidth * 0.12); // offset from edges of the map, 12% of its width
                             CameraUpdate cu = CameraUpdateFactory.NewLatLngBounds(bounds, Convert.ToInt32(mapWidth * ConfigurationHelper.MapZoom_Value), Convert.ToInt32((mapHeight * ConfigurationHelper.MapZoom_Value)), padding);
                             map.AnimateCamera(cu);

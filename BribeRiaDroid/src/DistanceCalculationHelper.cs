@@ -14,8 +14,7 @@ namespace BribeRia.Droid
         {
             // This is Earth's circumference in km, not its radius. The distance is the angle's
             // share of it, so π/2 gives 10000 km.
-            double R = 40000;
-            double d = 0;
+            double circumference = 40000;
 
 
             double lat1 = DegreesToRadians(location1.Latitude);
@@ -32,9 +31,8 @@ namespace BribeRia.Droid
             double cosAngle = Math.Sin(lat2) * Math.Sin(lat1) + Math.Cos(lat2) * Math.Cos(lat1) * Math.Cos(dlon);
             // Rounding can push cosAngle just past ±1, where Math.Acos returns NaN; the clamp
             // prevents that.
-            double tt = Math.Acos(Math.Max(-1.0, Math.Min(1.0, cosAngle)));
-            d = R * tt / (2 * Math.PI);
-            return d;
+            double angle = Math.Acos(Math.Max(-1.0, Math.Min(1.0, cosAngle)));
+            return circumference * angle / (2 * Math.PI);
         }
 
         public static double CalculateDistance(params MyLocation[] locations)

@@ -82,8 +82,8 @@ namespace BribeRia.Droid
                 LocationRequest mLocationRequest = new LocationRequest();
                 // Interval and fastest interval use the same value, so updates arrive at a fixed
                 // pace. LocationRequest reads both as milliseconds.
-                mLocationRequest.SetInterval((long)ConfigurationClass.ConfigurationHelper.GPS_Interval_Sec);
-                mLocationRequest.SetFastestInterval((long)ConfigurationClass.ConfigurationHelper.GPS_Interval_Sec);
+                mLocationRequest.SetInterval(ConfigurationClass.ConfigurationHelper.GPS_Interval_Sec);
+                mLocationRequest.SetFastestInterval(ConfigurationClass.ConfigurationHelper.GPS_Interval_Sec);
                 mLocationRequest.SetPriority(LocationRequest.PriorityHighAccuracy);
 
                 return mLocationRequest;
@@ -148,7 +148,7 @@ namespace BribeRia.Droid
 
                                 try
                                 {
-                                    status.StartResolutionForResult(_activity, 257);
+                                    status.StartResolutionForResult(_activity, Permissions.PermissionUtil.REQUEST_CHECK_LOCATION_SETTINGS);
                                 }
                                 catch (IntentSender.SendIntentException)
                                 {

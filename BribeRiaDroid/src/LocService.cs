@@ -393,7 +393,7 @@ namespace BribeRia.Droid
                     {
                         decimal kmph = (decimal)(location.Speed * 3.6);
                         int speedType = 0;
-                        for (int type = 3; type >= 1 && speedType == 0; type--)
+                        for (int type = Constants.speed_Type_Critical; type >= Constants.speed_Type_Info && speedType == 0; type--)
                         {
                             decimal limit = CommonUtility.GetSpeedInfoForType(type);
                             if (limit > 0 && kmph >= limit)

@@ -147,7 +147,7 @@ namespace BribeRia.Droid
                     Android.Content.Intent intent = new Android.Content.Intent(
                         "android.settings.NOTIFICATION_POLICY_ACCESS_SETTINGS");
 
-                    StartActivityForResult(intent, 20);
+                    StartActivityForResult(intent, PermissionUtil.REQUEST_CHECK_ACCESS_NOTIFICATION_POLICY);
                 }
             }
             catch (Exception ex)
@@ -245,7 +245,7 @@ namespace BribeRia.Droid
             // Below API 23 (Android 6.0), overlay access is granted at install time, so the widget
             // service starts directly. From API 23 onward, the overlay permission must be granted
             // in settings first.
-            if ((int)Android.OS.Build.VERSION.SdkInt < 23)
+            if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.M)
             {
                 try
                 {
@@ -265,7 +265,7 @@ namespace BribeRia.Droid
                         Intent myIntent = new Intent(Settings.ActionManageOverlayPermission, Android.Net.Uri.Parse("package:" + this.PackageName));
                         // The result arrives in OnActivityResult as request code 5469, which
                         // starts the service if the permission was granted.
-                        StartActivityForResult(myIntent, 5469);
+                        StartActivityForResult(myIntent, PermissionUtil.REQUEST_CHECK_FLOATING_WIDGET);
                     }
                     else
                     {
@@ -372,7 +372,7 @@ namespace BribeRia.Droid
             {
                 switch (requestCode)
                 {
-                    case 257:
+                    case PermissionUtil.REQUEST_CHECK_LOCATION_SETTINGS:
                         switch (resultCode)
                         {
                             case Result.Ok:
@@ -402,7 +402,7 @@ namespace BribeRia.Droid
                     // The overlay screen's result code carries no useful answer, so the permission
                     // is checked again here. The widget service starts only if the user actually
                     // granted it.
-                    case 5469:
+                    case PermissionUtil.REQUEST_CHECK_FLOATING_WIDGET:
                         if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
                         {
 
@@ -419,7 +419,7 @@ namespace BribeRia.Droid
                             }
                         }
                         break;
-                    case 20:
+                    case PermissionUtil.REQUEST_CHECK_ACCESS_NOTIFICATION_POLICY:
                         if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
                         {
 
@@ -579,7 +579,7 @@ namespace BribeRia.Droid
             {
                 // ButtonTintList exists only from API 21 onward. Older versions get an untinted
                 // button.
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
                 {
                     var radButton = new Android.Widget.RadioButton(Context);
                     {
@@ -609,14 +609,13 @@ namespace BribeRia.Droid
         {
             // The disabled state, written as a negated StateEnabled, comes first. Android uses the
             // first state set that matches, so enabled buttons fall through to colorPrimary.
-            var tint = new ColorStateList(new int[][]{
+            return new ColorStateList(new int[][]{
                                           new int[]{-Android.Resource.Attribute.StateEnabled}, //disabled
                                           new int[]{ Android.Resource.Attribute.StateEnabled}  //enabled
                                         },
                 new int[] {_activity.Resources.GetColor(Resource.Color.colorSecondaryDark),//disabled
                           _activity.Resources.GetColor(Resource.Color.colorPrimary)} //enabled
             );
-            return tint;
         }
         private void radButton_CheckedChange(object sender, Android.Widget.CompoundButton.CheckedChangeEventArgs e)
         {

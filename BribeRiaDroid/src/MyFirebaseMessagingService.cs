@@ -106,7 +106,7 @@ namespace BribeRia.Droid
 
 				// Notification channels exist only from API 26; below that the channel id set on
 				// the builder has no effect.
-				if ((int)Build.VERSION.SdkInt >= 26)
+				if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
 				{
 					NotificationChannel notificationChannel = new NotificationChannel(NOTIFICATION_CHANNEL_ID, channelName, NotificationImportance.High);
 					notificationChannel.EnableLights(true);
@@ -121,7 +121,7 @@ namespace BribeRia.Droid
 					{
 						// With notifications turned off, the full-screen intent is cleared so the
 						// screen is not taken over.
-						notificationBuilder.SetFullScreenIntent((PendingIntent)null, true);
+						notificationBuilder.SetFullScreenIntent(null, true);
 					}
 					// Creating a channel that already exists does not replace its settings, so
 					// changes to the light or vibration pattern here only apply on a fresh

@@ -214,9 +214,7 @@ namespace BribeRia.Droid
 		}
 		public double CalculateDistance(Android.Locations.Location p1, Android.Locations.Location p2)
 		{
-			double distReturn = CalculateDistanceDirect(p1, p2);
-
-			return distReturn;
+			return CalculateDistanceDirect(p1, p2);
 		}
 
 		public double CalculateDistanceDirect(Android.Locations.Location p1, Android.Locations.Location p2)

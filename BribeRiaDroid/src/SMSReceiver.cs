@@ -46,20 +46,20 @@ namespace BribeRia.Droid
                 string check = "for registering with One transport driver mobile application";
                 if (intent.HasExtra("pdus"))
                 {
-                    var smsManager = Android.App.Application.Context.GetSystemService("phone") as TelephonyManager;
-                    var simCount = smsManager.PhoneCount;
+                    var telephonyManager = Android.App.Application.Context.GetSystemService("phone") as TelephonyManager;
+                    var simCount = telephonyManager.PhoneCount;
                     int simSlotIndex = 0;
                     if (simCount > 1)
                     {
                         // The "slot" extra comes as a number or as text, or not at all (slot 0).
                         simSlotIndex = Convert.ToInt32(intent.Extras.Get("slot")?.ToString() ?? "0");
                     }
-                    Java.Lang.Object[] objpdus = (Java.Lang.Object[]) intent.Extras.Get("pdus");
+                    Java.Lang.Object[] pdus = (Java.Lang.Object[]) intent.Extras.Get("pdus");
                     // A long SMS can arrive as several PDUs. Each one is checked alone, and the
                     // fields keep only the last.
-                    foreach (Java.Lang.Object obj in objpdus)
+                    foreach (Java.Lang.Object pdu in pdus)
                     {
-                        SmsMessage sms = SmsMessage.CreateFromPdu((byte[])obj);
+                        SmsMessage sms = SmsMessage.CreateFromPdu((byte[])pdu);
                         address = sms.OriginatingAddress;
                         message = sms.MessageBody;
 
@@ -70,8 +70,8 @@ namespace BribeRia.Droid
                             // 1234", skip ": " and take "1234". A shorter tail throws and is
                             // logged.
                             int newIndex = message.IndexOf(":") + 2;
-                            string Captcha = message.Substring(newIndex, 4);
-                            Xamarin.Forms.MessagingCenter.Send((IReadSMS)this, "SmsOtpReader", Captcha);
+                            string otp = message.Substring(newIndex, 4);
+                            Xamarin.Forms.MessagingCenter.Send((IReadSMS)this, "SmsOtpReader", otp);
                         }
                         else if (simSlotIndex == 1 && message.Contains(check))
                         {

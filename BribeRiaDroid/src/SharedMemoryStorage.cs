@@ -83,8 +83,7 @@ namespace BribeRia.Droid
             // True only when the stored text parses as a boolean true, ignoring case. A missing or
             // empty value gives false. Other text makes Convert.ToBoolean throw, and nothing here
             // catches it.
-            var currentTrip = (string.IsNullOrEmpty(prefs.GetString(key, null)) || Convert.ToBoolean(prefs.GetString(key, null)) == false) ? false : true;
-            return currentTrip;
+            return (string.IsNullOrEmpty(prefs.GetString(key, null)) || Convert.ToBoolean(prefs.GetString(key, null)) == false) ? false : true;
         }       
     }
 }

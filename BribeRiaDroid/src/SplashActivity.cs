@@ -81,7 +81,7 @@ namespace BribeRia.Droid
                 {
                     // 2457 is the request code matched in OnRequestPermissionsResult, so both
                     // places must change together.
-                    ActivityCompat.RequestPermissions(this, (String[])missingPermissions.ToArray(typeof(String)), 2457);
+                    ActivityCompat.RequestPermissions(this, (String[])missingPermissions.ToArray(typeof(String)), PermissionUtil.REQUEST_CHECK_ALL_PERMISSIONS);
                 }
             }
             catch (Exception ex)
@@ -118,7 +118,7 @@ namespace BribeRia.Droid
             {
                 switch (requestCode)
                 {
-                    case 2457:
+                    case PermissionUtil.REQUEST_CHECK_ALL_PERMISSIONS:
                         StringBuilder sb = new StringBuilder();
                         // The permissions and grantResults arrays are parallel, so index i refers
                         // to the same permission in both.
@@ -183,7 +183,7 @@ namespace BribeRia.Droid
             }
             catch (Exception ex)
             {
-                if (requestCode == 2457)
+                if (requestCode == PermissionUtil.REQUEST_CHECK_ALL_PERMISSIONS)
                 {
                     Intent mainIntent = new Intent(Application.Context, typeof(MainActivity));
                     if (!string.IsNullOrEmpty(tripnumber) && !string.IsNullOrEmpty(vehiclenumber))

@@ -123,16 +123,16 @@ namespace BribeRia.Droid
                     myxmldoc.Load(Path.Combine(folderPath, "OTTempfile.XML"));
 
                     XmlNodeList xnl = myxmldoc.SelectNodes("//AppDetails");
-                    string resultPhoneSpecifications = string.Empty;
+                    string fieldValue = string.Empty;
                     foreach (XmlNode xn in xnl)
                     {
                         // field is an element name and must match what SetTempFile wrote, e.g.
                         // "Token" or an EnumConfigDetails member name. Returns "" when the element
                         // is absent or the file is missing or unreadable.
-                        resultPhoneSpecifications = xn[field] == null ? "" : xn[field].InnerText;
+                        fieldValue = xn[field] == null ? "" : xn[field].InnerText;
                     }
 
-                    return resultPhoneSpecifications;
+                    return fieldValue;
                 }
                 return string.Empty;
             }
@@ -181,22 +181,22 @@ namespace BribeRia.Droid
                 XmlNode addDetails = myxmldoc.CreateElement("AppDetails");
                 myxmldoc.AppendChild(addDetails);
 
-                XmlNode phonenumber = myxmldoc.CreateElement("Token");
-                phonenumber.InnerText = "";
-                addDetails.AppendChild(phonenumber);
+                XmlNode element = myxmldoc.CreateElement("Token");
+                element.InnerText = "";
+                addDetails.AppendChild(element);
 
 
-                phonenumber = myxmldoc.CreateElement("MobileNo");
-                phonenumber.InnerText = "";
-                addDetails.AppendChild(phonenumber);
+                element = myxmldoc.CreateElement("MobileNo");
+                element.InnerText = "";
+                addDetails.AppendChild(element);
 
-                phonenumber = myxmldoc.CreateElement("SIMSerialNo");
-                phonenumber.InnerText = "";
-                addDetails.AppendChild(phonenumber);
+                element = myxmldoc.CreateElement("SIMSerialNo");
+                element.InnerText = "";
+                addDetails.AppendChild(element);
 
-                phonenumber = myxmldoc.CreateElement("IMEINo");
-                phonenumber.InnerText = "";
-                addDetails.AppendChild(phonenumber);
+                element = myxmldoc.CreateElement("IMEINo");
+                element.InnerText = "";
+                addDetails.AppendChild(element);
                 try
                 {
                     // A null configdetails throws on Count and lands in this catch. The file is
@@ -212,9 +212,9 @@ namespace BribeRia.Droid
                             bool isDefined = System.Enum.IsDefined(typeof(EnumConfigDetails), System.Convert.ToInt32(configdetails[i].Key));
                             if (isDefined == true)
                             {
-                                phonenumber = myxmldoc.CreateElement(Convert.ToString((EnumConfigDetails)System.Convert.ToInt32(configdetails[i].Key)));
-                                phonenumber.InnerText = "";
-                                addDetails.AppendChild(phonenumber);
+                                element = myxmldoc.CreateElement(Convert.ToString((EnumConfigDetails)System.Convert.ToInt32(configdetails[i].Key)));
+                                element.InnerText = "";
+                                addDetails.AppendChild(element);
                             }
                         }
                         catch { }
@@ -673,12 +673,12 @@ namespace BribeRia.Droid
                 leadingTypes[0] = Integer.Type;
 
                 Method getSimSerialNumber = telephonyClass.GetMethod("getSimSerialNumber", leadingTypes);
-                Java.Lang.Object[] args1 = new Java.Lang.Object[1];
+                Java.Lang.Object[] invokeArgs = new Java.Lang.Object[1];
                 // The int converts implicitly to a Java object so that it matches the Integer.Type
                 // parameter declared above.
-                args1[0] = simSlotNum;
+                invokeArgs[0] = simSlotNum;
 
-                Java.Lang.Object objSIMSerial = getSimSerialNumber.Invoke(mgr, args1);
+                Java.Lang.Object objSIMSerial = getSimSerialNumber.Invoke(mgr, invokeArgs);
                 return objSIMSerial == null ? mgr.SimSerialNumber : objSIMSerial.ToString();
 
             }
@@ -697,11 +697,11 @@ namespace BribeRia.Droid
                 Method[] methods = telephonyClass.GetMethods();
                 leadingTypes[0] = Integer.Type;
 
-                Method getSimSerialNumber = telephonyClass.GetMethod("getSimState", leadingTypes);
-                Java.Lang.Object[] args1 = new Java.Lang.Object[1];
-                args1[0] = simSlotNum;
+                Method getSimState = telephonyClass.GetMethod("getSimState", leadingTypes);
+                Java.Lang.Object[] invokeArgs = new Java.Lang.Object[1];
+                invokeArgs[0] = simSlotNum;
 
-                Java.Lang.Object resultSim = getSimSerialNumber.Invoke(mgr, args1);
+                Java.Lang.Object resultSim = getSimState.Invoke(mgr, invokeArgs);
 
                 // The slot state is compared by its string form. A null result throws and is
                 // caught, which falls back to checking whether the default SIM is Ready.
@@ -722,8 +722,8 @@ namespace BribeRia.Droid
                 activityManager.GetMemoryInfo(memInfo);
                 // TotalMem is the total device memory in bytes, divided by 1024*1024 with
                 // truncation. For example, 3,221,225,472 bytes gives "3072".
-                var availableMB = memInfo.TotalMem / 1048576L;
-                return availableMB.ToString();
+                var totalMB = memInfo.TotalMem / 1048576L;
+                return totalMB.ToString();
             }
             catch (System.Exception ex)
             {

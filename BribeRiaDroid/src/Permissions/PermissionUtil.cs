@@ -77,7 +77,7 @@ namespace BribeRia.Droid.Permissions
         {
             // Runtime permission prompts exist only from API 23 (Android 6.0); below that,
             // permissions are granted at install.
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 return false;
             }

@@ -118,8 +118,7 @@ namespace BribeRia.Droid.Recievers
             {
                 return "";
             }
-            var result = Regex.Match(text, "\\d+").Value;
-            return result;
+            return Regex.Match(text, "\\d+").Value;
         }
 
         public void GetMySMSOTP()
